@@ -435,6 +435,30 @@ namespace CAD_MSSQL
 		}
 
 		/// <summary>
+		/// Adiciona parâmetro varchar à query, com o tamanho do próprio valor
+		/// </summary>
+		public void AddParametro(string pParamName, string pParamValue)
+		{
+			AddParametro(pParamName, pParamValue, 0, false);
+		}
+
+		/// <summary>
+		/// Adiciona parâmetro varchar à query, com o tamanho por extenso (TamanhoString.dez = 10)
+		/// </summary>
+		public void AddParametro(string pParamName, string pParamValue, CSB.TamanhoString pTamanho)
+		{
+			AddParametro(pParamName, pParamValue, (int)pTamanho, CSB.TamanhoString.VarLength);
+		}
+
+		/// <summary>
+		/// Adiciona parâmetro à query, com o tamanho por extenso e o tipo (FixLength, VarLength)
+		/// </summary>
+		public void AddParametro(string pParamName, string pParamValue, CSB.TamanhoString pTamanho, CSB.TamanhoString pTamanhoString)
+		{
+			AddParametro(pParamName, pParamValue, (int)pTamanho, pTamanhoString);
+		}
+
+		/// <summary>
 		/// Adiciona parâmetro à query
 		/// </summary>
 		/// <param name="pParamName">Nome do Parâmetro</param>  
@@ -706,10 +730,8 @@ namespace CAD_MSSQL
 
 				try
 				{
-					// CodeBase is a URI, so GetDirectoryName leaves a "file:\" prefix in front of
-					// the drive path; the Replace strips it so File.Exists sees a plain local
-					// path.
-					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(Assembly.GetAssembly(this.GetType()).CodeBase).Replace("file:\\", "");
+					// CodeBase is a URI; its LocalPath gives the folder as a plain local path.
+					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetAssembly(this.GetType()).CodeBase).LocalPath).Replace("file:\\", "");
 					xmlExistenteConfigGeralExt += "\\conexaoGeral.xml";
 					XmlDocument xmlDocConfigGeralExt = new XmlDocument();
 					if (System.IO.File.Exists(xmlExistenteConfigGeralExt))
@@ -817,7 +839,7 @@ namespace CAD_MSSQL
 
 				try
 				{
-					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(Assembly.GetAssembly(this.GetType()).CodeBase).Replace("file:\\", "");
+					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetAssembly(this.GetType()).CodeBase).LocalPath).Replace("file:\\", "");
 					xmlExistenteConfigGeralExt += "\\conexaoGeral.xml";
 					XmlDocument xmlDocConfigGeralExt = new XmlDocument();
 					if (System.IO.File.Exists(xmlExistenteConfigGeralExt))
@@ -910,7 +932,7 @@ namespace CAD_MSSQL
 				try
 				{
 
-					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(Assembly.GetAssembly(this.GetType()).CodeBase).Replace("file:\\", "");
+					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetAssembly(this.GetType()).CodeBase).LocalPath).Replace("file:\\", "");
 					xmlExistenteConfigGeralExt += "\\conexaoGeral.xml";
 					XmlDocument xmlDocConfigGeralExt = new XmlDocument();
 					if (System.IO.File.Exists(xmlExistenteConfigGeralExt))
@@ -967,7 +989,7 @@ namespace CAD_MSSQL
 				try
 				{
 
-					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(Assembly.GetAssembly(this.GetType()).CodeBase).Replace("file:\\", "");
+					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetAssembly(this.GetType()).CodeBase).LocalPath).Replace("file:\\", "");
 					xmlExistenteConfigGeralExt += "\\conexaoGeral.xml";
 					XmlDocument xmlDocConfigGeralExt = new XmlDocument();
 					if (System.IO.File.Exists(xmlExistenteConfigGeralExt))
@@ -1024,7 +1046,7 @@ namespace CAD_MSSQL
 
 				try
 				{
-					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(Assembly.GetAssembly(this.GetType()).CodeBase).Replace("file:\\", "");
+					string xmlExistenteConfigGeralExt = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetAssembly(this.GetType()).CodeBase).LocalPath).Replace("file:\\", "");
 					xmlExistenteConfigGeralExt += "\\conexaoGeral.xml";
 					XmlDocument xmlDocConfigGeralExt = new XmlDocument();
 					if (System.IO.File.Exists(xmlExistenteConfigGeralExt))

@@ -44,7 +44,6 @@ namespace CAD_MSSQL
                 ";Min Pool Size = " + this._MinPoolSize.ToString() +
                 ";Max Pool Size = " + this._MaxPoolSize.ToString() +
                 ";Connection Lifetime = " + this._ConnectionLifetime.ToString() +
-                ";Connection Reset = " + this._ConnectionReset.ToString() +
                 ";Enlist = " + this._Enlist.ToString() + ";";
 
             return _ConnectionString;
@@ -71,7 +70,7 @@ namespace CAD_MSSQL
         private void _SetStrCnxPadrao()
         {
             // Recupera a pasta da chamada do método;
-            string filename = Path.GetDirectoryName(Assembly.GetAssembly(this.GetType()).CodeBase).Replace(@"file:\", "");
+            string filename = Path.GetDirectoryName(new Uri(Assembly.GetAssembly(this.GetType()).CodeBase).LocalPath).Replace(@"file:\", "");
 
             // Recupera o nome do arquivo (pasta + nome) que contem os dados de configuração de conexão;
             filename = filename + @"\conexaoGeral.xml";
