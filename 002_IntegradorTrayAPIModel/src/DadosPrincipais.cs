@@ -30,7 +30,7 @@ namespace Integrador_TrayAPI.Model
 					cmd.AddParametro("@PCOD_EMP", COD_EMP);
 					cmd.AddParametro("@PCOD_DIV", COD_DIV);
 
-					dtParams = (DataSet)cmd.ExecutaQuery();
+					dtParams = (DataSet)cmd.ExecutaQuery(ReturnType.DataSet);
 
 					// An empty result means no configuration row exists for this company and
 					// branch, which is treated as an error.

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using CSB;
-using Ingrador_TrayAPI.Model.Configuracao;
+using Integrador_TrayAPI.Model.Configuracao;
 
 namespace Integrador_TrayAPI.Model
 {
@@ -168,7 +168,7 @@ namespace Integrador_TrayAPI.Model
     }
 }
 
-namespace Ingrador_TrayAPI.Model.Configuracao
+namespace Integrador_TrayAPI.Model.Configuracao
 {
 	class Clientes
 	{
@@ -178,7 +178,7 @@ namespace Ingrador_TrayAPI.Model.Configuracao
 	}
 }
 
-namespace Ingrador_TrayAPI.Model.Configuracao
+namespace Integrador_TrayAPI.Model.Configuracao
 {
 	class Pedidos
 	{

@@ -3,6 +3,7 @@ using CAD_MSSQL;
 using BrireZa.Servico;
 using BrireZa.Sistema;
 using Integrador_SAP;
+using SAP.Middleware.Connector;
 using System;
 using System.Configuration;
 using System.Diagnostics;
@@ -52,6 +53,9 @@ namespace AFVWindowsService
                 // This clears any text left by the check so that a later OnStop logs only its own
                 // message.
                 MsgLogEventViewer = "";
+                // The jobs' SAP destinations are read from this SAPConnect.
+                if (!RfcDestinationManager.IsDestinationConfigurationRegistered())
+                    RfcDestinationManager.RegisterDestinationConfiguration(con);
                 Jobs.ControleJobOnStartService();
 
                 timer.Elapsed += new ElapsedEventHandler(OnElapsedTime);

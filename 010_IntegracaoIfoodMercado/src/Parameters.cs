@@ -211,7 +211,7 @@ namespace Integracao_IfoodMercado
 
                     cmd.AddParametro("@codEmp", 1);
                     cmd.AddParametro("@valorParam", token, false, 5000);
-                    cmd.AddParametro("@codOrigem", 5);
+                    cmd.AddParametro("@codOrigem", 6);
                     cmd.AddParametro("@nomeParam", "AFV_API_TOKEN", 50);
                     cmd.AddParametro("@RETORNO", "", 500, ParameterDirection.Output);
                     cmd.AddParametro("@COD_RETORNO", 0, ParameterDirection.Output);

@@ -61,7 +61,7 @@ namespace Integrador_SAP
                                 }
                                 catch (Exception errExec)
                                 {
-                                    Servico.JobLog _JobLog = new Servico.JobLog();
+                                    BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                                     _JobLog.ID_JOB = ID_JOB;
                                     _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao atualizar Canal Cliente " + arrItem[0].ToString() +
                                         " : " + errExec.Message.ToString();
@@ -85,7 +85,7 @@ namespace Integrador_SAP
                                 }
                                 catch (Exception errExec)
                                 {
-                                    Servico.JobLog _JobLog = new Servico.JobLog();
+                                    BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                                     _JobLog.ID_JOB = ID_JOB;
                                     _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Canal Cliente " + arrItem[0].ToString() +
                                         " : " + errExec.Message.ToString();
@@ -103,7 +103,7 @@ namespace Integrador_SAP
                 {
                     // An empty result is logged as an alert and existing channels are left
                     // untouched.
-                    Servico.JobLog _JobLog = new Servico.JobLog();
+                    BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                     _JobLog.ID_JOB = ID_JOB;
                     _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ALERTA - RFC executada sem Retorno de registros (tabela vazia)";
                     _JobLog.TEMPO_DURACAO = "0";
@@ -114,7 +114,7 @@ namespace Integrador_SAP
             }
             catch (Exception errExec)
             {
-                Servico.JobLog _JobLog = new Servico.JobLog();
+                BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                 _JobLog.ID_JOB = ID_JOB;
 
                 _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO" +

@@ -71,7 +71,7 @@ namespace Integrador_SAP
                                     {
                                         // A failed insert is logged and the loop goes on with the
                                         // next row, so one bad brand does not stop the load.
-                                        Servico.JobLog _JobLog = new Servico.JobLog();
+                                        BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                                         _JobLog.ID_JOB = ID_JOB;
                                         _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Marcas : " + errExec.Message.ToString();
                                         _JobLog.TEMPO_DURACAO = "0";
@@ -106,7 +106,7 @@ namespace Integrador_SAP
                                     }
                                     catch (Exception errAtualiza)
                                     {
-                                        Servico.JobLog _JobLog = new Servico.JobLog();
+                                        BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                                         _JobLog.ID_JOB = ID_JOB;
                                         _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao atualizar Marcas : " + errAtualiza.Message.ToString();
                                         _JobLog.TEMPO_DURACAO = "0";
@@ -123,7 +123,7 @@ namespace Integrador_SAP
                         // This message speaks of a total delete, but this method deletes nothing.
                         // Reaching here means a row failed outside the per-row catches, and the
                         // rows after it are skipped.
-                        Servico.JobLog _JobLog = new Servico.JobLog();
+                        BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                         _JobLog.ID_JOB = ID_JOB;
                         _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO" +
                             " - Deleção total de Marcas não foi realizada. Carga Cancelada! Msg.Orig.:" + errorWhile.Message;
@@ -137,7 +137,7 @@ namespace Integrador_SAP
                 {
                     // An empty result is logged as an alert (type A), not an error, and the table
                     // is left unchanged.
-                    Servico.JobLog _JobLog = new Servico.JobLog();
+                    BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                     _JobLog.ID_JOB = ID_JOB;
                     _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ALERTA - RFC executada sem Retorno de registros (tabela vazia)";
                     _JobLog.TEMPO_DURACAO = "0";
@@ -150,7 +150,7 @@ namespace Integrador_SAP
             {
                 // Catches destination, metadata and invoke failures, and also any logging failure
                 // from the inner catches.
-                Servico.JobLog _JobLog = new Servico.JobLog();
+                BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                 _JobLog.ID_JOB = ID_JOB;
 
                 _JobLog.TEXTO_LOG = "RFC : " +COMANDOEXECUCAO + " ERRO" +

@@ -2,9 +2,7 @@ using System;
 using SAP.Middleware.Connector;
 using BrireZa.Sistema;
 using System.Data;
-using CSB.CSB.Classes.Retorno;
 using BrireZa.Servico;
-using CSB.Classes;
 using CAD_MSSQL;
 
 namespace Integrador_SAP

@@ -1,5 +1,4 @@
 using CAD_MSSQL;
-using CR_ExcecaoPersonalizada;
 using System;
 
 namespace Integrador_SAPB1.G3

@@ -1,4 +1,3 @@
-using BrireZa.Cadastros;
 
 namespace Integrador_SAPB1.G3
 {

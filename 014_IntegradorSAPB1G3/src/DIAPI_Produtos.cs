@@ -55,16 +55,16 @@ namespace Integrador_SAPB1.G3
                                     // "0" here means that no local product is linked to this SAP
                                     // item code, and that choice decides update or insert further
                                     // down.
-                                    vID_PRODUTO = ConsultaDB.RetornaCodUP(typeof(ConsultaDB), COD_EMP.ToString(), "CE_PRODUTOS", "COD_PROD", "CODPROD_B1", oRecordSetProd.Fields.Item("COD_PROD").Value);
+                                    vID_PRODUTO = ConsultaDB.RetornaCodUP(COD_EMP.ToString(), "CE_PRODUTOS", "COD_PROD", "CODPROD_B1", oRecordSetProd.Fields.Item("COD_PROD").Value);
 
-                                    UnidMedida = ConsultaDB.RetornaCodUP(typeof(ConsultaDB), "1", "CE_UNIDADES", "COD_UNID", "CODUNID_B1", oRecordSetProd.Fields.Item("UNID").Value);
+                                    UnidMedida = ConsultaDB.RetornaCodUP("1", "CE_UNIDADES", "COD_UNID", "CODUNID_B1", oRecordSetProd.Fields.Item("UNID").Value);
                                     // Both "0" and "-1" fall back to unit "UN".
                                     if (UnidMedida == "0" || UnidMedida == "-1")
                                     {
                                         UnidMedida = "UN";
                                     }
 
-                                    ClasseMat = ConsultaDB.RetornaCodUP(typeof(ConsultaDB), "1", "CE_CLASSES", "COD_CLASSES", "CODCLASSE_B1", oRecordSetProd.Fields.Item("CLASSE").Value);
+                                    ClasseMat = ConsultaDB.RetornaCodUP("1", "CE_CLASSES", "COD_CLASSES", "CODCLASSE_B1", oRecordSetProd.Fields.Item("CLASSE").Value);
 
                                     // Only "0" falls back to class 1. Any other non-numeric result
                                     // makes int.Parse throw, and the item is then logged as an
@@ -82,7 +82,6 @@ namespace Integrador_SAPB1.G3
                                         // reported with this operation.
                                         TipoOperacao = "ao Atualizar";
                                         Produtos.UpdateProdutoIntegra(
-                                                                      typeof(BrireZa.Sistema.Produtos), // Classe de Negocio
                                                                       ID_JOB,           // ID Job
                                                                       COD_EMP,          // Cod Empresa
                                                                       int.Parse(vID_PRODUTO), // ID Produto
@@ -102,7 +101,6 @@ namespace Integrador_SAPB1.G3
                                     {
                                         TipoOperacao = "ao Inserir";
                                         Produtos.InsertProdutoIntegra(
-                                                                       typeof(BrireZa.Sistema.Produtos), // Classe de Negocio
                                                                        ID_JOB,           // ID Job
                                                                        COD_EMP,          // Cod Empresa
                                                                        ConsultaDB.MaxCodTabela("CE_PRODUTOS", "COD_PROD"), // ID Produto

@@ -1,7 +1,4 @@
 using CAD_MSSQL;
-using BrireZa.Cliente;
-using BrireZa.Recursos.Cadastros;
-using BrireZa.Recursos.Cadastros.Filiais;
 using BrireZa.Sistema;
 using BrabeRio.Objetos;
 using BrabeRio.Objetos.Tabelas;

@@ -10,7 +10,7 @@ namespace Integrador_TrayEComm.TrayECommWS {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.SoapTypeAttribute(Namespace="http://welsania.commercesuite.com.br/webservice/v2/ws_servidor.php")]
+    [System.Xml.Serialization.SoapTypeAttribute(Namespace="http://loja.commercesuite.example/webservice/v2/ws_servidor.php")]
     public class Parcela_pedido {
         
         private string id_parcelaField;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using CAD_MSSQL;
-using BrireZa.Ferramentas;
 using CSB;
 
 namespace BrireZa.Servico

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using CAD_MSSQL;
 using BrabeRio;
-using BrireZa.Ferramentas;
 using CSB;
 using Integrador_SAP;
 
@@ -361,11 +360,11 @@ namespace BrireZa.Servico
 					this._LAST_TEMPEXEC_INTEG=(string)Converter.DataReaderToVar(dtr,21,DbType.String	);
 					// Columns 22 and 23 are optional so older procedure versions returning 22
 					// columns still load; absent values stay 0.
-					if (dtr.FieldCount > 21)
+					if (dtr.FieldCount > 22)
 					{
 						this._COD_DIV_CARGA=(int)Converter.DataReaderToVar(dtr, 22, DbType.Int32);
 					}
-					if (dtr.FieldCount > 22)
+					if (dtr.FieldCount > 23)
 					{
 						this._ID_LOJA_INTEG = (int)Converter.DataReaderToVar(dtr, 23, DbType.Int32);
 					}

@@ -66,7 +66,7 @@ namespace BrireZa.Sistema
                     consCateg.AddParametro("@PCOD_EMP", COD_EMP);
                     consCateg.AddParametro("@PCOD_DIV", COD_DIV);
                     consCateg.AddParametro("@PNIVEL", NIVEL);
-                    dsRet = consCateg.ExecutaStoredProc(ReturnType.RecordSet);
+                    dsRet = (DataSet)consCateg.ExecutaStoredProc(ReturnType.RecordSet);
                 }
             }
             catch (Exception ex)
@@ -125,7 +125,7 @@ namespace BrireZa.Sistema
                     ProcRelCateg.AddParametro("@PCOD_EMP", COD_EMP);
                     ProcRelCateg.AddParametro("@PCOD_DIV", COD_DIV);
                     ProcRelCateg.AddParametro("@PFLAG", flag, 1);
-                    dsRet = ProcRelCateg.ExecutaStoredProc(ReturnType.RecordSet);
+                    dsRet = (DataSet)ProcRelCateg.ExecutaStoredProc(ReturnType.RecordSet);
 
                     if (flag == "S")
                     {

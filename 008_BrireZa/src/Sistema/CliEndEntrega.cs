@@ -22,7 +22,7 @@ namespace BrireZa.Sistema
                     car.AddParametro("@PCOD_EMP", COD_EMP);
                     car.AddParametro("@PID_PDA", ID_PDA, 5, TamanhoString.Valor8);
                     
-                    Segmento.AtribuiDataSet("CliEndEntrega", car.ExecutaStoredProc(ReturnType.RecordSet), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("CliEndEntrega", (System.Data.DataSet)car.ExecutaStoredProc(ReturnType.RecordSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception ex)

@@ -5,7 +5,6 @@ using CAD_MSSQL;
 using BrabeRio;
 using BrireZa.Servico;
 using CSB;
-using ZalnoLin.Negoc;
 
 namespace BrireZa.Sistema
 {
@@ -238,7 +237,7 @@ namespace BrireZa.Sistema
                     // The whole DataSet is handed to Segmento.AtribuiDataSet to be written into
                     // the PDA's XML file under NomeDataset. On error nothing is written for this
                     // dataset, and the log carries ID_PDA.
-                    Segmento.AtribuiDataSet(NomeDataset, (DataSet)vTabela.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet(NomeDataset, (DataSet)vTabela.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception exc)
@@ -261,7 +260,7 @@ namespace BrireZa.Sistema
                     Comando vTabela = new Comando(vBanco, "SP_ERP_CONS_ITENS_LSTPRC_ITEMQTD");
                     vTabela.AddParametro("@PCOD_EMP", COD_EMP);
 
-                    Segmento.AtribuiDataSet(NomeDataset, (DataSet)vTabela.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet(NomeDataset, (DataSet)vTabela.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception exc)
@@ -625,7 +624,7 @@ namespace BrireZa.Sistema
                     vTabela.AddParametro("@PCOD_DIV", COD_DIV);
                     vTabela.AddParametro("@PCOD_LSTPRC", config.COD_LSTPRC_PDR, 10);
 
-                    ds = (System.Data.DataSet)vTabela.ExecutaStoredProc();
+                    ds = (System.Data.DataSet)vTabela.ExecutaStoredProc(ReturnType.DataSet);
                 }
             }
             catch (Exception exc)

@@ -5,9 +5,7 @@ using CAD_MSSQL;
 using BrireZa.Servico;
 using CSB;
 using System.Xml;
-using DraveLio;
 using System.Data;
-using BrireZa.Integrador;
 
 namespace BrireZa.Sistema
 {
@@ -59,7 +57,7 @@ namespace BrireZa.Sistema
                     // same value for one distribution.
                     cmProc.AddParametro("@PDT_HRSINC", dtDist.ToString("yyyy-MM-dd hh:mm:ss"), 20);
 
-                    Segmento.AtribuiDataSet("NotaFiscal", cmProc.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("NotaFiscal", (DataSet)cmProc.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
 
                     cnBanco.CommitTransacao();
                 }
@@ -238,7 +236,7 @@ namespace BrireZa.Sistema
 
                     Comando cmProc = new Comando(cnBanco, "PRC_AFVC_GETCANALDISTRIB");
 
-                    Segmento.AtribuiDataSet("CanalDistrib", cmProc.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("CanalDistrib", (DataSet)cmProc.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception E)
@@ -278,7 +276,7 @@ namespace BrireZa.Sistema
                     drDados = (IDataReader)cmProc.ExecutaQuery(ReturnType.DataReader);
 
                     if (drDados.Read())
-                        COD_INTERNO = (string)Converter.DataReaderToVar(drDados, 0, DbType.Int32);
+                        COD_INTERNO = (string)Converter.DataReaderToVar(drDados, 0, DbType.String);
                     else
                         COD_INTERNO = "";
                 }
@@ -416,7 +414,7 @@ namespace BrireZa.Sistema
                         cmProc.AddParametro("@COD_EMP", COD_EMP);
                     }
 
-                    Segmento.AtribuiDataSet("Cidades", cmProc.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Cidades", (DataSet)cmProc.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception E)
@@ -623,7 +621,7 @@ namespace BrireZa.Sistema
                         cmProc.AddParametro("@PCOD_EMP", COD_EMP);
                     }
 
-                    Segmento.AtribuiDataSet("Classes", cmProc.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Classes", (DataSet)cmProc.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception E)

@@ -9,10 +9,8 @@ using CSB;
 using BrireZa.Sistema.NeoGrid;
 using System.Configuration.Provider;
 using System.Runtime.Remoting.Messaging;
-using BrireZa.BLL_Clientes;
 using BrireZa;
 using BrireZa.Servico;
-using BrireZa.BLL_Produtos;
 
 namespace BrireZa.Sistema
 {
@@ -33,7 +31,7 @@ namespace BrireZa.Sistema
                 ObjComandoSQL.AddParametro("@PNUMPED_COMPRADOR", NUMPED_COMPRADOR, 20);
                 ObjComandoSQL.AddParametro("@PCNPJ_FORNECEDOR", CNPJ_FORNECEDOR, 14);
                 ObjComandoSQL.AddParametro("@PCNPJ_COMPRADOR", CNPJ_COMPRADOR, 14);
-                IDataReader drFlagRetCod = (System.Data.IDataReader)ObjComandoSQL.ExecutaStoredProc(ReturnType.RecordSet);
+                IDataReader drFlagRetCod = (System.Data.IDataReader)ObjComandoSQL.ExecutaStoredProc(ReturnType.DataReader);
                 // The procedure must return a row: column 0 is the action flag (I/U/P) and column
                 // 1 is the order code. No row is an error and never counts as a new order.
                 if (drFlagRetCod.Read())

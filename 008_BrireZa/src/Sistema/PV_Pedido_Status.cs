@@ -26,7 +26,7 @@ namespace BrireZa.Sistema
                     // The device id is sent as a sized string parameter, the same way in both
                     // calls, so the export and the update select the same rows.
                     sql.AddParametro("@PID_PDA", ID_PDA, 5, TamanhoString.Tam_10);
-                    Segmento.AtribuiDataSet("Status_Pedido", (DataSet)sql.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Status_Pedido", (DataSet)sql.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
 
                     // Atualizar status do pedido
                     sql = new Comando(cn, "PRC_UPDATE_PV_PEDIDO_STATUS_PED");
@@ -64,7 +64,7 @@ namespace BrireZa.Sistema
                         Comando sql = new Comando(cn, "PRC_PV_PEDIDO_STATUS_ITEM");
                         sql.AddParametro("@PCOD_EMP", COD_EMP);
                         sql.AddParametro("@PID_PDA", ID_PDA, 5, TamanhoString.Tam_10);
-                        Segmento.AtribuiDataSet("Status_Ped_Item", (DataSet)sql.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                        Segmento.AtribuiDataSet("Status_Ped_Item", (DataSet)sql.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                     }
                 }
                 catch (Exception ex)

@@ -42,7 +42,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);
                     objComm.AddParametro("@PCOD_PROD", COD_PROD);
 
-                    IDataReader objDados = objComm.ExecutaQuery();
+                    IDataReader objDados = (IDataReader)objComm.ExecutaQuery(ReturnType.DataReader);
 
                     if (objDados.Read())
                         iRetorno = Converter.DataReaderToVar<Int32>(objDados, 0, DbType.Int32);
@@ -88,7 +88,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);
                     objComm.AddParametro("@PCOD_PROD", COD_PROD_INTEGRA, 30);
 
-                    IDataReader objDados = objComm.ExecutaQuery();
+                    IDataReader objDados = (IDataReader)objComm.ExecutaQuery(ReturnType.DataReader);
 
                     if (objDados.Read())
                         sRetorno = Converter.DataReaderToVar<String>(objDados, 0, DbType.String);
@@ -148,7 +148,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PHAB_PRONTAENTREGA", "N", 1);
                     objComm.AddParametro("@PDESC_PROD", DESC_PROD, 1);
 
-                    Segmento.AtribuiDataSet("Produtos", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Produtos", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -178,7 +178,7 @@ namespace BrireZa.Sistema
 
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);
 
-                    Segmento.AtribuiDataSet("Bonificacoes", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Bonificacoes", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -208,7 +208,7 @@ namespace BrireZa.Sistema
 
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);
 
-                    Segmento.AtribuiDataSet("Descontos", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Descontos", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -251,7 +251,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PHAB_PRONTAENTREGA", HAB_PRONTAENTREGA, 1);
                     objComm.AddParametro("@PDESC_PROD", DESC_PROD, 1);
 
-                    dsQuery = objComm.ExecutaStoredProc();
+                    dsQuery = (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet);
 
                     // A procedure that returns no result set leaves Tables empty. In that case
                     // nothing is written for "Estoques".
@@ -318,7 +318,7 @@ namespace BrireZa.Sistema
                         objComm.AddParametro("@PCOD_EMP", COD_EMP);
                         objComm.AddParametro("@PID_PDA", ID_PDA, 5, TamanhoString.Variavel);
 
-                        Segmento.AtribuiDataSet("Estoques_Filial", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                        Segmento.AtribuiDataSet("Estoques_Filial", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                     }
                     else
                     {
@@ -329,7 +329,7 @@ namespace BrireZa.Sistema
                             objComm.AddParametro("@PCOD_EMP", COD_EMP);                            
                             objComm.AddParametro("@PID_PDA", ID_PDA, 5, TamanhoString.Variavel);
 
-                            DataSet dsQuery = objComm.ExecutaStoredProc();
+                            DataSet dsQuery = (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet);
 
                             if (dsQuery.Tables.Count > 0)
                             {
@@ -387,7 +387,7 @@ namespace BrireZa.Sistema
                         objComm.AddParametro("@PCOD_EMP", COD_EMP);
                         objComm.AddParametro("@PCOD_VEND", COD_VEND);
 
-                        Segmento.AtribuiDataSet("EmbalagemProduto", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                        Segmento.AtribuiDataSet("EmbalagemProduto", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                     }
                     else
                     {                        
@@ -397,7 +397,7 @@ namespace BrireZa.Sistema
                         objComm.AddParametro("@PVENDEDOR", COD_VEND);
                         objComm.AddParametro("@PPROD_VINCLSTPRC", PRODVINCLSTPRC, 1);
 
-                        Segmento.AtribuiDataSet("EmbalagemProduto", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                        Segmento.AtribuiDataSet("EmbalagemProduto", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                     }
                 }
             }
@@ -433,7 +433,7 @@ namespace BrireZa.Sistema
                         objComm.AddParametro("@PCOD_EMP", COD_EMP);
                         objComm.AddParametro("@PVENDEDOR", COD_VEND);
 
-                        Segmento.AtribuiDataSet("Marcas", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                        Segmento.AtribuiDataSet("Marcas", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                     }
                 }
             }
@@ -461,7 +461,7 @@ namespace BrireZa.Sistema
                 {
                     Comando objComm = new Comando(objConecta, "PRC_AFVC_GETPRODUTOS_STATUS");
 
-                    Segmento.AtribuiDataSet("StatusProd", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("StatusProd", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -488,7 +488,7 @@ namespace BrireZa.Sistema
                 {
                     Comando objComm = new Comando(objConecta, "PRC_AFVC_GETPRODUTOS_KIT");
 
-                    Segmento.AtribuiDataSet("KitProdutos", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("KitProdutos", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -1047,7 +1047,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PCOD_PROD_INTEGRACAO", COD_PROD_INTEGRACAO, 30);
                     objComm.AddParametro("@PCOD_EMBALAGEM", COD_EMBALAGEM, 10);
 
-                    IDataReader objDados = objComm.ExecutaQuery();
+                    IDataReader objDados = (IDataReader)objComm.ExecutaQuery(ReturnType.DataReader);
 
                     if (objDados.Read())
                         bRetorno = true;
@@ -1487,7 +1487,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PCOD_DIV_INTEGRACAO", COD_DIV_INTEGRACAO, 10);
                     objComm.AddParametro("@PCOD_PROD_INTEGRACAO", COD_PROD_INTEGRACAO, 30);
 
-                    IDataReader objDados = objComm.ExecutaQuery();
+                    IDataReader objDados = (IDataReader)objComm.ExecutaQuery(ReturnType.DataReader);
 
                     if (objDados.Read())
                         bRetorno = true;
@@ -1721,7 +1721,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PCOD_PROD", COD_PROD);
                     objComm.AddParametro("@PCOD_FORN", COD_FORN);
 
-                    IDataReader objDados = objComm.ExecutaQuery();
+                    IDataReader objDados = (IDataReader)objComm.ExecutaQuery(ReturnType.DataReader);
 
                     if (objDados.Read())
                         bRetorno = true;
@@ -1798,7 +1798,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);
                     objComm.AddParametro("@PCOD_VEND", COD_VEND);
 
-                    Segmento.AtribuiDataSet("Prod_Forn", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Prod_Forn", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -1836,7 +1836,7 @@ namespace BrireZa.Sistema
                     else
                         objComm = new Comando(objConecta, "PRC_AFVC_GETMIX_IDEAL");
 
-                    Segmento.AtribuiDataSet("Mix_Produtos", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Mix_Produtos", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -1874,7 +1874,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);                    
                     objComm.AddParametro("@PCOD_PROD_INTEGRACAO", COD_PROD_INTEGRACAO, 30);
                     
-                    IDataReader objDados = objComm.ExecutaQuery();
+                    IDataReader objDados = (IDataReader)objComm.ExecutaQuery(ReturnType.DataReader);
 
                     if (objDados.Read())
                     {
@@ -1921,7 +1921,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PCOD_DIV", config.COD_DIV);
                     objComm.AddParametro("@PCOD_LSTPRC", config.COD_LSTPRC_PDR, 10);
 
-                    retorno = objComm.ExecutaStoredProc();
+                    retorno = (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet);
                 }
             }
             catch (Exception e)
@@ -1981,7 +1981,7 @@ namespace BrireZa.Sistema
                     objComm.AddParametro("@PCOD_DIV", COD_DIV);
                     objComm.AddParametro("@PCOD_LSTPRC", config.COD_LSTPRC_PDR, 10);
 
-                    retorno = objComm.ExecutaStoredProc();
+                    retorno = (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet);
                 }
             }
             catch (Exception e)
@@ -2006,7 +2006,7 @@ namespace BrireZa.Sistema
 
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);
 
-                    Segmento.AtribuiDataSet("ServAgreg", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("ServAgreg", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -2035,7 +2035,7 @@ namespace BrireZa.Sistema
 
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);
 
-                    Segmento.AtribuiDataSet("ServAgregProd", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("ServAgregProd", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -2064,7 +2064,7 @@ namespace BrireZa.Sistema
 
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);
                     
-                    Segmento.AtribuiDataSet("Mix_LivreProm", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Mix_LivreProm", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)
@@ -2093,7 +2093,7 @@ namespace BrireZa.Sistema
 
                     objComm.AddParametro("@PCOD_EMP", COD_EMP);
 
-                    Segmento.AtribuiDataSet("Mix_LivreProm_Itens", objComm.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Mix_LivreProm_Itens", (DataSet)objComm.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception e)

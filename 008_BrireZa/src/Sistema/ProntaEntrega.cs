@@ -31,7 +31,7 @@ namespace BrireZa.Sistema
                     // as they are.
                     sql.AddParametro("@PCOD_EMP", COD_EMP);
                     sql.AddParametro("@PCOD_VEND", COD_VEND);
-                    Segmento.AtribuiDataSet("Pronta_Entrega", (DataSet)sql.ExecutaStoredProc(), arqXML, ID_DATASETXML);
+                    Segmento.AtribuiDataSet("Pronta_Entrega", (DataSet)sql.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
                 }
             }
             catch (Exception ex)

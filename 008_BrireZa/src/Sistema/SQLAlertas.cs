@@ -66,7 +66,7 @@ namespace BrireZa.Sistema
                 {
                     Comando cmd1 = new Comando(cn, "PRC_AFVC_EXECUCAO_ALERTA");
                     cmd1.AddParametro("@PCOD_ALERTA", pCOD_ALERTA);
-                    return (DataSet)cmd1.ExecutaStoredProc();
+                    return (DataSet)cmd1.ExecutaStoredProc(ReturnType.DataSet);
                 }
             }
             catch (Exception Erro)

@@ -88,7 +88,7 @@ namespace BrireZa.Sistema
                     "AND COD_VEND = @PCOD_VEND");
                     objCmd.AddParametro("@PCOD_EMP", COD_EMP);
                     objCmd.AddParametro("@PCOD_VEND", COD_VEND);
-                    IDataReader objReader = objCmd.ExecutaQuery(ReturnType.DataReader);
+                    IDataReader objReader = (IDataReader)objCmd.ExecutaQuery(ReturnType.DataReader);
 
                     if (objReader.Read())
                         RETORNO = (int)Converter.DataReaderToVar(objReader, 0, DbType.Int32);
@@ -130,7 +130,7 @@ namespace BrireZa.Sistema
                     objCmd.AddParametro("@PCOD_EMP", COD_EMP);
                     // ID_PDA is sent as a short string parameter with the sizes given here.
                     objCmd.AddParametro("@PID_PDA", ID_PDA, TamanhoString.cinco, TamanhoString.um);
-                    IDataReader objReader = objCmd.ExecutaQuery(ReturnType.DataReader);
+                    IDataReader objReader = (IDataReader)objCmd.ExecutaQuery(ReturnType.DataReader);
 
                     if (objReader.Read())
                     {
@@ -515,7 +515,7 @@ namespace BrireZa.Sistema
                     objCmd.AddParametro("@PCOD_EMP", COD_EMP);
                     objCmd.AddParametro("@PCOD_CLI_INTEGRACAO", COD_CLI_INTEGRACAO, TamanhoString.vinte);
                     objCmd.AddParametro("@PCOD_VEND_INTEGRACAO", COD_VEND_INTEGRACAO, TamanhoString.dez);
-                    IDataReader objReader = objCmd.ExecutaQuery(ReturnType.DataReader);
+                    IDataReader objReader = (IDataReader)objCmd.ExecutaQuery(ReturnType.DataReader);
 
                     if (objReader.Read())
                         RETORNO = true;
@@ -569,7 +569,7 @@ namespace BrireZa.Sistema
                     objCmd.AddParametro("@PCOD_CLASSES_INTEGRACAO", COD_CLASSES_INTEGRACAO, TamanhoString.trinta);
                     objCmd.AddParametro("@PCOD_DIV_INTEGRACAO", COD_DIV_INTEGRACAO, TamanhoString.dez);
 
-                    IDataReader objReader = objCmd.ExecutaQuery(ReturnType.DataReader);
+                    IDataReader objReader = (IDataReader)objCmd.ExecutaQuery(ReturnType.DataReader);
 
                     if (objReader.Read())
                     {
@@ -694,7 +694,7 @@ namespace BrireZa.Sistema
                     objCmd.AddParametro("@PCOD_CLASSES_INTEGRACAO", COD_CLASSES_INTEGRACAO, TamanhoString.trinta);
                     objCmd.AddParametro("@PCOD_DIV_INTEGRACAO", COD_DIV_INTEGRACAO, TamanhoString.dez);
 
-                    IDataReader objReader = objCmd.ExecutaQuery(ReturnType.DataReader);
+                    IDataReader objReader = (IDataReader)objCmd.ExecutaQuery(ReturnType.DataReader);
 
                     if (objReader.Read())
                     {
@@ -1311,7 +1311,7 @@ namespace BrireZa.Sistema
                     " GROUP BY CHAVE " +
                     " HAVING COUNT(CHAVE) > 1 " +
                     " ORDER BY QTD ");
-                    IDataReader objReader = objCmd.ExecutaQuery(ReturnType.DataReader);
+                    IDataReader objReader = (IDataReader)objCmd.ExecutaQuery(ReturnType.DataReader);
 
                     // Each key is processed by GetRegistroComissaoRecorrenteFinita while this
                     // reader is still open, using a separate connection per call.
@@ -1399,7 +1399,7 @@ namespace BrireZa.Sistema
                     " ORDER BY DT_VALIDADE_INICIAL DESC ");
                     objCmd.AddParametro("@PCHAVE", CHAVE, TamanhoString.cinquenta);
 
-                    IDataReader objReader = objCmd.ExecutaQuery(ReturnType.DataReader);
+                    IDataReader objReader = (IDataReader)objCmd.ExecutaQuery(ReturnType.DataReader);
 
                     while (objReader.Read())
                     {
@@ -1668,7 +1668,7 @@ namespace BrireZa.Sistema
                     " GROUP BY CHAVE " +
                     " HAVING COUNT(CHAVE) > 1 " +
                     " ORDER BY QTD ");
-                    IDataReader objReader = objCmd.ExecutaQuery(ReturnType.DataReader);
+                    IDataReader objReader = (IDataReader)objCmd.ExecutaQuery(ReturnType.DataReader);
 
                     while (objReader.Read())
                     {
@@ -1750,7 +1750,7 @@ namespace BrireZa.Sistema
                     " ORDER BY DT_VALIDADE_INICIAL DESC ");
                     objCmd.AddParametro("@PCHAVE", CHAVE, TamanhoString.cinquenta);
 
-                    IDataReader objReader = objCmd.ExecutaQuery(ReturnType.DataReader);
+                    IDataReader objReader = (IDataReader)objCmd.ExecutaQuery(ReturnType.DataReader);
 
                     while (objReader.Read())
                     {

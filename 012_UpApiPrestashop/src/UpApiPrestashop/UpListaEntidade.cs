@@ -86,10 +86,7 @@ namespace UpApiPrestashop
         }
 
 
-        /// <summary>
-        /// Marked async void with no await, so it runs synchronously and errors reach the caller.
-        /// </summary>
-        public async void Load()
+        public void Load()
         {
 
             this.Clear();

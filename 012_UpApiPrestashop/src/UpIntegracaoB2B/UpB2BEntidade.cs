@@ -4,7 +4,7 @@ using System.Data;
 using CAD_MSSQL;
 using BrireZa.Servico;
 using UpApiPrestashop;
-using UpB2B;
+using static UpIntegracaoB2B.UpB2B;
 
 namespace UpIntegracaoB2B
 {

@@ -4,7 +4,7 @@ using UpApiPrestashop;
 using Conexao = CAD_MSSQL.Conexao;
 using Comando = CAD_MSSQL.Comando;
 using static Bukimedia.PrestaSharp.Entities.state;
-using UpB2B;
+using static UpIntegracaoB2B.UpB2B;
 
 namespace UpIntegracaoB2B
 {

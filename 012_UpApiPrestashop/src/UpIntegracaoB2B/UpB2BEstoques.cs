@@ -3,8 +3,7 @@ using System.Data;
 using CAD_MSSQL;
 using CSB;
 using UpApiPrestashop;
-using UpB2BAuxiliar;
-using UpB2B;
+using static UpIntegracaoB2B.UpB2B;
 using Bukimedia.PrestaSharp.Entities;
 
 namespace UpIntegracaoB2B

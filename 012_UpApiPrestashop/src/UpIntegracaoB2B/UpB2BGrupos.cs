@@ -5,8 +5,7 @@ using System.Text;
 using CAD_MSSQL;
 using CSB;
 using UpApiPrestashop;
-using UpB2BAuxiliar;
-using UpB2B;
+using static UpIntegracaoB2B.UpB2B;
 using Bukimedia.PrestaSharp.Entities;
 
 namespace UpIntegracaoB2B

@@ -5,8 +5,7 @@ using Bukimedia.PrestaSharp.Entities.AuxEntities;
 using Conexao = CAD_MSSQL.Conexao;
 using Comando = CAD_MSSQL.Comando;
 using static Bukimedia.PrestaSharp.Entities.order_detail;
-using UpBLibrary;
-using UpB2B;
+using static UpIntegracaoB2B.UpB2B;
 
 namespace UpIntegracaoB2B
 {

@@ -29,7 +29,7 @@ namespace UpIntegracaoB2B
             Cmd.AddParametro("@PCOD_FILIAL", _Parametros.CodFilial);
             Cmd.AddParametro("@PID_LOJA", _Parametros.IdLoja);
 
-            Ds = (DataSet)Cmd.ExecutaStoredProc();
+            Ds = (DataSet)Cmd.ExecutaStoredProc(ReturnType.DataSet);
             return Ds;
         }
 
@@ -246,7 +246,7 @@ namespace UpIntegracaoB2B
                     cmdCheckIntegPD.AddParametro("@PID_LOJA", this._Parametros.IdLoja);
                     cmdCheckIntegPD.AddParametro("@PID_JOB", this._Parametros.IdJob);
 
-                    DataSet dsCheckInteg = (DataSet)cmdCheckIntegPD.ExecutaQuery();
+                    DataSet dsCheckInteg = (DataSet)cmdCheckIntegPD.ExecutaQuery(ReturnType.DataSet);
 
                     // Only the first job that matches is named in the message.
                     if (dsCheckInteg.Tables[0].Rows.Count > 0)

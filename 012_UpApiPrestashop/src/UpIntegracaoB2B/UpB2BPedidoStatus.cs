@@ -1,5 +1,6 @@
 using CAD_MSSQL;
 using System;
+using System.Data;
 
 namespace UpIntegracaoB2B
 {
@@ -11,6 +12,21 @@ namespace UpIntegracaoB2B
         public UpB2BPedidoStatus(UpB2B.ShopParams Parametros, UpApiPrestashop.UpPedidoStatuses Statuses) : base(Parametros, Statuses)
         {
 
+        }
+
+        protected override DataSet GetDados(Conexao DbConnection)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override UpApiPrestashop.UpPedidoStatus GetEntidade(DataRow Row)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override void RegistrarIntegracao(Conexao DbConnection, UpApiPrestashop.UpPedidoStatus Status, DataRow Row)
+        {
+            throw new NotImplementedException();
         }
 
         /// <summary>

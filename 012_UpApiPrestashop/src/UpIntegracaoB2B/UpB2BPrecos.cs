@@ -1,6 +1,7 @@
 using CAD_MSSQL;
 using CSB;
 using BrireZa;
+using System;
 using System.Data;
 
 namespace UpIntegracaoB2B
@@ -24,7 +25,7 @@ namespace UpIntegracaoB2B
             Cmd.AddParametro("@PCOD_FILIAL", _Parametros.CodFilial);
             Cmd.AddParametro("@PID_LOJA", _Parametros.IdLoja);
 
-            Ds = (DataSet)Cmd.ExecutaStoredProc();
+            Ds = (DataSet)Cmd.ExecutaStoredProc(ReturnType.DataSet);
             return Ds;
         }
 
@@ -86,6 +87,11 @@ namespace UpIntegracaoB2B
             Cmd.AddParametro("@PHASHBYTE_INTEGRACAO", Row["HASHBYTE"],255, ParameterDirection.Input, System.Data.DbType.VarNumeric);
 
             Cmd.ExecutaStoredProc();
+        }
+
+        protected override void RegistrarImportacao(CAD_MSSQL.Conexao DbConnection, UpApiPrestashop.UpPreco Preco)
+        {
+            throw new NotSupportedException();
         }
     }
 }

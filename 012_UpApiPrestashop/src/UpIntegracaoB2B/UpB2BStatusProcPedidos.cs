@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using CSB;
 using CAD_MSSQL;
-using UpB2B;
+using static UpIntegracaoB2B.UpB2B;
 using UpApiPrestashop;
 using Bukimedia.PrestaSharp;
 
@@ -89,6 +89,11 @@ namespace UpIntegracaoB2B
             oDB.AddParametro("@PHASHBYTE_INTEGRACAO", Row["HASH_BYTE"],
                                 255, ParameterDirection.Input, DbType.VarNumeric);
             oDB.ExecutaStoredProc();
+        }
+
+        protected override void RegistrarImportacao(Conexao DbConnection, UpStatusProcPedido StatusProcPed)
+        {
+            throw new NotSupportedException();
         }
         #endregion
     }

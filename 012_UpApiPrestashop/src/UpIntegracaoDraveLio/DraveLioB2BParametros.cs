@@ -63,7 +63,7 @@ namespace UpIntegracaoDraveLio
                     CmdSQL.AddParametro("@PCOD_DIV", pCOD_DIV);
                     CmdSQL.AddParametro("@PID_LOJA", pID_LOJA);
 
-                    LstParams = (DataSet)CmdSQL.ExecutaQuery();
+                    LstParams = (DataSet)CmdSQL.ExecutaQuery(CSB.ReturnType.DataSet);
                     foreach (DataRow LnParams in LstParams.Tables[0].Rows)
                     {
                         // ID_JOB comes from the caller, not the table. It is only set when at

@@ -56,7 +56,7 @@ namespace UpIntegracaoDraveLio
                     // The reference parameter is passed with the extra arguments false and 9, as
                     // the stored procedure's signature expects.
                     Comm.AddParametro("@PREFERENCIA_PD", pPED_REFERENCIA, false, 9);
-                    return (DataSet)Comm.ExecutaStoredProc();
+                    return (DataSet)Comm.ExecutaStoredProc(CSB.ReturnType.DataSet);
                 }
             }
             catch (Exception)

@@ -2,8 +2,7 @@ using System;
 using System.Data;
 using CAD_MSSQL;
 using CSB;
-using UpApiDraveLio;
-using UpB2B;
+using static UpIntegracaoB2B.UpB2B;
 
 namespace UpIntegracaoDraveLio
 {

@@ -57,7 +57,7 @@ namespace UpIntegracaoDraveLio
                     Comm.AddParametro("@PCOD_EMP", _ParamsB2B.COD_EMP);
                     Comm.AddParametro("@PCOD_DIV", _ParamsB2B.COD_DIV);
                     Comm.AddParametro("@PID_LOJA", _ParamsB2B.ID_LOJA);
-                    return (DataSet)Comm.ExecutaStoredProc();
+                    return (DataSet)Comm.ExecutaStoredProc(CSB.ReturnType.DataSet);
                 }
             }
             catch (Exception)

@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using System.Data;
 
-using BrireZa = BrireZa;
-using CAD_MSSQL = CAD_MSSQL;
 
 namespace Integrador_SAP.PDV
 {

@@ -58,7 +58,7 @@ namespace Integrador_SAP.PDV
                                 }
                                 catch (Exception errExec)
                                 {
-                                    Servico.JobLog _JobLog = new Servico.JobLog();
+                                    BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                                     _JobLog.ID_JOB = ID_JOB;
                                     _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Sequência Impostos : " + errExec.Message.ToString();
                                     _JobLog.TEMPO_DURACAO = "0";
@@ -73,7 +73,7 @@ namespace Integrador_SAP.PDV
                             // This catch covers the delete and any failure in the loop that the
                             // per-row catch misses. If the delete itself fails, nothing is
                             // inserted.
-                            Servico.JobLog _JobLog = new Servico.JobLog();
+                            BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                             _JobLog.ID_JOB = ID_JOB;
                             _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO" +
                                 " ao excluir Sequência Impostos : " + errorWhile.Message.ToString();
@@ -86,7 +86,7 @@ namespace Integrador_SAP.PDV
                 }
                 else
                 {
-                    Servico.JobLog _JobLog = new Servico.JobLog();
+                    BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                     _JobLog.ID_JOB = ID_JOB;
                     _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ALERTA - RFC executada sem Retorno de registros (tabela vazia)";
                     _JobLog.TEMPO_DURACAO = "0";
@@ -97,7 +97,7 @@ namespace Integrador_SAP.PDV
             }
             catch (Exception errExec)
             {
-                Servico.JobLog _JobLog = new Servico.JobLog();
+                BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                 _JobLog.ID_JOB = ID_JOB;
 
                 _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO" +

@@ -15,6 +15,10 @@ namespace Integrador_Fenrevan.basicParameters
     /// </summary>
     public class communicationAPI : IDisposable
     {
+        // The log folder of C:\logs\log.txt is created when missing. Under Mono (MONO_IOMAP=all maps
+        // the backslashes, not the drive) that is C:/logs below the working folder.
+        static communicationAPI() { Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(@"C:\logs\log.txt"))); }
+
         public async Task<RetornoAPI> getAPI(string endPoint, RetornoAPI retAPI)
         {
             try

@@ -1,5 +1,6 @@
 using System;
 using CAD_MSSQL;
+using CSB;
 using System.Data;
 using System.Text;
 

@@ -8,7 +8,7 @@ using CAD_MSSQL;
 using CSB;
 using System.Data;
 using BrireZa.Servico;
-using BrireZa.Utils;
+using Models = BrireZa.Sistema.Genexis;
 
 namespace BrireZa.Sistema.Genexis
 {

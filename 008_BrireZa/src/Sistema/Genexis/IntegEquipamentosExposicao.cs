@@ -7,7 +7,7 @@ using CSB;
 
 using System.Data;
 using BrireZa.Servico;
-using BrireZa.Utils;
+using Models = BrireZa.Sistema.Genexis;
 
 namespace BrireZa.Sistema.Genexis
 {

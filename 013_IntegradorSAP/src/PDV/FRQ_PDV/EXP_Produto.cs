@@ -2,14 +2,12 @@
  * Esta classe ira exportar os dados de produtos
  */
 using System;
-using BrireZa.Acesso;
 using BrireZa.Sistema;
 using System.Data;
 using CAD_MSSQL;
 using System.Data.SqlClient;
 using CSB;
 using SAP.Middleware.Connector;
-using Integrador_SAP.Classes.SAP;
 using BrireZa.Servico;
 using BrireZa.Servico.PrcCargaParametros;
 

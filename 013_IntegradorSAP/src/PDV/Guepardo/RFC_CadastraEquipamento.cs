@@ -40,7 +40,7 @@ namespace Integrador_SAP.PDV.Guepardo
                     // The result is kept after the connection is disposed. If the procedure
                     // throws, ds stays null and the outer catch logs the failure, so the null is
                     // never dereferenced.
-                    ds = (DataSet)sqlSelectLocal.ExecutaStoredProc();
+                    ds = (DataSet)sqlSelectLocal.ExecutaStoredProc(ReturnType.DataSet);
                 }
 
                 if (ds.Tables.Count > 0)
@@ -303,7 +303,7 @@ namespace Integrador_SAP.PDV.Guepardo
                     Comando cmd = new Comando(ConexaoLocal, "SELECT COD_EMP, COD_DIV, COD_CAIXA, CONVERT(VARCHAR(25),DT_RETORNO,121) DT_RETORNO, RET_TYPE, RET_ID, RET_NUMBER, RET_MESSAGE, RET_LOG_NO, RET_LOG_MSG_NO, RET_MESSAGE_V1, RET_MESSAGE_V2, RET_MESSAGE_V3, RET_MESSAGE_V4, RET_PARAMETER, RET_ROW, RET_FIELD, RET_SYSTEM FROM VD_FH_RET_CADASTRA_EQUIP WHERE COD_EMP = @PCOD_EMP AND COD_DIV = @PCOD_DIV AND ISNULL(FLAG_PROCESSADO,'') = '' ");
                     cmd.AddParametro("@PCOD_EMP", ObjFil.COD_EMP);
                     cmd.AddParametro("@PCOD_DIV", ObjFil.COD_DIV);
-                    ds = (DataSet)cmd.ExecutaQuery();
+                    ds = (DataSet)cmd.ExecutaQuery(ReturnType.DataSet);
                 }
             }
             catch (Exception ex)

@@ -5,7 +5,6 @@ using SAP.Middleware.Connector;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlTypes;
-using Integrador_SAP.PDV_sap.TalvaTec_ZPOS;
 
 namespace Integrador_SAP.PDV.PosCS_TalvaTec
 {

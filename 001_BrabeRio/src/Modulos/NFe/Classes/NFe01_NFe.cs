@@ -145,7 +145,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 chave = "";
                 timestampNFe = "";
                 mot = "";
-                pNFeStatus.ConsultarStatus(ID_JOB, pCOD_DIV, out tpEmis, out timestampNFe, out mot);
+                pNFeStatus.ConsultarStatus(ID_JOB, pCOD_DIV, out tpEmis, out timestampNFe, out mot, out _);
 
                 Util objUtil = new Util();
                 vr = objUtil.CriaChaveNFe2G(pcUF, pAno, pMes, pCNPJ, pmodelo, pSERIE_NF, pNUM_NF.ToString(), tpEmis.ToString(), pcodigoSeguranca, out nErroRetorno, out cNF, out cDV, out chave);

@@ -56,7 +56,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                     CommDados.AddParametro("@PNUM_NF", pNUM_NF);
                     // The series is passed with a size of 3.
                     CommDados.AddParametro("@PSERIE_NF", pSERIE_NF, 3);
-                    IDataReader RD_dados = CommDados.ExecutaStoredProc(CSB.ReturnType.DataReader);
+                    IDataReader RD_dados = (IDataReader)CommDados.ExecutaStoredProc(CSB.ReturnType.DataReader);
 
                     // No row for this company, division, number and series means no identification
                     // can be built, so the constructor refuses to produce a half-filled object.
