@@ -35,6 +35,8 @@ namespace AFVWindowsService
                 string obrigatoria = VersaoBanco(" WHERE VERSAO_SERV > @PVERSAO AND OBRIGA_VERSAO = 'S'");
                 if (banco == null)
                     msg = "Scripts da versão " + versaoExe + " não aplicados no banco de dados (TSERV_CTRL vazia).";
+                else if (string.CompareOrdinal(banco, versaoExe) < 0)
+                    msg = "Scripts da versão " + versaoExe + " não aplicados no banco de dados (TSERV_CTRL na versão " + banco + ").";
                 else if (obrigatoria != null)
                     msg = "Banco de dados na versão " + obrigatoria + ", que exige executável dessa versão; executável na versão " + versaoExe + ".";
                 else

@@ -170,17 +170,19 @@ namespace AFV.Tests
             Assert.Equal("3", Calls("PRC_AFVC_SETNEXTRUNJOB", "@PID_AGENDAMENTO"));
         }
 
-        [Fact]
-        public void OnStart_StopsWithoutPollingWhenTheDatabaseLacksTheVersionScripts()
+        [Theory]
+        [InlineData(null, "(TSERV_CTRL vazia)")]
+        [InlineData("31.13.21.0", "(TSERV_CTRL na versão 31.13.21.0)")]
+        public void OnStart_StopsWithoutPollingWhenTheDatabaseLacksTheVersionScripts(string versaoBanco, string motivo)
         {
-            S.SqlRules("[]");
+            S.SqlRules(new JArray(versaoBanco == null ? new JObject[0] : new[] { Sql("MAX\\(VERSAO_SERV\\) FROM TSERV_CTRL$", Rs("VERSAO", new object[] { versaoBanco })) }).ToString(Formatting.None));
             var svc = Activator.CreateInstance(typeof(AFVWindowsService.Atualizador).Assembly.GetType("AFVWindowsService.Service_Principal"));
             // On Mono, ServiceController.Stop then throws (no service manager); OnStop has already run.
             Record.Exception(() => svc.GetType().GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(svc, new object[] { new string[0] }));
             System.Threading.Thread.Sleep(2000);
             Assert.NotEmpty(S.SqlCalls("FROM TSERV_CTRL"));
             Assert.Empty(S.SqlCalls("PRC_AFVC_CONS_JOB_MANUTENCAO_ONSTART").Concat(S.SqlCalls("PRC_AFVC_GETNEXTJOBS")));
-            Assert.Contains(new EventLog("Log de Eventos do AFVConnect").Entries.Cast<EventLogEntry>(), e => e.Message.Contains("não aplicados no banco de dados"));
+            Assert.Contains(new EventLog("Log de Eventos do AFVConnect").Entries.Cast<EventLogEntry>(), e => e.Message.Contains("não aplicados no banco de dados " + motivo));
         }
     }
 }
