@@ -481,7 +481,8 @@ namespace Integrador_TrayEComm
                         // sale and delivery.
                         XmlWriter.WriteElementString("DATA_VENDA", Ped[5].ToString() + "T00:00:00-02:00");
                         XmlWriter.WriteElementString("DATA_ENTREGA", Ped[5].ToString() + "T00:00:00-02:00");
-                        XmlWriter.WriteElementString("OBS", Ped[12].ToString());
+                        // An empty note goes as a blank: PedInterno.LerXML reads an empty <OBS /> into COD_PAGTO.
+                        XmlWriter.WriteElementString("OBS", Ped[12].ToString() == "" ? " " : Ped[12].ToString());
                         XmlWriter.WriteElementString("COD_PAGTO", CodPDN.ToString());
                         XmlWriter.WriteElementString("STATUS", "F");
                         // Decimals are formatted with the current culture and then switched back

@@ -109,9 +109,9 @@ namespace AFV.Tests
                 Row("PRC_ECTRAY_GETPREINTEGRACAOITENS", 8, (2, "900"), (3, "555"), (4, "150,00"), (6, "UN"), (7, "2")),
                 @"{ ""proc"": ""PRC_AFVC_INSERE_PV_PEDIDO"", ""output"": { ""@PCOD_PED"": 5001 } }");
             Assert.Equal("fWSImportaClientePorId:300 fWSImportaPedidos fWSImportaItensPedidoPorId:900 fWSImportaParcelasPedidoPorId:900 fWSAtualizaListaToDo:900", Requests(s, "id_cliente", "id_pedido", "id_entidade"));
-            Assert.Equal("12345678901/9/5 150/S 75/2 152/4 140/41 555/2", string.Join(" ", Params(s, "PRC_ECTRAY_INSERE_TCLIENTES", "@PCNPJ_CPF", "@PCOD_CID_UP", "@PCOD_LSTPRC"),
+            Assert.Equal("12345678901/9/5 150/S 75/2 152/4 140/41/3 555/2", string.Join(" ", Params(s, "PRC_ECTRAY_INSERE_TCLIENTES", "@PCNPJ_CPF", "@PCOD_CID_UP", "@PCOD_LSTPRC"),
                 Params(s, "PRC_ECTRAY_INSERE_PEDPREINTEGRA", "@PTOTAL", "@PFINALIZA"), Params(s, "PRC_ECTRAY_INSEREITEM_PREINTEGRACAO", "@PVLR_VENDA", "@PQTD"),
-                Params(s, "PRC_ECTRAY_INSEREPARC_PREINTEGRACAO", "@PVALOR", "@PID_FPECOMM"), Params(s, "PRC_AFVC_INSERE_PV_PEDIDO", "@PVR_PEDIDO", "@PCOD_CLI"),
+                Params(s, "PRC_ECTRAY_INSEREPARC_PREINTEGRACAO", "@PVALOR", "@PID_FPECOMM"), Params(s, "PRC_AFVC_INSERE_PV_PEDIDO", "@PVR_PEDIDO", "@PCOD_CLI", "@PCOD_PAGTO"),
                 Params(s, "PRC_AFVC_INSERE_PV_PED_ITEM", "@PCOD_PROD", "@PQTD")));
         }
 
