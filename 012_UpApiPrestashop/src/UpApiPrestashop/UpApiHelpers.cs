@@ -340,8 +340,9 @@ namespace UpApiPrestashop
 
         public static bool CompareImages(Bitmap Image1, Bitmap Image2)
         {
-            // Different sizes return false without encoding or hashing. A null argument throws
-            // here.
+            // Two nulls are equal and one null is not. Different sizes return false without
+            // encoding or hashing.
+            if (Image1 == null || Image2 == null) return Image1 == Image2;
             bool areIdentical = Image1.Size == Image2.Size;
 
             if (areIdentical)

@@ -131,8 +131,8 @@ namespace UpApiPrestashop
 
 
         /// <summary>
-        /// Loads everything only when the list is empty; otherwise it searches only what is already
-        /// in memory and returns null when nothing matches.
+        /// Loads everything when the list is empty; an id that is not in memory is then loaded from
+        /// the shop on its own and added.
         /// </summary>
         public E Get(long IdEntidade)
         {
@@ -152,6 +152,13 @@ namespace UpApiPrestashop
                     break;
                 }
 
+            }
+
+            if (_result == null)
+            {
+                _result = InstantiateEntidade(this.ApiUrl, this.ApiToken, _Api);
+                _result.Load(IdEntidade);
+                this.Add(_result);
             }
 
             return _result;

@@ -12,11 +12,11 @@ namespace AFV.Tests
     {
         readonly StandIns s = StandIns.Get();
 
-        // One result set of varchar columns ("A,B,C") with one row ("1|x|") or none (row null).
+        // One result set of columns ("A,B:varbinary,C", varchar unless typed) with rows ("1|x|\n2|y|") or none (row null).
         static string Rs(string cols, string row) => new JObject
         {
-            ["columns"] = new JArray(cols.Split(',').Select(c => new JArray(c, "varchar"))),
-            ["rows"] = row == null ? new JArray() : new JArray((object)new JArray(row.Split('|').Select(v => v == "" ? null : v)))
+            ["columns"] = new JArray(cols.Split(',').Select(c => new JArray(c.Split(':')[0], c.Contains(":") ? c.Split(':')[1] : "varchar"))),
+            ["rows"] = row == null ? new JArray() : new JArray(row.Split('\n').Select(r => new JArray(r.Split('|').Select(v => v == "" ? null : v))))
         }.ToString();
 
         static string Proc(string name, string cols, string row) => "{\"proc\":\"" + name + "\",\"results\":[" + Rs(cols, row) + "]}";
@@ -57,9 +57,16 @@ namespace AFV.Tests
             "S||S|Bebidas|Frias|1|5|0|0", "B2B_PRESTASHOP_INTEGRACAO_CATEGORIAS", "@ID_CATEGORIA", "^POST /api/categories .*<id_parent>2<.*Bebidas")]
         [InlineData("IntegrarMarcas", "PRC_B2B_PRESTASHOP_GET_MARCAS_PARA_INTEGRACAO", "NOVO_NO_B2B,ID_MARCA,NOME,ATIVO_NO_B2B,COD_MARCA,HASH_BYTE",
             "S||Acme|S|9", "B2B_PRESTASHOP_INTEGRACAO_MARCAS", "@ID_MARCA", "^POST /api/manufacturers .*<name>Acme<")]
+        // An existing brand after a new one is read from the shop by its id and updated.
+        [InlineData("IntegrarMarcas", "PRC_B2B_PRESTASHOP_GET_MARCAS_PARA_INTEGRACAO", "NOVO_NO_B2B,ID_MARCA,NOME,ATIVO_NO_B2B,COD_MARCA,HASH_BYTE",
+            "S||Acme|S|9\nN|22|Beta|S|10", "B2B_PRESTASHOP_INTEGRACAO_MARCAS", "@ID_MARCA", "^PUT /api/manufacturers/22 .*<name>Beta<")]
         [InlineData("IntegrarProdutos", "PRC_B2B_PRESTASHOP_GET_PRODUTOS_PARA_INTEGRACAO", "NOVO_NO_B2B,ID_PRODUTO,NOME,REFERENCIA,DESCRICAO,DETALHAMENTO,ID_MARCA,ID_CATEGORIA,"
             + "QTD_MINIMA_COMPRA,PRECO_LISTA_PDR,COD_EAN,ATIVO_NO_B2B,IMAGEM,COD_PROD,UNID_VDA,UNID_ECOMM,MULT_UNID_ECOMM,LOJA_ATIVA_NO_ERP,HASH_BYTE",
             "S||Café Moído|CF500|||5|5|1|12,5", "PRC_B2B_CONTROLA_INTEGRACAO_PRODUTOS", "@PID_PRODUTO", "^POST /api/products .*<price>12.5<.*>caf-modo<")]
+        // A product's picture (a 2x2 PNG) is uploaded after the product.
+        [InlineData("IntegrarProdutos", "PRC_B2B_PRESTASHOP_GET_PRODUTOS_PARA_INTEGRACAO", "NOVO_NO_B2B,ID_PRODUTO,NOME,REFERENCIA,DESCRICAO,DETALHAMENTO,ID_MARCA,ID_CATEGORIA,"
+            + "QTD_MINIMA_COMPRA,PRECO_LISTA_PDR,COD_EAN,ATIVO_NO_B2B,IMAGEM:varbinary,COD_PROD,UNID_VDA,UNID_ECOMM,MULT_UNID_ECOMM,LOJA_ATIVA_NO_ERP,HASH_BYTE", "S||Café Moído|CF500|||5|5|1|12,5|||0x89504e470d0a1a0a0000000d4948445200000002000000020802000000"
+            + "fdd49a730000001049444154789c6338212707440c100a001f260411a28f22af0000000049454e44ae426082", "PRC_B2B_CONTROLA_INTEGRACAO_PRODUTOS", "@PID_PRODUTO", "^POST /api/images/products/5 ")]
         [InlineData("IntegrarEstoques", "PRC_B2B_PRESTASHOP_GET_ESTOQUES_PARA_INTEGRACAO", "ID_ESTOQUE,QUANTIDADE,NOVO_NO_B2B,HASH_BYTE",
             "5|12|N", "UPDATE B2B_PRESTASHOP_INTEGRACAO_ESTOQUES", "@ID_ESTOQUE", "^PUT /api/stock_availables/5 .*<quantity>12<")]
         [InlineData("IntegrarGrupos", "PRC_B2B_PRESTASHOP_GET_GRUPOS_PARA_INTEGRACAO", "NOVO_NO_B2B,ID_GRUPO,DESCONTO,MOSTRAR_PRECOS,ID_UP_GRUPO,METODO_EXIB_PRECO,HASHBYTE",
@@ -76,7 +83,8 @@ namespace AFV.Tests
         [InlineData("ImportarEstados", null, null, null, "PRC_B2B_CONTROLA_INTEGRACAO_ESTADOS", "@PID_ESTADO", @"^GET /api/states\?filter\[id_country\]=58")]
         public void ApiPS_escreve_na_loja_e_registra(string metodo, string proc, string cols, string row, string registro, string param, string pedido)
         {
-            var loja = Loja("", proc == null ? new string[0] : new[] { Proc(proc, cols, row) });
+            var loja = Loja("{\"method\":\"GET\",\"path\":\"^/api/manufacturers/22$\",\"body\":" + JsonConvert.ToString("<prestashop><manufacturer>" + Entidade.Replace("<id>5<", "<id>22<") + "</manufacturer></prestashop>") + "},",
+                proc == null ? new string[0] : new[] { Proc(proc, cols, row) });
             Assert.True((bool)typeof(UpB2B).GetMethod(metodo).Invoke(loja, null), Log());
             Assert.True(Http(pedido), Log());
             Assert.True(Sent(registro, param, "5"), Log());
