@@ -167,13 +167,16 @@ namespace AFV.Tests
         {
             Rules(Sql("FROM VD_PARAM_GENEXIS", Named("008_BrireZa/src/Sistema/Genexis/Parametros.cs", "VERSAO_LAYOUT_CLIENTES", "03", "DIR_ARQ_SERV", S.Dir + "/gx/", "DATA_INI_SERV", "5")),
                 Sql("FROM CE_FABRICANTE", Rs("COD_FABRIC,CNPJ", new object[] { 5, "111" })),
-                Proc("SP_ERP_CONS_CLIENTES_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegClientes.cs", "CNPJ_DIST", "222", "CNPJ_CLI", "333", "RAZAO_SOCIAL", "Mercado", "CEP", "01234567")));
+                Proc("SP_ERP_CONS_CLIENTES_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegClientes.cs", "CNPJ_DIST", "222", "CNPJ_CLI", "333", "RAZAO_SOCIAL", "Mercado", "CEP", "01234567")),
+                Proc("SP_ERP_CONS_VENDAS_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegVendas.cs", "DT_VENDA", "05/03/2025", "QTD_NUMERIC", "-3,5", "PRECO_VENDA", "1234,5")));
             new BrireZa.Sistema.Genexis.ArqTexto.Escreve().Executar(7, 1, 2);
             string fab = Path.Combine(S.Dir, "gx", "Filial_2", "Fabricante_Codigo_5");
             Assert.Equal(12, Directory.GetFiles(fab, "*.TXT", SearchOption.AllDirectories).Length);
             var cli = File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Clientes"), "CLIENTESDA*.TXT").Single());
             Assert.Equal("HPDV03  111", cli[0].TrimEnd());
             Assert.StartsWith("D222           333               Mercado", cli[1]);
+            // A negative quantity keeps its sign before the 19 digits; the price of 1000 or more keeps its 8.
+            Assert.StartsWith("D" + new string(' ', 32) + "20250305" + new string(' ', 34) + "-00000000000003.500001234.50", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Vendas"), "VENDASDA*.TXT").Single())[1]);
             Assert.Equal(DateTime.Now.AddDays(-5).ToString("yyyy-MM-dd"), Ps(S.SqlCalls("SP_ERP_CONS_CLIENTES_GENEXIS_DANONE")[0], "@PDATA_INI")[0]);
         }
 
@@ -183,12 +186,12 @@ namespace AFV.Tests
         {
             string dir = Directory.CreateDirectory(Path.Combine(S.Dir, "neogrid")).FullName;
             File.WriteAllLines(Path.Combine(dir, "PED1.TXT"), new[] { Fix(272, 0, "01", 5, "000", 8, "PC123", 166, "11111111000111", 180, "22222222000122"),
-                Fix(305, 0, "04", 2, "1", 17, "7891234567890", 99, "000000000000250"), Fix(122, 0, "09", 107, "000000000001050") });
+                Fix(305, 0, "04", 2, "1", 17, "7891234567890", 99, "000000000000250", 290, "000000000000007"), Fix(122, 0, "09", 107, "000000000001050") });
             Rules(Proc("PRC_AFVC_GETCONFIG_NEOGRID", Rs("*26", Row(26, 0, 1, 1, dir, 2, "PED*", 3, ".TXT"))), Proc("PRC_AFVC_NEOGRID_FLAG_CODPED", Rs("F,C:int", new object[] { "I", 900 })));
             NeoGridPedido.ExecCapturaIntegracaoNeoGrid(1, new BrireZa.Servico.Jobs { ID_JOB = 7 }, 3, 1);
             Assert.True(File.Exists(Path.Combine(dir, "PED1.CAP")));
             Assert.Equal(new[] { "900", "PC123", "22222222000122" }, Ps(Call("PRC_AFVC_NEOGRID_INSERE_CABECALHO"), "@PCOD_PED_NEOGRID", "@PNUMPED_COMPRADOR", "@PCNPJ_COMPRADOR"));
-            Assert.Equal("2.5", Ps(Call("PRC_AFVC_NEOGRID_INSERE_ITEM"), "@PQTD_PEDIDA_NUMERIC")[0]);
+            Assert.Equal(new[] { "2.5", "0.07" }, Ps(Call("PRC_AFVC_NEOGRID_INSERE_ITEM"), "@PQTD_PEDIDA_NUMERIC", "@PVLR_ENC_FRETE_NUMERIC"));
             Assert.Equal("10.5", Ps(Call("PRC_AFVC_NEOGRID_INSERE_SUMARIO"), "@PVLR_TOT_PEDIDO_NUMERIC")[0]);
             Assert.Equal("commit", (string)S.SqlLog().SkipWhile(c => (string)c["name"] != "PRC_AFVC_NEOGRID_INSERE_SUMARIO").ElementAt(1)["name"]);
         }

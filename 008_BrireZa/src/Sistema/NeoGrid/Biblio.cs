@@ -45,7 +45,11 @@ namespace BrireZa.Sistema.NeoGrid
                 if (toDecimal == "")
                     toDecimal = "0";
                 else
+                {
+                    // Zeros put back up to one integer digit, so "7" with Precisao 2 gives "0,07".
+                    toDecimal = toDecimal.PadLeft(Precisao + 1, '0');
                     toDecimal = toDecimal.Insert(toDecimal.Length - Precisao, ",");
+                }
 
                 // A comma is inserted as the separator, so the parse relies on the current culture
                 // using a comma for decimals.
