@@ -168,7 +168,8 @@ namespace AFV.Tests
             Rules(Sql("FROM VD_PARAM_GENEXIS", Named("008_BrireZa/src/Sistema/Genexis/Parametros.cs", "VERSAO_LAYOUT_CLIENTES", "03", "DIR_ARQ_SERV", S.Dir + "/gx/", "DATA_INI_SERV", "5")),
                 Sql("FROM CE_FABRICANTE", Rs("COD_FABRIC,CNPJ", new object[] { 5, "111" })),
                 Proc("SP_ERP_CONS_CLIENTES_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegClientes.cs", "CNPJ_DIST", "222", "CNPJ_CLI", "333", "RAZAO_SOCIAL", "Mercado", "CEP", "01234567")),
-                Proc("SP_ERP_CONS_VENDAS_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegVendas.cs", "DT_VENDA", "05/03/2025", "QTD_NUMERIC", "-3,5", "PRECO_VENDA", "1234,5")));
+                Proc("SP_ERP_CONS_VENDAS_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegVendas.cs", "DT_VENDA", "05/03/2025", "QTD_NUMERIC", "-3,5", "QTD", "-3", "PRECO_VENDA", "1234,5", "PRAZO", "7")),
+                Proc("SP_ERP_CONS_OBJETIVOS_VENDEDOR_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegObjetivosVendedor.cs", "META_QTD", "12345,5", "META_VLR", "1234,56")));
             new BrireZa.Sistema.Genexis.ArqTexto.Escreve().Executar(7, 1, 2);
             string fab = Path.Combine(S.Dir, "gx", "Filial_2", "Fabricante_Codigo_5");
             Assert.Equal(12, Directory.GetFiles(fab, "*.TXT", SearchOption.AllDirectories).Length);
@@ -177,6 +178,9 @@ namespace AFV.Tests
             Assert.StartsWith("D222           333               Mercado", cli[1]);
             // A negative quantity keeps its sign before the 19 digits; the price of 1000 or more keeps its 8.
             Assert.StartsWith("D" + new string(' ', 32) + "20250305" + new string(' ', 34) + "-00000000000003.500001234.50", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Vendas"), "VENDASDA*.TXT").Single())[1]);
+            // Orders' and salesman targets' values of 1000 or more lose their group separators.
+            Assert.EndsWith("-0000000301234.50007", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Pedidos"), "PEDIDO*.TXT").Single())[1]);
+            Assert.EndsWith("0012345.50001234.56", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Objetivos Vendedor"), "OBJVEND*.TXT").Single())[1]);
             Assert.Equal(DateTime.Now.AddDays(-5).ToString("yyyy-MM-dd"), Ps(S.SqlCalls("SP_ERP_CONS_CLIENTES_GENEXIS_DANONE")[0], "@PDATA_INI")[0]);
         }
 

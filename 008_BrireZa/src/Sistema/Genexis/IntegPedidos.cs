@@ -98,10 +98,10 @@ namespace BrireZa.Sistema.Genexis
                                 else
                                     DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));
 
-                                // Group separators are kept and then turned into dots. Under a
-                                // comma-decimal culture, 1234.5 gives "1.234.50", and Substring(0,
-                                // 8) keeps "1.234.50".
-                                DetalheP.Append(Convert.ToDecimal(((IDataRecord)xRend)["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().PadLeft(8, '0').Replace(",", ".").Substring(0, 8));
+                                // Group separators are removed before commas become dots. Under a
+                                // comma-decimal culture, 1234.5 gives "1.234,50", then "1234.50",
+                                // then "01234.50".
+                                DetalheP.Append(Convert.ToDecimal(((IDataRecord)xRend)["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
                                 // Payment term is left-padded with zeros to 3 digits: 7 becomes
                                 // "007". Longer values keep their first three characters.
                                 DetalheP.Append(((IDataRecord)xRend)["PRAZO"].ToString().PadLeft(3, '0').Substring(0, 3));

@@ -88,7 +88,7 @@ namespace BrireZa.Sistema.Genexis
                                 }
                                 else
                                     DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));
-                                // Unlike orders, dots are removed before commas become dots. Under
+                                // As in orders, dots are removed before commas become dots. Under
                                 // a comma-decimal culture, 1234.5 gives "1.234,50", then
                                 // "1234,50", then "1234.50", then "01234.50".
                                 DetalheP.Append(Convert.ToDecimal(((IDataRecord)xRend)["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
