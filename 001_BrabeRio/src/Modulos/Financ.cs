@@ -124,9 +124,9 @@ namespace BrabeRio.Modulos
                         p_cmd.AddParametro("@PTIPO", "PD", 4);
                         p_cmd.AddParametro("@PPARCELA", int.Parse(Row["PARCELA"].ToString()));
                         // Installment value is percentage times order value over 100. For example,
-                        // 30 and 1000 give 300. This parse skips the dot-to-comma step used for
+                        // 30 and 1000 give 300. This parse uses the same dot-to-comma step as
                         // the title.
-                        p_cmd.AddParametro("@PVR_PAR", VR_PERC * (double.Parse(Ped.Rows[0]["VR_PEDIDO"].ToString()) / 100));
+                        p_cmd.AddParametro("@PVR_PAR", VR_PERC * (double.Parse(Ped.Rows[0]["VR_PEDIDO"].ToString().Replace(".", ",")) / 100));
                         // DATA DE ENTREGA SENDO PASSADA NO VENCIMENTO DE PARCELA 
                         if (Ped.Rows[0]["DT_ENTREGA"].ToString().Length == 0)
                         {
@@ -143,7 +143,7 @@ namespace BrabeRio.Modulos
                         p_cmd.AddParametro("@PCOD_DIV", int.Parse(Ped.Rows[0]["COD_DIV"].ToString()));
                         // Example: 33.33 percent of a commission of 90 gives 29.997. The sum is
                         // kept so any gap can be corrected below.
-                        AC_COMISSAO = VR_PERC * (double.Parse(Ped.Rows[0]["VR_COMISSAO"].ToString()) / 100);
+                        AC_COMISSAO = VR_PERC * (double.Parse(Ped.Rows[0]["VR_COMISSAO"].ToString().Replace(".", ",")) / 100);
                         CmdTotal += VR_PERC;
                         VR_DEF_PAR += AC_COMISSAO;
                         p_cmd.AddParametro("@PVR_COMISSAO", AC_COMISSAO);
@@ -151,7 +151,7 @@ namespace BrabeRio.Modulos
                     }
                     // Exact double comparison, so even tiny rounding differences trigger the
                     // adjustment.
-                    if (VR_DEF_PAR != double.Parse(Ped.Rows[0]["VR_COMISSAO"].ToString()))
+                    if (VR_DEF_PAR != double.Parse(Ped.Rows[0]["VR_COMISSAO"].ToString().Replace(".", ",")))
                     {
                         // When the percentages add up to exactly 100, the gap is added to
                         // installment 1. Otherwise the title's commission and base are rewritten
@@ -176,7 +176,7 @@ namespace BrabeRio.Modulos
                         p_cmd.AddParametro("@PTIPO", "PD", 4);
                         if (CmdTotal == 100)
                         {
-                            p_cmd.AddParametro("@PDIF", double.Parse(Ped.Rows[0]["VR_COMISSAO"].ToString()) - VR_DEF_PAR);
+                            p_cmd.AddParametro("@PDIF", double.Parse(Ped.Rows[0]["VR_COMISSAO"].ToString().Replace(".", ",")) - VR_DEF_PAR);
                         }
                         p_cmd.ExecutaNonQuery();
 
