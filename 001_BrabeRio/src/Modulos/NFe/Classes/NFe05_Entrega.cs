@@ -127,7 +127,7 @@ namespace BrabeRio.Modulos.NFe.Classes
         }
         /// <summary>
         /// Returns the delivery tag text built from the loaded fields. Any error from the builder
-        /// yields an empty string, so callers cannot tell a failure from an empty tag.
+        /// is rethrown with only the original message text.
         /// </summary>
         public string GeraTag()
         {
@@ -137,9 +137,9 @@ namespace BrabeRio.Modulos.NFe.Classes
                 Util util = new Util();
                 local = util.localEntregaNT201805(this.CNPJ, this.CPF, this.xNome, this.xLgr, this.nro, this.xCpl, this.xBairro, this.cMun, this.xMun, this.UF, this.CEP, this.cPais, this.xPais, this.fone, this.email, this.IE);
             }
-            catch (Exception)
+            catch (Exception Ex)
             {
-                local = "";
+                throw new Exception("Erro ao gerar Tag Entrega! Msg. Orig.: " + Ex.Message);
             }
             return local;
         }
