@@ -157,7 +157,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                     Util util = new Util();
                     Tag = util.dup(nDup, dVenc, vDup);                    
                 }
-                catch (Exception) { Tag = ""; }
+                catch (Exception) { throw; }
                 return Tag;
             }
 
