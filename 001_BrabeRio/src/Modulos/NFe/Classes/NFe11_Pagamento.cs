@@ -69,8 +69,8 @@ namespace BrabeRio.Modulos.NFe.Classes
                                                        (string)Converter.DataReaderToVar(reader, "TBAND_OPC", DbType.String),
                                                        (string)Converter.DataReaderToVar(reader, "CAUT_OPC", DbType.String));
 
-                        // A row whose tag could not be built adds an empty string, so that payment
-                        // is left out of the section without any error.
+                        // A row whose tag could not be built throws, so the whole constructor
+                        // fails through the catch below.
                         this.detPag += detPag.GeraTag();
                     }
                 }
@@ -144,7 +144,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 }
                 catch (Exception)
                 {
-                    tag = "";
+                    throw;
                 }
 
                 return tag;
