@@ -547,7 +547,7 @@ namespace BrabeRio.Modulos.NFe
                     this._ESPACAMENTO_ITENS = (String)CSB.Converter.DataReaderToVar(dr, "ESPACAMENTO_ITENS", DbType.String);
                     this._HAB_INFO_FIL_IMPRESSAO = (String)CSB.Converter.DataReaderToVar(dr, "HAB_INFO_FIL_IMPRESSAO", DbType.String);
                     this._URL_WSNOSSANFE = (String)CSB.Converter.DataReaderToVar(dr, "URL_WSNOSSANFE", DbType.String);
-                    this._ID_AUTENTICACAO_CLI = (String)CSB.Converter.DataReaderToVar(dr, "NOSSANFE_ATIVA", DbType.String);
+                    this._ID_AUTENTICACAO_CLI = (String)CSB.Converter.DataReaderToVar(dr, "ID_AUTENTICACAO_CLI", DbType.String);
                     this._NOSSANFE_ATIVA = (String)CSB.Converter.DataReaderToVar(dr, "NOSSANFE_ATIVA", DbType.String);
                     this._PORTA_EMAIL = (int)CSB.Converter.DataReaderToVar(dr, "PORTA_EMAIL", DbType.Int32);
 
