@@ -21,16 +21,16 @@ namespace BrabeRio.Modulos.PDV
         public static string LinhaArqTxtPDV(string pPrefixo, IDataReader pDataReader, out string pMsg)
         {
             DataTable dtSchema;
-            StringBuilder LinhaTXT = null;
+            StringBuilder LinhaTXT = new StringBuilder();
             
             pMsg = "";
 
-            // LinhaTXT is recreated for each row, so only the last row read is returned. With no
-            // rows it stays null and the final ToString throws NullReferenceException.
+            // Each row read becomes one line of the block. With no rows an empty string is returned.
             while (pDataReader.Read())
             {
                 dtSchema = pDataReader.GetSchemaTable();
-                LinhaTXT = new StringBuilder();
+                if (LinhaTXT.Length > 0)
+                    LinhaTXT.AppendLine();
                 
                 try
                 {
