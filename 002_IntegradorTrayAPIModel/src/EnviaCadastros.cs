@@ -31,9 +31,9 @@ namespace Integrador_TrayAPI.Model
 
             using (ComunicaAPI comunAPI = new ComunicaAPI())
             {
-                // The returned task is not awaited, so the using block can end and errors from the
-                // call go unobserved.
-                comunAPI.ChamaAPI(_API_HOST, "GET");
+                // The returned task is waited on, so the call completes before the using block ends
+                // and its errors reach the caller.
+                comunAPI.ChamaAPI(_API_HOST, "GET").GetAwaiter().GetResult();
             }
         }
 
@@ -48,7 +48,7 @@ namespace Integrador_TrayAPI.Model
                 cmd.ExecutaStoredProc();
             }
 			ComunicaAPI comunAPI = new ComunicaAPI();
-			comunAPI.ChamaAPI(_API_HOST, "GET");
+			comunAPI.ChamaAPI(_API_HOST, "GET").GetAwaiter().GetResult();
 		}
     }
 }
