@@ -154,9 +154,9 @@ namespace Integrador_TrayEComm.FTP
             {
                 doc = new XmlDocument();
 
-                // The XML is written to a fixed file on disk and read back below. Two conversions
-                // running at once would share that file.
-                tw = new XmlTextWriter(@"c:\teste.xml", Encoding.UTF8);
+                // The XML is written to a temporary file of its own and read back below.
+                string arquivoXml = Path.GetTempFileName();
+                tw = new XmlTextWriter(arquivoXml, Encoding.UTF8);
                 // Lines from index 31 on count as items. The loop starts at 32, so contItens - 1
                 // lines, from index 32 to the end, are checked for items.
                 contItens = ListTrayTxtPD.Count - 31;
@@ -288,7 +288,8 @@ namespace Integrador_TrayEComm.FTP
                 tw.Flush();
                 tw.Close();
 
-                doc.Load(@"c:\teste.xml");
+                doc.Load(arquivoXml);
+                File.Delete(arquivoXml);
                 UPXmlPD = doc;
                 retorno = true;
             }
@@ -298,8 +299,8 @@ namespace Integrador_TrayEComm.FTP
                 retorno = false;
             }
 
-            // This runs after the file has been written and loaded, so an item error still leaves
-            // the file on disk but returns a null document.
+            // This runs after the XML has been written and loaded, so an item error still returns
+            // a null document.
             if(itensComErro)
             {
                 UPXmlPD = null;
