@@ -40,7 +40,7 @@ namespace Integrador_TrayEComm.WS
             {
                 // Commas become dots so prices reach the service with a dot decimal separator
                 // whatever the culture, e.g. "12,50" becomes "12.50".
-                retorno = client.fWSAtualizaPrecoProduto(config.ID_PROVEDOR, config.LOGIN_PROVEDOR, config.SENHA_PROVEDOR, "N", ref CodProduto, item[4].ToString().Replace(",", "."), item[5].ToString().Replace(",", "."), "", "");
+                retorno = client.fWSAtualizaPrecoProduto(config.ID_PROVEDOR, config.LOGIN_PROVEDOR, config.SENHA_PROVEDOR, "N", ref CodProduto, item[4].ToString().Replace(",", "."), CodProduto2, "", "");
 
                 // Only "no" counts as a failure; other replies are taken as success.
                 if (retorno == "no")
