@@ -673,8 +673,8 @@ namespace Integrador_TrayEComm
                                                                                                                 ped.id_pedido);
 
                                             // A null item array means the store returned no items.
-                                            // The order is logged as an alert and nothing here
-                                            // commits its staged header.
+                                            // The staged header is rolled back and the order is
+                                            // logged as an alert.
                                             if (itenspedido != null)
                                             {
 
@@ -734,6 +734,8 @@ namespace Integrador_TrayEComm
                                                         }
                                                         else
                                                         {
+                                                            con.RollbackTransacao();
+
                                                             logErro = new JobLog();
 
                                                             logErro.ID_JOB = ID_JOB;
@@ -773,6 +775,8 @@ namespace Integrador_TrayEComm
                                             }
                                             else
                                             {
+                                                con.RollbackTransacao();
+
                                                 logErro = new JobLog();
 
                                                 logErro.ID_JOB = ID_JOB;
