@@ -57,13 +57,14 @@ namespace Integrador_WooCommerce.Integradores
         {
             try
             {
-                // Each call starts an async send and is not awaited, so the loop ends before the
+                // Each call is waited for before the next row, so the loop ends after the
                 // requests finish and true is returned even if some fail.
                 foreach (DataRow lRegCateg in _lCategorias.Tables[0].Rows)
                 {
                     try
                     {
-                        Task task = this.ProcessaRegApi(lRegCateg);
+                        Task task = Task.Run(() => this.ProcessaRegApi(lRegCateg));
+                        task.GetAwaiter().GetResult();
 
                     }
                     catch (Exception)
