@@ -56,21 +56,23 @@ namespace Integrador_WooCommerce.Integradores
         {
             try
             {
-                // The tasks are not awaited, so the method can return true while updates are still
-                // running, and their exceptions never reach this catch.
+                // Each update is waited on; a failed row does not stop the others, but the method
+                // then returns false.
+                bool lOk = true;
                 foreach (DataRow lRegEstoques in _lEstoques.Tables[0].Rows)
                 {
                     try
                     {
                         Task task = this.ProcessaRegApi(lRegEstoques);
-
+                        task.GetAwaiter().GetResult();
                     }
                     catch (Exception)
                     {
+                        lOk = false;
                     }
                 }
 
-                return true;
+                return lOk;
             }
             catch (Exception)
             {
@@ -102,7 +104,7 @@ namespace Integrador_WooCommerce.Integradores
 
                 var wProd = lProdEstoq;
 
-                wProd = await _Wc.Product.Update(int.Parse(Prod["ID_PRODUTO"].ToString()), wProd);
+                wProd = await _Wc.Product.Update(int.Parse(Prod["ID_PRODUTO"].ToString()), wProd).ConfigureAwait(false);
 
                 // The values saved come from the source row, not from the shop's response.
                 this.RegistraIntegracao(wProd, Prod);
@@ -147,6 +149,7 @@ namespace Integrador_WooCommerce.Integradores
             }
             catch (Exception)
             {
+                throw;
             }
 
         }
