@@ -34,10 +34,10 @@ namespace Integrador_WooCommerce.Integradores
         {
             try
             {
-                // The task is not awaited, so this method returns when the first await inside
-                // suspends. Import work continues after that, and later exceptions surface on the
-                // task rather than in this catch.
-                var t1 = GetPedidosPendentes();
+                // The import runs on the thread pool and this method waits for it to finish, so
+                // later exceptions surface in this catch.
+                var t1 = Task.Run(() => GetPedidosPendentes());
+                t1.GetAwaiter().GetResult();
             }
             catch (Exception)
             {
@@ -363,9 +363,10 @@ namespace Integrador_WooCommerce.Integradores
         {
             try
             {
-                // As with the import, the task is not awaited, so errors after the first await do
-                // not reach this catch.
-                var t1 = GetPedido();
+                // As with the import, the task is waited on, so errors after the first await
+                // reach this catch.
+                var t1 = Task.Run(() => GetPedido());
+                t1.GetAwaiter().GetResult();
 
             }
             catch (Exception)
