@@ -80,23 +80,23 @@ namespace Integrador_WooCommerce.Integradores
         {
             try
             {
+                bool ok = true;
                 foreach (DataRow Prod in _lProdutos.Tables[0].Rows)
                 {
                     try
                     {
-                        // The returned task is not awaited, so this loop starts every request and
-                        // moves on. Exceptions raised inside the async method land on the task and
-                        // never reach this catch, and the method returns true before any request
-                        // has finished.
-                        Task nProd = ProcessaRegApi(Prod);
+                        // Each request is run off the caller's context and waited on, so failures
+                        // reach this catch and the method returns only after every request.
+                        Task.Run(() => ProcessaRegApi(Prod)).GetAwaiter().GetResult();
                     }
                     catch (Exception ex)
                     {
+                        ok = false;
                     }
 
                 }
 
-                return true;
+                return ok;
             }
             catch (Exception ex)
             {
@@ -113,8 +113,8 @@ namespace Integrador_WooCommerce.Integradores
         {
             try
             {
-                // A single shared field is reassigned by every concurrent call. All calls wrap the
-                // same RestAPI instance.
+                // A single shared field is reassigned for every row. All calls wrap the same
+                // RestAPI instance.
                 _Wc = new WCObject(_Rest);
                 Product wProd = GetProduto(Prod);
 
@@ -146,7 +146,7 @@ namespace Integrador_WooCommerce.Integradores
             try
             {
                 // Parsing uses the current culture, so the weight and multiple columns must be
-                // formatted to match it. Any parse failure makes the whole method return null.
+                // formatted to match it. Any parse failure is passed on to the caller.
                 Product wProd = new Product()
                 {
                     name = Produto["DESCRICAO"].ToString()
@@ -174,7 +174,7 @@ namespace Integrador_WooCommerce.Integradores
             }
             catch (Exception ex)
             {
-                return null;
+                throw;
             }
         }
 
@@ -296,7 +296,7 @@ if (int.Parse(i) > 0)
             }
             catch (Exception e)
             {
-
+                throw;
             }
         }
     }
