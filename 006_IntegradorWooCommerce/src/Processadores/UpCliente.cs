@@ -52,10 +52,9 @@ namespace Integrador_WooCommerce.Processadores
                     {
                         try
                         {
-                            // The four steps are meant to succeed or fail as one unit per
-                            // customer, with the finalising step last. However, each step opens
-                            // its own Conexao and ignores BD, so the commit and rollback here do
-                            // not cover their work.
+                            // The four steps succeed or fail as one unit per customer, with the
+                            // finalising step last. Each step runs on BD, so the commit and
+                            // rollback here cover their work.
                             BD.BeginTransacao();
                             ExecRegClienteDraveLio(CliPend, BD);
                             ExecRegEnderecoCliDraveLio(CliPend, BD);
@@ -66,7 +65,7 @@ namespace Integrador_WooCommerce.Processadores
                         catch (Exception ex)
                         {
                             // A failed order is logged and the loop continues with the next one.
-                            // Errors outside the per-row block are discarded without any log.
+                            // Errors outside the per-row block are logged by the outer catch.
                             BD.RollbackTransacao();
                             new JobLog() { ENVIA_EMAIL = false
                                         , ID_JOB = ID_JOB
@@ -78,9 +77,14 @@ namespace Integrador_WooCommerce.Processadores
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                new JobLog() { ENVIA_EMAIL = false
+                            , ID_JOB = ID_JOB
+                            , ID_PDA = ""
+                            , TEMPO_DURACAO = "0"
+                            ,TEXTO_LOG = "Erro ao processar clientes pendentes: " + ex.Message
+                            , TIPO = "E" }.Inserir();
             }
         }
 
@@ -104,7 +108,7 @@ namespace Integrador_WooCommerce.Processadores
             catch (Exception ex)
             {
                 // A failed query yields a DataSet with no tables. Tables[0] in the caller then
-                // throws, and that error is swallowed by the outer catch.
+                // throws, and that error is logged by the outer catch.
                 return new DataSet();
             }
 
@@ -119,7 +123,7 @@ namespace Integrador_WooCommerce.Processadores
         {
             try
             {
-                using (Conexao Bd = new Conexao())
+                Conexao Bd = BD;
                 {
                     Comando CMD = new Comando(Bd, "PRC_ECWOO_EXEC_EXPORT_CLI_DRAVELIO");
                     CMD.AddParametro("@PCOD_EMP", int.Parse(CliPend["COD_EMP"].ToString()) );
@@ -148,7 +152,7 @@ namespace Integrador_WooCommerce.Processadores
         {
             try
             {
-                using (Conexao Bd = new Conexao())
+                Conexao Bd = BD;
                 {
                     Comando CMD = new Comando(Bd, "PRC_ECWOO_EXEC_EXPORT_CLI_ENDERECO_DRAVELIO");
                     CMD.AddParametro("@PCOD_EMP", int.Parse(CliPend["COD_EMP"].ToString()) );
@@ -175,7 +179,7 @@ namespace Integrador_WooCommerce.Processadores
         {
             try
             {
-                using (Conexao Bd = new Conexao())
+                Conexao Bd = BD;
                 {
                     Comando CMD = new Comando(Bd, "PRC_ECWOO_EXEC_EXPORT_CLI_CONTATO_DRAVELIO");
                     CMD.AddParametro("@PCOD_EMP", int.Parse(CliPend["COD_EMP"].ToString()) );
@@ -205,7 +209,7 @@ namespace Integrador_WooCommerce.Processadores
                 // and contact steps have all succeeded.
                 try
                 {
-                    using (Conexao Bd = new Conexao())
+                    Conexao Bd = BD;
                     {
                         Comando CMD = new Comando(Bd, "PRC_ECWOO_EXEC_FINA_EXPORT_CLI_DRAVELIO");
                         CMD.AddParametro("@PCOD_EMP", int.Parse(CliPend["COD_EMP"].ToString()) );
