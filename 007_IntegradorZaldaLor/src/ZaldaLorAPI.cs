@@ -19,6 +19,7 @@ namespace Integrador_ZaldaLor
     {
         infConnectionUpAPI informacoesCnnAPI { get; set; } 
         string metodo { get; set; }
+        private bool tentouAutenticar;
         /// <summary>
         /// Método construtor, deve ser chamado passando qual metodo da api será utilizada
         /// </summary>
@@ -68,7 +69,7 @@ namespace Integrador_ZaldaLor
                 retorno = cAPI.getAPI().Result;
 
                 #region Unauthorized (Authorize) e Gravação do Token
-                if (retorno.httpStatus == HttpStatusCode.Unauthorized)
+                if (retorno.httpStatus == HttpStatusCode.Unauthorized && !tentouAutenticar)
                 {
                     idCli = getIdCliente();
 
@@ -92,14 +93,21 @@ namespace Integrador_ZaldaLor
                     // This must be set before the retry, because the retry builds a new
                     // communicationUpAPI from informacoesCnnAPI.
                     informacoesCnnAPI.token = token;
-                    // Retries the whole call with the new token. This repeats for as long as the
-                    // API answers Unauthorized and authentication succeeds.
-                    return chamaMobile();
+                    // Retries the whole call once with the new token.
+                    tentouAutenticar = true;
+                    try
+                    {
+                        return chamaMobile();
+                    }
+                    finally
+                    {
+                        tentouAutenticar = false;
+                    }
                 }
                 #endregion
 
                 #region Erro na chamada do serviço
-                // Any status other than OK or Unauthorized is reported as a failure, with the
+                // Any status other than OK (including Unauthorized on the retry) is reported as a failure, with the
                 // response body as the message.
                 if (retorno.httpStatus != HttpStatusCode.OK)
                 {
