@@ -208,8 +208,8 @@ namespace BrireZa.Servico
                                         {
                                             string strarq = (string)Converter.DataReaderToVar(dr, "END_DOWN", DbType.String);
                                             // This array is filled with decompressed text only to
-                                            // write each file. It is replaced by the folder
-                                            // listing right after the loop.
+                                            // write each file. It is replaced by the file paths
+                                            // right after the loop.
                                             larr_xmlArq = new string[lb_arquivo.Length];
                                             for (int i = 0; i < lb_arquivo.Length; i++)
                                             {
@@ -226,14 +226,12 @@ namespace BrireZa.Servico
                                                 Arq.Close();
                                             }
 
-                                            // From here on the list holds file paths found on
-                                            // disk, not XML text. That is why the loop below uses
-                                            // Load instead of LoadXml when HAB_CAPTURA_EM_MEMORIA
-                                            // is "N". The listing also picks up any XMLPED*.XML
-                                            // files already in the folder. Only the .CAP or .ERRO
-                                            // renames further down remove a file from later
-                                            // listings.
-                                            larr_xmlArq = Directory.GetFiles(strarq, "XMLPED*.XML");
+                                            // From here on the list holds the paths of the files
+                                            // just written, in the same order as ArquivoName, not
+                                            // XML text. That is why the loop below uses Load
+                                            // instead of LoadXml when HAB_CAPTURA_EM_MEMORIA is
+                                            // "N".
+                                            larr_xmlArq = ArquivoName.Take(lb_arquivo.Length).Select(n => CaminhoNaPasta(strarq, n)).ToArray();
                                         }
                                         else
                                         {
@@ -255,9 +253,8 @@ namespace BrireZa.Servico
                                 ls_ID_PDA_ANT = (string)Converter.DataReaderToVar(dr, "ID_PDA", DbType.String);
 
                                 // ind is the position into ArquivoName used for the rename on the
-                                // web-service side. It is advanced after the success log, and also
-                                // inside several catch blocks. One file can therefore move it more
-                                // than once.
+                                // web-service side. It is advanced once per file, after the success
+                                // log or at the end of the error path.
                                 int ind = 0;
                                 foreach (string ls_XMLPed in larr_xmlArq)
                                 {
@@ -355,7 +352,6 @@ namespace BrireZa.Servico
                                                 la_Log3.ID_PDA = ls_ID_PDA_ANT;
                                                 la_Log3.TIPO = "E";
                                                 la_Log3.Inserir();
-                                                ind++;
                                             }
                                             #endregion
                                             #endregion
@@ -380,8 +376,7 @@ namespace BrireZa.Servico
                                         catch (Exception e)
                                         {
                                             // Failure path for one file: mark it ".ERRO" locally
-                                            // and on the service, log the original error, then
-                                            // close the reader.
+                                            // and on the service, then log the original error.
                                             try
                                             {
                                                 #region Renomear Arquivos Capturados com Erro
@@ -449,7 +444,6 @@ namespace BrireZa.Servico
                                                     la_Log6.ID_PDA = ls_ID_PDA_ANT;
                                                     la_Log6.TIPO = "E";
                                                     la_Log6.Inserir();
-                                                    ind++;
                                                 }
                                                 #endregion
                                                 #endregion
@@ -458,12 +452,11 @@ namespace BrireZa.Servico
                                             {
                                                 JobLog la_Log7 = new JobLog();
                                                 la_Log7.ID_JOB = _jobs.ID_JOB;
-                                                la_Log7.TEXTO_LOG = "ERRO - Método de renomear arquivo " + ArquivoName[ind] + " da captura no DataCenter para: " + ArquivoName[ind].Substring(0, ArquivoName[ind].Length - 4) + ".ERRO. " + e11.Message.ToString();
+                                                la_Log7.TEXTO_LOG = "ERRO - Método de renomear arquivo " + (ind < ArquivoName.Length ? ArquivoName[ind] : "") + " da captura no DataCenter para .ERRO. " + e11.Message.ToString();
                                                 la_Log7.TEMPO_DURACAO = "0";
                                                 la_Log7.ID_PDA = ls_ID_PDA_ANT;
                                                 la_Log7.TIPO = "E";
                                                 la_Log7.Inserir();
-                                                ind++;
                                             }
 
                                             // The original processing error is logged after the
@@ -476,14 +469,6 @@ namespace BrireZa.Servico
                                             la_Log8.TIPO = "E";
                                             la_Log8.Inserir();
                                             ind++;
-                                            // Closing the reader after one failed file means the
-                                            // next dr.Read() of the outer loop does not go on to
-                                            // the next handheld. The rest of this run's handhelds
-                                            // are not captured.
-                                            if (!dr.IsClosed)
-                                            {
-                                                dr.Close();
-                                            }
                                         }
                                     }
                                 }
@@ -544,9 +529,8 @@ namespace BrireZa.Servico
                         }
                         #endregion
                         break;
-                    // Same flow as the orders case, with "PRECLIENTES" as the service type and
-                    // XMLPRECLIENTES*.XML as the folder pattern. The SAP push and the limit check
-                    // are not run here.
+                    // Same flow as the orders case, with "PRECLIENTES" as the service type. The SAP
+                    // push and the limit check are not run here.
                     case "PRECLIENTES":
 
                         #region Captura de Pre Clientes
@@ -660,10 +644,7 @@ namespace BrireZa.Servico
                                                 Arq.Close();
                                             }
 
-                                            // The listing includes any leftover
-                                            // XMLPRECLIENTES*.XML already in the folder, as in the
-                                            // orders case.
-                                            larr_xmlArq = Directory.GetFiles(strarq, "XMLPRECLIENTES*.XML");
+                                            larr_xmlArq = ArquivoName.Take(lb_arquivo.Length).Select(n => CaminhoNaPasta(strarq, n)).ToArray();
                                         }
                                         else
                                         {
@@ -758,7 +739,6 @@ namespace BrireZa.Servico
                                                 la_Log2.ID_PDA = ls_ID_PDA_ANT;
                                                 la_Log2.TIPO = "E";
                                                 la_Log2.Inserir();
-                                                ind++;
                                             }
                                             #endregion
                                             #endregion
@@ -832,7 +812,6 @@ namespace BrireZa.Servico
                                                     la_Log5.ID_PDA = ls_ID_PDA_ANT;
                                                     la_Log5.TIPO = "E";
                                                     la_Log5.Inserir();
-                                                    ind++;
                                                 }
                                                 #endregion
                                                 #endregion
@@ -841,12 +820,11 @@ namespace BrireZa.Servico
                                             {
                                                 JobLog la_Log6 = new JobLog();
                                                 la_Log6.ID_JOB = _jobs.ID_JOB;
-                                                la_Log6.TEXTO_LOG = "ERRO - Método de renomear arquivo " + ArquivoName[ind] + " da captura no DataCenter para: " + ArquivoName[ind].Substring(0, ArquivoName[ind].Length - 4) + ".ERRO. " + e12.Message.ToString();
+                                                la_Log6.TEXTO_LOG = "ERRO - Método de renomear arquivo " + (ind < ArquivoName.Length ? ArquivoName[ind] : "") + " da captura no DataCenter para .ERRO. " + e12.Message.ToString();
                                                 la_Log6.TEMPO_DURACAO = "0";
                                                 la_Log6.ID_PDA = ls_ID_PDA_ANT;
                                                 la_Log6.TIPO = "E";
                                                 la_Log6.Inserir();
-                                                ind++;
                                             }
 
                                             JobLog la_Log7 = new JobLog();
@@ -857,12 +835,6 @@ namespace BrireZa.Servico
                                             la_Log7.TIPO = "E";
                                             la_Log7.Inserir();
                                             ind++;
-                                            // As in the orders case, closing the reader stops the
-                                            // remaining handhelds of this run.
-                                            if (!dr.IsClosed)
-                                            {
-                                                dr.Close();
-                                            }
                                         }
                                     }
                                 }
@@ -880,7 +852,7 @@ namespace BrireZa.Servico
 
                         break;
                     // Same flow as the prospective-customer case, with "MOTNVENDA" as the service
-                    // type and XMLMOTNVENDA*.XML as the pattern.
+                    // type.
                     case "MOTIVO NÃO VENDA":
 
                         #region Captura de Motivo Não venda
@@ -992,7 +964,7 @@ namespace BrireZa.Servico
                                                 Arq.Close();
                                             }
 
-                                            larr_xmlArq = Directory.GetFiles(strarq, "XMLMOTNVENDA*.XML");
+                                            larr_xmlArq = ArquivoName.Take(lb_arquivo.Length).Select(n => CaminhoNaPasta(strarq, n)).ToArray();
                                         }
                                         else
                                         {
@@ -1082,7 +1054,6 @@ namespace BrireZa.Servico
                                                 la_Log2.ID_PDA = ls_ID_PDA_ANT;
                                                 la_Log2.TIPO = "E";
                                                 la_Log2.Inserir();
-                                                ind++;
                                             }
                                             #endregion
                                             #endregion
@@ -1156,7 +1127,6 @@ namespace BrireZa.Servico
                                                     la_Log5.ID_PDA = ls_ID_PDA_ANT;
                                                     la_Log5.TIPO = "E";
                                                     la_Log5.Inserir();
-                                                    ind++;
                                                 }
                                                 #endregion
                                                 #endregion
@@ -1165,12 +1135,11 @@ namespace BrireZa.Servico
                                             {
                                                 JobLog la_Log6 = new JobLog();
                                                 la_Log6.ID_JOB = _jobs.ID_JOB;
-                                                la_Log6.TEXTO_LOG = "ERRO - Método de renomear arquivo " + ArquivoName[ind] + " da captura no DataCenter para: " + ArquivoName[ind].Substring(0, ArquivoName[ind].Length - 4) + ".ERRO. " + e12.Message.ToString();
+                                                la_Log6.TEXTO_LOG = "ERRO - Método de renomear arquivo " + (ind < ArquivoName.Length ? ArquivoName[ind] : "") + " da captura no DataCenter para .ERRO. " + e12.Message.ToString();
                                                 la_Log6.TEMPO_DURACAO = "0";
                                                 la_Log6.ID_PDA = ls_ID_PDA_ANT;
                                                 la_Log6.TIPO = "E";
                                                 la_Log6.Inserir();
-                                                ind++;
                                             }
 
                                             JobLog la_Log7 = new JobLog();
@@ -1181,12 +1150,6 @@ namespace BrireZa.Servico
                                             la_Log7.TIPO = "E";
                                             la_Log7.Inserir();
                                             ind++;
-                                            // Closing the reader here ends the capture for the
-                                            // remaining handhelds.
-                                            if (!dr.IsClosed)
-                                            {
-                                                dr.Close();
-                                            }
                                         }
                                     }
                                 }
@@ -1203,8 +1166,7 @@ namespace BrireZa.Servico
                         #endregion
 
                         break;
-                    // Same flow again, with "CXVDR" as the service type and XMLCXVDR*.XML as the
-                    // pattern.
+                    // Same flow again, with "CXVDR" as the service type.
                     case "CAIXA VENDEDOR":
 
                         #region Captura de Caixa Vendedor
@@ -1316,7 +1278,7 @@ namespace BrireZa.Servico
                                                 Arq.Close();
                                             }
 
-                                            larr_xmlArq = Directory.GetFiles(strarq, "XMLCXVDR*.XML");
+                                            larr_xmlArq = ArquivoName.Take(lb_arquivo.Length).Select(n => CaminhoNaPasta(strarq, n)).ToArray();
                                         }
                                         else
                                         {
@@ -1406,7 +1368,6 @@ namespace BrireZa.Servico
                                                 la_Log2.ID_PDA = ls_ID_PDA_ANT;
                                                 la_Log2.TIPO = "E";
                                                 la_Log2.Inserir();
-                                                ind++;
                                             }
                                             #endregion
                                             #endregion
@@ -1480,7 +1441,6 @@ namespace BrireZa.Servico
                                                     la_Log5.ID_PDA = ls_ID_PDA_ANT;
                                                     la_Log5.TIPO = "E";
                                                     la_Log5.Inserir();
-                                                    ind++;
                                                 }
                                                 #endregion
                                                 #endregion
@@ -1489,12 +1449,11 @@ namespace BrireZa.Servico
                                             {
                                                 JobLog la_Log6 = new JobLog();
                                                 la_Log6.ID_JOB = _jobs.ID_JOB;
-                                                la_Log6.TEXTO_LOG = "ERRO - Método de renomear arquivo " + ArquivoName[ind] + " da captura no DataCenter para: " + ArquivoName[ind].Substring(0, ArquivoName[ind].Length - 4) + ".ERRO. " + e12.Message.ToString();
+                                                la_Log6.TEXTO_LOG = "ERRO - Método de renomear arquivo " + (ind < ArquivoName.Length ? ArquivoName[ind] : "") + " da captura no DataCenter para .ERRO. " + e12.Message.ToString();
                                                 la_Log6.TEMPO_DURACAO = "0";
                                                 la_Log6.ID_PDA = ls_ID_PDA_ANT;
                                                 la_Log6.TIPO = "E";
                                                 la_Log6.Inserir();
-                                                ind++;
                                             }
 
                                             JobLog la_Log7 = new JobLog();
@@ -1505,12 +1464,6 @@ namespace BrireZa.Servico
                                             la_Log7.TIPO = "E";
                                             la_Log7.Inserir();
                                             ind++;
-                                            // Closing the reader here ends the capture for the
-                                            // remaining handhelds.
-                                            if (!dr.IsClosed)
-                                            {
-                                                dr.Close();
-                                            }
                                         }
                                     }
                                 }
