@@ -203,9 +203,8 @@ namespace BrireZa.Servico
                 catch (Exception obj)
                 {
 
-                    // The failure is logged with ID_PDA "0" and type "E", then swallowed. The
-                    // caller gets an object that was not fully built and has no exception to tell
-                    // it so.
+                    // The failure is logged with ID_PDA "0" and type "E", then rethrown, so the
+                    // caller never receives an object that was not fully built.
                     JobLog objlog = new JobLog();
 
                     objlog.ID_JOB = ID_JOB;
@@ -214,6 +213,8 @@ namespace BrireZa.Servico
                     objlog.ID_PDA = "0";
                     objlog.TIPO = "E";
                     objlog.Inserir();
+
+                    throw;
 
                 }
 
