@@ -842,11 +842,13 @@ namespace BrireZa.Servico
                                 }
                                 j++;
                             }
+                            arqXMLPedItens.WriteEndElement();
                         }
                         arqXMLPed.WriteEndElement();
                     }
-                    // Closes the order wrapper opened before the row loop.
+                    // Closes the order and item wrappers opened before the row loop.
                     arqXMLPed.WriteEndElement();
+                    arqXMLPedItens.WriteEndElement();
                 }
                 catch (Exception error)
                 {
