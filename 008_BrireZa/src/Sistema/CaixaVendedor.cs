@@ -246,9 +246,9 @@ namespace BrireZa.Sistema
                                     _COD_VEND = Sistema.Vendedores.GetVendedorIDPDA(ID_JOB, _COD_EMP, ID_PDA);
                                     if (_COD_VEND != 0)
                                     {
-                                        // This call logs and swallows its own failures, so a
-                                        // failed item insert is neither rolled back nor counted as
-                                        // an error.
+                                        // This call logs its own failures and rethrows them, so
+                                        // a failed item insert is rolled back and counted as an
+                                        // error.
                                         _InsertCxVendItemRomCob(conexaoDB, ID_JOB, ID_PDA, ROMID);
                                     }
                                     else
@@ -338,7 +338,7 @@ namespace BrireZa.Sistema
         }
         /// <summary>
         /// Inserts the current item under batch ROMID using the fields set by LerXML. Errors are
-        /// logged and not rethrown, so the caller's transaction still commits.
+        /// logged and rethrown, so the caller's transaction is rolled back.
         /// </summary>
         private void _InsertCxVendItemRomCob(Conexao conexaoDB, int ID_JOB, string ID_PDA, int ROMID)
         {
@@ -375,6 +375,7 @@ namespace BrireZa.Sistema
                 joblog.ID_PDA = ID_PDA;
                 joblog.TIPO = "E";
                 joblog.Inserir();
+                throw;
             }
         }
         #endregion
