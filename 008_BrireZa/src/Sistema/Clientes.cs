@@ -710,55 +710,55 @@ namespace BrireZa.Sistema
                         "COD_SETOR_4, " +
                         "COD_SETOR_5) " +
                     "VALUES(" +
-                        CODIGO + "," +
-                        RAZAO_SOCIAL + "," +
-                        NOME_FANTASIA + "," +
-                        CNPJ_CPF + "," +
-                        IE_RG + "," +
-                        COMPLEMENTO + "," +
-                        CEP + "," +
-                        UF + "," +
-                        ENDERECO + "," +
-                        NUMERO + "," +
-                        BAIRRO + "," +
-                        CIDADE + "," +
-                        TELEFONE + "," +
-                        CONTATO + "," +
-                        ATIVIDADE + "," +
-                        VENDEDOR + "," +
-                        CPG_APROV_CRED + "," +
-                        ATENDIMENTO + "," +
-                        SETOR + "," +
-                        SEQUENCIA + "," +
-                        VLR_LIM_CREDITO + "," +
-                        DAT_LIM_CRED + "," +
-                        QTD_TIT_ABE + "," +
-                        QTD_TIT_VEN + "," +
-                        ATIVO + "," +
-                        COD_LSTPRC + "," +
-                        COD_CPG + "," +
-                        EMAIL + "," +
-                        COD_CLI_INTEGRACAO + "," +
-                        COD_STATUS + "," +
-                        COD_ENDERECO + "," +
-                        COD_REG_VDA + "," +
-                        COD_REGIAO + "," +
-                        COND_ENTREGA + "," +
-                        COD_SUB_CANAL + "," +
-                        COD_CHECKOUT + "," +
-                        COD_LSTPRC_PDR + "," +
-                        DT_ULT_VISITA + "," +
-                        DT_ULT_COMPRA + "," +
-                        COD_PED_PERMITIDO + "," +
-                        COD_EMPRESA_ESPECIFICO + "," +
-                        FLAG_ENVIA_COPIA_PED + "," +
-                        COD_ZONA_NIELSEN + "," +
-                        COD_SETOR_INDUSTRIAL + "," +
-                        COD_SETOR_1 + "," +
-                        COD_SETOR_2 + "," +
-                        COD_SETOR_3 + "," +
-                        COD_SETOR_4 + "," +
-                        COD_SETOR_5 +
+                        TextoSQLite(CODIGO) + "," +
+                        TextoSQLite(RAZAO_SOCIAL) + "," +
+                        TextoSQLite(NOME_FANTASIA) + "," +
+                        TextoSQLite(CNPJ_CPF) + "," +
+                        TextoSQLite(IE_RG) + "," +
+                        TextoSQLite(COMPLEMENTO) + "," +
+                        TextoSQLite(CEP) + "," +
+                        TextoSQLite(UF) + "," +
+                        TextoSQLite(ENDERECO) + "," +
+                        TextoSQLite(NUMERO) + "," +
+                        TextoSQLite(BAIRRO) + "," +
+                        TextoSQLite(CIDADE) + "," +
+                        TextoSQLite(TELEFONE) + "," +
+                        TextoSQLite(CONTATO) + "," +
+                        TextoSQLite(ATIVIDADE) + "," +
+                        TextoSQLite(VENDEDOR) + "," +
+                        TextoSQLite(CPG_APROV_CRED) + "," +
+                        TextoSQLite(ATENDIMENTO) + "," +
+                        TextoSQLite(SETOR) + "," +
+                        TextoSQLite(SEQUENCIA) + "," +
+                        TextoSQLite(VLR_LIM_CREDITO) + "," +
+                        TextoSQLite(DAT_LIM_CRED) + "," +
+                        TextoSQLite(QTD_TIT_ABE) + "," +
+                        TextoSQLite(QTD_TIT_VEN) + "," +
+                        TextoSQLite(ATIVO) + "," +
+                        TextoSQLite(COD_LSTPRC) + "," +
+                        TextoSQLite(COD_CPG) + "," +
+                        TextoSQLite(EMAIL) + "," +
+                        TextoSQLite(COD_CLI_INTEGRACAO) + "," +
+                        TextoSQLite(COD_STATUS) + "," +
+                        TextoSQLite(COD_ENDERECO) + "," +
+                        TextoSQLite(COD_REG_VDA) + "," +
+                        TextoSQLite(COD_REGIAO) + "," +
+                        TextoSQLite(COND_ENTREGA) + "," +
+                        TextoSQLite(COD_SUB_CANAL) + "," +
+                        TextoSQLite(COD_CHECKOUT) + "," +
+                        TextoSQLite(COD_LSTPRC_PDR) + "," +
+                        TextoSQLite(DT_ULT_VISITA) + "," +
+                        TextoSQLite(DT_ULT_COMPRA) + "," +
+                        TextoSQLite(COD_PED_PERMITIDO) + "," +
+                        TextoSQLite(COD_EMPRESA_ESPECIFICO) + "," +
+                        TextoSQLite(FLAG_ENVIA_COPIA_PED) + "," +
+                        TextoSQLite(COD_ZONA_NIELSEN) + "," +
+                        TextoSQLite(COD_SETOR_INDUSTRIAL) + "," +
+                        TextoSQLite(COD_SETOR_1) + "," +
+                        TextoSQLite(COD_SETOR_2) + "," +
+                        TextoSQLite(COD_SETOR_3) + "," +
+                        TextoSQLite(COD_SETOR_4) + "," +
+                        TextoSQLite(COD_SETOR_5) +
                     ")");
                             
                 com.ExecutaNonQuery();
@@ -2115,6 +2115,13 @@ namespace BrireZa.Sistema
                     log.Inserir();
                 }
             }
+        }
+
+        private static string TextoSQLite(string valor)
+        {
+            if (valor == null)
+                return "NULL";
+            return "'" + valor.Replace("'", "''") + "'";
         }
 
         public static void GetItinerariosClientes(int COD_EMP, string ID_PDA, int ID_JOB, XmlTextWriter arqXML, int ID_DATASETXML)
