@@ -157,8 +157,8 @@ namespace BrireZa.Sistema
         }
 
         /// <summary>
-        /// The WHERE clause matches on company, description and both dates, but not on CNPJ_BASE,
-        /// so every contract sharing those four values gets the new CNPJ_BASE and percentage.
+        /// The WHERE clause matches on company, description, CNPJ_BASE and both dates, so only the
+        /// contract sharing those five values gets the new percentage.
         /// </summary>
         public static void UpdateContratoComercial(int ID_JOB, int COD_EMP_UP, String DESCRICAO, String CNPJ_BASE, String DT_INICIAL_VIGENCIA, String DT_FINAL_VIGENCIA, Double PERC_ACRESCIMO)
         {
@@ -167,8 +167,8 @@ namespace BrireZa.Sistema
                 using (Conexao oConexao = new Conexao())
                 {
                     // The key fields are set to the same values they are matched on, so in
-                    // practice only CNPJ_BASE and PERC_ACRESCIMO change.
-                    Comando oComando = new Comando(oConexao, "UPDATE VD_CONTRATOCOMERCIAL SET COD_EMP = @PCOD_EMP, DESCRICAO = @PDESCRICAO, CNPJ_BASE = @PCNPJ_BASE, DT_INICIAL_VIGENCIA = @PDT_INICIAL_VIGENCIA, DT_FINAL_VIGENCIA = @PDT_FINAL_VIGENCIA, PERC_ACRESCIMO = @PPERC_ACRESCIMO WHERE COD_EMP = @PCOD_EMP AND DESCRICAO = @PDESCRICAO AND DT_INICIAL_VIGENCIA = @PDT_INICIAL_VIGENCIA AND DT_FINAL_VIGENCIA = @PDT_FINAL_VIGENCIA");
+                    // practice only PERC_ACRESCIMO changes.
+                    Comando oComando = new Comando(oConexao, "UPDATE VD_CONTRATOCOMERCIAL SET COD_EMP = @PCOD_EMP, DESCRICAO = @PDESCRICAO, CNPJ_BASE = @PCNPJ_BASE, DT_INICIAL_VIGENCIA = @PDT_INICIAL_VIGENCIA, DT_FINAL_VIGENCIA = @PDT_FINAL_VIGENCIA, PERC_ACRESCIMO = @PPERC_ACRESCIMO WHERE COD_EMP = @PCOD_EMP AND DESCRICAO = @PDESCRICAO AND CNPJ_BASE = @PCNPJ_BASE AND DT_INICIAL_VIGENCIA = @PDT_INICIAL_VIGENCIA AND DT_FINAL_VIGENCIA = @PDT_FINAL_VIGENCIA");
 
                     oComando.AddParametro("@PCOD_EMP", COD_EMP_UP);
                     oComando.AddParametro("@PDESCRICAO", DESCRICAO, 30);
