@@ -78,7 +78,7 @@ namespace BrireZa.Sistema.Genexis
 
                 // Taken without milliseconds and used only for the customer file. DateTime.Now is
                 // read three separate times, so the three stamps can differ by a few milliseconds.
-                _DataSistemaddmmyyyy = DateTime.Now.ToString("ddMMyyyyhhmmss");
+                _DataSistemaddmmyyyy = DateTime.Now.ToString("ddMMyyyyHHmmss");
                 _DataSistemddmmyyyyhhmmssfff = DateTime.Now.ToString("ddMMyyyyhhmmssfff");
                 _DataSistemNome = DateTime.Now.ToString("hhmmssfff");
 
@@ -405,8 +405,8 @@ namespace BrireZa.Sistema.Genexis
                                 _Linha01.Add(Genexis.IntegClientes.Executar(pCOD_EMP, pCOD_DIV, out _sMsg01));
                                 _NomeArquivo = "CLIENTESDA" + _DataSistemaddmmyyyy + ".TXT";
                                 // Collects the messages from every builder and every write across
-                                // all manufacturers. _LinhasTXT and _Linhas are never logged or
-                                // returned.
+                                // all manufacturers. _LinhasTXT is logged once at the end of the
+                                // run; _Linhas is not read.
                                 _LinhasTXT += _sMsg01;
                                 GeraArquivoTXT(_DirSrv01, _NomeArquivo, _Linha01, out _sMsg01);
                                 _LinhasTXT += _sMsg01;
@@ -516,6 +516,17 @@ namespace BrireZa.Sistema.Genexis
                     SalvaJob.ID_PDA = "";
                     SalvaJob.TEMPO_DURACAO = "0";
                     SalvaJob.TEXTO_LOG = "Erro na Pesquisa e na Execução dos dados para gerar o arquivo de Integração Genexis.";
+                    SalvaJob.TIPO = "E";
+                    SalvaJob.Inserir();
+                }
+
+                if (_LinhasTXT != "")
+                {
+                    JobLog SalvaJob = new JobLog();
+                    SalvaJob.ID_JOB = ID_JOB;
+                    SalvaJob.ID_PDA = "";
+                    SalvaJob.TEMPO_DURACAO = "0";
+                    SalvaJob.TEXTO_LOG = _LinhasTXT;
                     SalvaJob.TIPO = "E";
                     SalvaJob.Inserir();
                 }
