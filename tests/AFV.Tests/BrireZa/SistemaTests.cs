@@ -179,7 +179,7 @@ namespace AFV.Tests
             // A negative quantity keeps its sign before the 19 digits; the price of 1000 or more keeps its 8.
             Assert.StartsWith("D" + new string(' ', 32) + "20250305" + new string(' ', 34) + "-00000000000003.500001234.50", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Vendas"), "VENDASDA*.TXT").Single())[1]);
             // Orders' and salesman targets' values of 1000 or more lose their group separators.
-            Assert.EndsWith("-0000000301234.50007", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Pedidos"), "PEDIDO*.TXT").Single())[1]);
+            Assert.EndsWith("-000000301234.50007", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Pedidos"), "PEDIDO*.TXT").Single())[1]);
             Assert.EndsWith("0012345.50001234.56", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Objetivos Vendedor"), "OBJVEND*.TXT").Single())[1]);
             Assert.Equal(DateTime.Now.AddDays(-5).ToString("yyyy-MM-dd"), Ps(S.SqlCalls("SP_ERP_CONS_CLIENTES_GENEXIS_DANONE")[0], "@PDATA_INI")[0]);
         }

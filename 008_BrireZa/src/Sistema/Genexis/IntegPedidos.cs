@@ -85,15 +85,15 @@ namespace BrireZa.Sistema.Genexis
                                 DetalheP.Append(((IDataRecord)xRend)["COD_PROD"].ToString().PadRight(14, ' ').Substring(0, 14));
 
                                 // An empty QTD makes Substring throw, so that row is skipped.
-                                // Negative quantities get a separate sign column ahead of the
-                                // 8-digit field.
+                                // Negative quantities carry the sign in the first column of the
+                                // 8-column field, followed by 7 digits.
                                 if (((IDataRecord)xRend)["QTD"].ToString().Substring(0, 1) == "-")
                                 {
                                     DetalheP.Append("-".PadLeft(1, ' '));
-                                    // Pads before replacing the sign: -15 gives "00000-15", then
-                                    // "00000015", after the "-" column. Positive values get no
-                                    // sign column, so negative lines are one character longer.
-                                    DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(8, '0').Replace("-", "0").Substring(0, 8));
+                                    // Pads before replacing the sign: -15 gives "0000-15", then
+                                    // "0000015", after the "-" column, so negative lines keep the
+                                    // same length as positive ones.
+                                    DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(7, '0').Replace("-", "0").Substring(0, 7));
                                 }
                                 else
                                     DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));
