@@ -171,14 +171,14 @@ namespace BrireZa.Sistema.Genexis
                                 sDia = "DOMINGO";
 
                             // The date is rebuilt as a dd/MM/yyyy string from today's month and
-                            // year, not from sMes and sAno. It is parsed with the current culture.
+                            // year, not from sMes and sAno. It is parsed with the pt-BR culture.
                             if (Cont < 10)
                                 soDia = "0" + Cont.ToString();
                             else
                                 soDia = Convert.ToString(Cont);
 
                             _data = Convert.ToDateTime(soDia + "/" + DateTime.Now.ToString("MM") + "/" +
-                                DateTime.Now.ToString("yyyy"));
+                                DateTime.Now.ToString("yyyy"), _ciBrasil);
 
                             // This is the week of the year under the pt-BR calendar. Weeks start
                             // on Sunday, and week 1 is the first week with at least four days in
