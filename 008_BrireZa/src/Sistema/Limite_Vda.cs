@@ -114,8 +114,8 @@ namespace BrireZa.Sistema
                 using (Conexao objConn = new Conexao())
                 {
                     Comando objCmd = new Comando(objConn, ComandoExec);
-                    // The company parameter is the constant 1, whatever COD_EMP is passed.
-                    objCmd.AddParametro("@PCOD_EMP", 1);
+                    // The company parameter is the COD_EMP passed in.
+                    objCmd.AddParametro("@PCOD_EMP", COD_EMP);
                     objCmd.ExecutaStoredProc(CSB.ReturnType.DataSet);
                 }
             }
