@@ -178,9 +178,9 @@ namespace BrireZa.Sistema
                     // sessions can be seen.
                     Comando vTabela = new Comando(vBanco, "SELECT ISNULL((SELECT COD_LSTPRC FROM VD_LISTAPRECO_ITEM WITH(NOLOCK) WHERE COD_EMP = @PCOD_EMP AND COD_LSTPRC = @PCOD_LSTPRC AND COD_PROD = @PCOD_PROD),'') COD_LSTPRC");
                     vTabela.AddParametro("@PCOD_EMP", COD_EMP);
-                    // The list code parameter is declared with length 5 here, while other methods
-                    // in this class use 10.
-                    vTabela.AddParametro("@PCOD_LSTPRC", COD_LSTPRC, 5);
+                    // The list code parameter is declared with length 10 here, as in the other
+                    // methods in this class.
+                    vTabela.AddParametro("@PCOD_LSTPRC", COD_LSTPRC, 10);
                     vTabela.AddParametro("@PCOD_PROD", COD_PROD);
 
                     vRed = (string)vTabela.ExecutaExecuteScalar();
