@@ -113,8 +113,8 @@ namespace BrireZa.Sistema
                             // Counted before parsing, so a record that fails still counts in the
                             // returned total.
                             qtd++;
-                            // Clears only part of the record fields. COD_CLI, DATA_SINC,
-                            // DESCRICAO, the names and the GPS fields are not reset here.
+                            // Clears the record fields, so no value carries over from the
+                            // previous record.
                             _SetInicialValuesMotNVda();
                             while (xnrArq.Read())
                             {
@@ -261,15 +261,15 @@ namespace BrireZa.Sistema
                                         {
                                             conexaoDB.BeginTransacao();
                                             // _InsertMotNVda writes the record on its own
-                                            // connection and logs its own errors. An insert
-                                            // failure therefore does not reach this catch or the
-                                            // error count.
+                                            // connection, logs its own errors and rethrows them,
+                                            // so an insert failure reaches the error count.
                                             this._InsertMotNVda(ID_JOB, ID_PDA, COD_VEND);
                                             conexaoDB.CommitTransacao();
                                         }
                                         catch (Exception)
                                         {
                                             conexaoDB.RollbackTransacao();
+                                            throw;
                                         }
                                     }
                                     else
@@ -326,6 +326,14 @@ namespace BrireZa.Sistema
             _S_DATA_NVENDA = "";
             _COD_VEND = 0;
             _COD_DIV = 1;
+            _COD_CLI = 0;
+            _DATA_SINC = null;
+            _DESCRICAO = null;
+            _NOME_FANTASIA_CLIENTE = null;
+            _RAZAO_SOCIAL_CLIENTE = null;
+            _LATITUDE = null;
+            _LONGITUDE = null;
+            _GPS_ENDERECO = null;
         }
 
         private void _InsertMotNVda(int ID_JOB, string ID_PDA, int COD_VEND)
@@ -373,6 +381,7 @@ namespace BrireZa.Sistema
                 jobLog.ID_PDA = ID_PDA;
                 jobLog.TIPO = "E";
                 jobLog.Inserir();
+                throw;
             }
         }
 
