@@ -224,9 +224,9 @@ namespace BrireZa.Sistema
                 ObjComandoSQL.AddParametro("@PVLR_DESC_COMERC_NUMERIC", Biblio.RetornaDecimalNeoGrid(Obj.VLR_DESC_COMERC, 2), false);
                 ObjComandoSQL.AddParametro("@PPERC_DESC_PROMO_STRING", Obj.PERC_DESC_PROMO, 6);
                 ObjComandoSQL.AddParametro("@PPERC_DESC_PROMO_NUMERIC", Biblio.RetornaDecimalNeoGrid(Obj.PERC_DESC_PROMO, 2), false);
-                // The promotional discount parameters are filled from VLR_DESC_COMERC.
-                ObjComandoSQL.AddParametro("@PVLR_DESC_PROMO_STRING", Obj.VLR_DESC_COMERC, 16);
-                ObjComandoSQL.AddParametro("@PVLR_DESC_PROMO_NUMERIC", Biblio.RetornaDecimalNeoGrid(Obj.VLR_DESC_COMERC, 2), false);
+                // The promotional discount parameters are filled from VLR_DESC_PROMO.
+                ObjComandoSQL.AddParametro("@PVLR_DESC_PROMO_STRING", Obj.VLR_DESC_PROMO, 16);
+                ObjComandoSQL.AddParametro("@PVLR_DESC_PROMO_NUMERIC", Biblio.RetornaDecimalNeoGrid(Obj.VLR_DESC_PROMO, 2), false);
                 ObjComandoSQL.AddParametro("@PPERC_ENC_FINANC_STRING", Obj.PERC_ENC_FINANC, 6);
                 ObjComandoSQL.AddParametro("@PPERC_ENC_FINANC_NUMERIC", Biblio.RetornaDecimalNeoGrid(Obj.PERC_ENC_FINANC, 2), false);
                 ObjComandoSQL.AddParametro("@PVLR_ENC_FINANC_STRING", Obj.VLR_ENC_FINANC, 16);
