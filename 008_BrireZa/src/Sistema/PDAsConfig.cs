@@ -894,7 +894,7 @@ namespace BrireZa.Sistema
                 using (conexao)
                 {
                     Comando cmd = new Comando(conexao, "SELECT CPG FROM TCLIENTES WHERE COD_EMP=@PCOD_EMP AND COD_CLI=@PCOD_CLI");
-                    cmd.AddParametro("@PCOD_EMP", 1);
+                    cmd.AddParametro("@PCOD_EMP", COD_EMP);
                     cmd.AddParametro("@PCOD_CLI", COD_CLI);
                     IDataReader dr = (IDataReader)cmd.ExecutaQuery(ReturnType.DataReader);
 
@@ -928,7 +928,7 @@ namespace BrireZa.Sistema
                  using (CAD_MSSQL.Conexao conexao = new CAD_MSSQL.Conexao()) {
                     // ISNULL covers both a missing row and a NULL column, and TOP 1 keeps the
                     // scalar to a single value even with duplicate config rows.
-                    Comando cmd = new Comando(conexao, "SELECT ISNULL((SELECT TOP 1 ID_AUTENTICACAO_CLI FROM PDAS_CONFIG WHERE COD_EMP = 1),'00000000') AS ID_AUTENTICACAO_CLI");
+                    Comando cmd = new Comando(conexao, "SELECT ISNULL((SELECT TOP 1 ID_AUTENTICACAO_CLI FROM PDAS_CONFIG WHERE COD_EMP = @PCOD_EMP),'00000000') AS ID_AUTENTICACAO_CLI");
                     cmd.AddParametro("@PCOD_EMP", COD_EMP);
                     ID_AUTENTICACAO_CLI = (string)cmd.ExecutaExecuteScalar();
                  }
