@@ -1428,10 +1428,10 @@ namespace BrireZa.Sistema
 
 
             //inserir os dados da geolocalização do pedido
-            if ((_GPS_LATITUDE != "0.0" || _GPS_LONGITUDE != "0.0") || _GPS_ENDERECO != "")
+            if (this._controle_ped_repetido && ((_GPS_LATITUDE != "0.0" || _GPS_LONGITUDE != "0.0") || _GPS_ENDERECO != ""))
                 _UpdateLatLongObrigPedAFV(conexaoDB);
 
-            if (!PDAsConfig.IntegracaoSAP(1))
+            if (!PDAsConfig.IntegracaoSAP(1) && this._controle_ped_repetido)
                 this._InserirPV_Pedido_StatusPed(conexaoDB);
 
 
@@ -1447,8 +1447,11 @@ namespace BrireZa.Sistema
 
             if (this._TIPO_PED_SAP == "E")
             {
-                _InserirMestrePedidoEC(conexaoDB);
-                _InserirMestrePedidoEnderecoEC(conexaoDB);
+                if (this._controle_ped_repetido)
+                {
+                    _InserirMestrePedidoEC(conexaoDB);
+                    _InserirMestrePedidoEnderecoEC(conexaoDB);
+                }
                 _FinalizaPedidoEC(conexaoDB, _job.ID_JOB, _COD_EMP, _COD_FIL, _COD_PED);
             }
             else if (this._TIPO_PED_SAP == "N")
@@ -1457,8 +1460,11 @@ namespace BrireZa.Sistema
             {
                 try
                 {
-                    _InserirMestrePedidoB2B(conexaoDB);
-                    _InserirMestrePedidoEnderecoB2B(conexaoDB);
+                    if (this._controle_ped_repetido)
+                    {
+                        _InserirMestrePedidoB2B(conexaoDB);
+                        _InserirMestrePedidoEnderecoB2B(conexaoDB);
+                    }
                     _FinalizaPedidoB2B(conexaoDB, _job.ID_JOB, _COD_EMP, true);
                 }
                 catch (Exception ex)
@@ -1473,8 +1479,11 @@ namespace BrireZa.Sistema
             {
                 try
                 {
-                    _InserirMestrePedidoWoo(conexaoDB);
-                    _InserirMestrePedidoEnderecoWoo(conexaoDB);
+                    if (this._controle_ped_repetido)
+                    {
+                        _InserirMestrePedidoWoo(conexaoDB);
+                        _InserirMestrePedidoEnderecoWoo(conexaoDB);
+                    }
                     _FinalizaPedidoWoo(conexaoDB, _job.ID_JOB, _COD_EMP);
                 }
                 catch (Exception ex)
@@ -2367,14 +2376,15 @@ namespace BrireZa.Sistema
                 // same way as above.
                 if (_nlist != null)
                 {
+                    List<int> _cpgprocessadas = new List<int>();
                     foreach (XmlNode nn in _nlist)
                     {
-                        // Only consecutive repeats of a condition are skipped. If the same
-                        // condition appears again after a different one, the same nodes are
-                        // processed a second time.
-                        if (_COD_PAGTO != int.Parse(nn.InnerText.ToString()))
+                        // Each condition is processed only once, even when it appears again
+                        // after a different one.
+                        if (_COD_PAGTO != int.Parse(nn.InnerText.ToString()) && !_cpgprocessadas.Contains(int.Parse(nn.InnerText.ToString())))
                         {
                             _COD_PAGTO = int.Parse(nn.InnerText.ToString());
+                            _cpgprocessadas.Add(_COD_PAGTO);
                             _nlistseqpedido = xmldoc.SelectNodes("/Pedidos/PedInternoItem/COD_PROD[../COD_PED = " + this._COD_PED.ToString() + " and ../COD_CONDPAGTO = " + this._COD_PAGTO.ToString() + " and ../SEQ_PED = 2]");
 
                             if (_nlistseqpedido.Count > 0)
