@@ -273,7 +273,7 @@ namespace BrireZa.Sistema
                     InsereStatusPedido(ID_JOB, 1, COD_PED_SAP, DOCVDA, REMESSA, NMONTACARGA,
                                                 DOCNUM, STATUS_ITENS, SITUACAO);
                 }
-                else if (sSituacaoAtual != STATUS_ITENS)
+                else if (sSituacaoAtual != SITUACAO)
                 {
                     UpdateStatusPedido(ID_JOB, 1, COD_PED_SAP, DOCVDA, REMESSA, NMONTACARGA,
                                                 DOCNUM, STATUS_ITENS, SITUACAO);
