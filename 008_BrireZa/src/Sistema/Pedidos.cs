@@ -54,8 +54,8 @@ namespace BrireZa.Sistema
                             DataSet dsClientes = (DataSet)_comando.ExecutaStoredProc(ReturnType.DataSet);
 
                             // iContador becomes 1 only after the client query returns. A failure
-                            // during that query is swallowed without a log entry, while a failure
-                            // later in the loop is logged.
+                            // during that query is logged with counter 0, and a failure later in
+                            // the loop is logged with counter 1.
                             iContador = 1;
 
                             foreach (DataRow _row in dsClientes.Tables[0].Rows)
@@ -120,18 +120,15 @@ namespace BrireZa.Sistema
                         } 
                         catch (Exception e)
                         {
-                            // With a nonzero counter the error is logged and the loop stops.
+                            // The error is logged and the loop stops.
                             // Orders gathered before the failure are still written below.
-                            if (iContador != 0)
-                            {
-                                JobLog _log = new JobLog();
-                                _log.ID_JOB = ID_JOB;
-                                _log.TEXTO_LOG = "Get : Erro ao realizar GetPedidos " + iContador.ToString() + ". Msg. Orig.: " + e.Message.ToString();
-                                _log.TEMPO_DURACAO = "0";
-                                _log.ID_PDA = ID_PDA;
-                                _log.TIPO = "E";
-                                _log.Inserir();
-                            }
+                            JobLog _log = new JobLog();
+                            _log.ID_JOB = ID_JOB;
+                            _log.TEXTO_LOG = "Get : Erro ao realizar GetPedidos " + iContador.ToString() + ". Msg. Orig.: " + e.Message.ToString();
+                            _log.TEMPO_DURACAO = "0";
+                            _log.ID_PDA = ID_PDA;
+                            _log.TIPO = "E";
+                            _log.Inserir();
                         }
                     }
                     else if(TIPO_HISTORICO_VENDA == 1 && COD_VEND > 0)
@@ -627,8 +624,8 @@ namespace BrireZa.Sistema
                     _comando.AddParametro("@PDATA", DATA, 10);
                     _comando.AddParametro("@PFLAG_ACEITACAO", FLAG_ACEITACAO, 1);
                     _comando.AddParametro("@PCOD_PROD_OBS", COD_PROD_OBS, 200);
-                    // The lookup sends OBS_PEDIDO with size 255, while the insert allows 2000.
-                    _comando.AddParametro("@POBS_PEDIDO", OBS_PEDIDO, 255);
+                    // The lookup sends OBS_PEDIDO with size 2000, the same as the insert.
+                    _comando.AddParametro("@POBS_PEDIDO", OBS_PEDIDO, 2000);
                     IDataReader _reader = (IDataReader)_comando.ExecutaQuery(ReturnType.DataReader);
 
                     if (_reader.Read())
@@ -688,8 +685,8 @@ namespace BrireZa.Sistema
         }
 
         /// <summary>
-        /// The statement names FLAGACEITACAO, OBS_PED and COD_PROD, which are not the column names
-        /// used by the insert and select above.
+        /// The statement uses the same column names as the insert and select above, with COD_PROD
+        /// matched against COD_PROD_OBS.
         /// </summary>
         public static void UpdateRetPedSap(int ID_JOB, int COD_EMP, int COD_PED, int COD_CLI, string DATA, string FLAG_ACEITACAO, int COD_PROD, string OBS, string COD_PED_SAP)
         {
@@ -697,15 +694,16 @@ namespace BrireZa.Sistema
             {
                 using (var bd = new Conexao())
                 {
-                    Comando _comando = new Comando(bd, "UPDATE VD_RETORNOPEDIDOSAP SET COD_CLI = @PCOD_CLI, FLAGACEITACAO = @PFLAGACEITACAO, OBS_PED = @POBS_PED WHERE COD_EMP = @PCOD_EMP AND COD_PED = @PCOD_PED AND DATA = @PDATA AND COD_PROD = @PCOD_PROD AND COD_PED_SAP = @PCOD_PED_SAP");
+                    Comando _comando = new Comando(bd, "UPDATE VD_RETORNOPEDIDOSAP SET COD_CLI = @PCOD_CLI, FLAG_ACEITACAO = @PFLAGACEITACAO, OBS_PEDIDO = @POBS_PED WHERE COD_EMP = @PCOD_EMP AND COD_PED = @PCOD_PED AND DATA = @PDATA AND COD_PROD_OBS = @PCOD_PROD AND COD_PED_SAP = @PCOD_PED_SAP");
                     _comando.AddParametro("@PCOD_EMP", COD_EMP);
                     _comando.AddParametro("@PCOD_PED", COD_PED);
                     _comando.AddParametro("@PCOD_CLI", COD_CLI);
                     _comando.AddParametro("@PDATA", DATA, 10);
                     _comando.AddParametro("@PFLAGACEITACAO", FLAG_ACEITACAO, 1);
-                    _comando.AddParametro("@PCOD_PROD", COD_PROD);
+                    _comando.AddParametro("@PCOD_PROD", COD_PROD.ToString(), 200);
                     _comando.AddParametro("@POBS_PED", OBS, 200);
                     _comando.AddParametro("@PCOD_PED_SAP", COD_PED_SAP, 30);
+                    _comando.ExecutaNonQuery();
                 }
             }
             catch (Exception e)
