@@ -221,28 +221,28 @@ namespace BrireZa.Sistema
                                     // int.Parse, so an empty or non-numeric value throws
                                     // FormatException and aborts the whole file. Fields that never
                                     // appear keep their "" default.
-                                    if (rd.Name.ToUpper() == "CODIGO") { rd.Read(); cli.CODIGO = int.Parse(rd.Value); }
-                                    else if (rd.Name.ToUpper() == "CNPJ_CPF") { rd.Read(); cli.CNPJ_CPF = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "RAZAO_SOCIAL") { rd.Read(); cli.RAZAO_SOCIAL = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "NOME_FANTASIA") { rd.Read(); cli.NOME_FANTASIA = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "CEP") { rd.Read(); cli.CEP = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "ENDERECO") { rd.Read(); cli.ENDERECO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "NUMERO") { rd.Read(); cli.NUMERO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "BAIRRO") { rd.Read(); cli.BAIRRO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "CIDADE") { rd.Read(); cli.CIDADE = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "UF") { rd.Read(); cli.UF = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "TELEFONE") { rd.Read(); cli.TELEFONE = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "OBS") { rd.Read(); cli.OBS = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "SINCRONIZADO") { rd.Read(); cli.SINCRONIZADO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "TIPO_ENDERECO") { rd.Read(); cli.TIPO_ENDERECO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "COMPLEMENTO") { rd.Read(); cli.COMPLEMENTO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "DT_HORA_CAD") { rd.Read(); cli.DT_HORA_CAD = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "DT_HORA_ALTER") { rd.Read(); cli.DT_HORA_ALTER = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "AUTORIZADO") { rd.Read(); cli.AUTORIZADO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "MOTIVO_N_AUTORIZADO") { rd.Read(); cli.MOTIVO_N_AUTORIZADO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "CPG") { rd.Read(); cli.CPG = int.Parse(rd.Value); }
-                                    else if (rd.Name.ToUpper() == "IE") { rd.Read(); cli.IE = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "EMAIL") { rd.Read(); cli.EMAIL = rd.Value; }
+                                    if (rd.Name.ToUpper() == "CODIGO") { if (!rd.IsEmptyElement) rd.Read(); cli.CODIGO = int.Parse(rd.Value); }
+                                    else if (rd.Name.ToUpper() == "CNPJ_CPF") { if (!rd.IsEmptyElement) rd.Read(); cli.CNPJ_CPF = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "RAZAO_SOCIAL") { if (!rd.IsEmptyElement) rd.Read(); cli.RAZAO_SOCIAL = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "NOME_FANTASIA") { if (!rd.IsEmptyElement) rd.Read(); cli.NOME_FANTASIA = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "CEP") { if (!rd.IsEmptyElement) rd.Read(); cli.CEP = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "ENDERECO") { if (!rd.IsEmptyElement) rd.Read(); cli.ENDERECO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "NUMERO") { if (!rd.IsEmptyElement) rd.Read(); cli.NUMERO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "BAIRRO") { if (!rd.IsEmptyElement) rd.Read(); cli.BAIRRO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "CIDADE") { if (!rd.IsEmptyElement) rd.Read(); cli.CIDADE = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "UF") { if (!rd.IsEmptyElement) rd.Read(); cli.UF = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "TELEFONE") { if (!rd.IsEmptyElement) rd.Read(); cli.TELEFONE = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "OBS") { if (!rd.IsEmptyElement) rd.Read(); cli.OBS = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "SINCRONIZADO") { if (!rd.IsEmptyElement) rd.Read(); cli.SINCRONIZADO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "TIPO_ENDERECO") { if (!rd.IsEmptyElement) rd.Read(); cli.TIPO_ENDERECO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "COMPLEMENTO") { if (!rd.IsEmptyElement) rd.Read(); cli.COMPLEMENTO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "DT_HORA_CAD") { if (!rd.IsEmptyElement) rd.Read(); cli.DT_HORA_CAD = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "DT_HORA_ALTER") { if (!rd.IsEmptyElement) rd.Read(); cli.DT_HORA_ALTER = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "AUTORIZADO") { if (!rd.IsEmptyElement) rd.Read(); cli.AUTORIZADO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "MOTIVO_N_AUTORIZADO") { if (!rd.IsEmptyElement) rd.Read(); cli.MOTIVO_N_AUTORIZADO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "CPG") { if (!rd.IsEmptyElement) rd.Read(); cli.CPG = int.Parse(rd.Value); }
+                                    else if (rd.Name.ToUpper() == "IE") { if (!rd.IsEmptyElement) rd.Read(); cli.IE = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "EMAIL") { if (!rd.IsEmptyElement) rd.Read(); cli.EMAIL = rd.Value; }
                                 }
                                 else if ((rd.NodeType == XmlNodeType.EndElement) && (rd.Name == "Cliente_Interno"))
                                 {
@@ -263,24 +263,24 @@ namespace BrireZa.Sistema
                                     // CODIGO, COD_ENDERECO and TEMPO_SERVICO are parsed as int, so
                                     // an empty or non-numeric value throws and aborts reading the
                                     // whole file.
-                                    if (rd.Name.ToUpper() == "CODIGO") { rd.Read(); end.CODIGO = int.Parse(rd.Value); }
-                                    else if (rd.Name.ToUpper() == "COD_ENDERECO") { rd.Read(); end.COD_ENDERECO = int.Parse(rd.Value); }
-                                    else if (rd.Name.ToUpper() == "CNPJ_CPF") { rd.Read(); end.CNPJ_CPF = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "APELIDO") { rd.Read(); end.APELIDO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "ENDERECO") { rd.Read(); end.ENDERECO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "NUMERO") { rd.Read(); end.NUMERO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "COMPLEMENTO") { rd.Read(); end.COMPLEMENTO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "BAIRRO") { rd.Read(); end.BAIRRO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "CIDADE") { rd.Read(); end.CIDADE = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "CEP") { rd.Read(); end.CEP = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "UF") { rd.Read(); end.UF = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "TIPO") { rd.Read(); end.TIPO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "PADRAO") { rd.Read(); end.PADRAO = rd.Value; }
-                                    else if (rd.Name.ToUpper() == "TEMPO_SERVICO") { rd.Read(); end.TEMPO_SERVICO = int.Parse(rd.Value); }
-                                    else if (rd.Name.ToUpper() == "HORARIO_ENTREGA_INI_1") { rd.Read(); if (rd.NodeType == XmlNodeType.Text) end.HORARIO_ENTREGA_INI_1 = rd.Value; else end.HORARIO_ENTREGA_INI_1 = ""; }
-                                    else if (rd.Name.ToUpper() == "HORARIO_ENTREGA_FIM_1") { rd.Read(); if (rd.NodeType == XmlNodeType.Text) end.HORARIO_ENTREGA_FIM_1 = rd.Value; else end.HORARIO_ENTREGA_FIM_1 = ""; }
-                                    else if (rd.Name.ToUpper() == "HORARIO_ENTREGA_INI_2") { rd.Read(); if (rd.NodeType == XmlNodeType.Text) end.HORARIO_ENTREGA_INI_2 = rd.Value; else end.HORARIO_ENTREGA_INI_2 = ""; }
-                                    else if (rd.Name.ToUpper() == "HORARIO_ENTREGA_FIM_2") { rd.Read(); if (rd.NodeType == XmlNodeType.Text) end.HORARIO_ENTREGA_FIM_2 = rd.Value; else end.HORARIO_ENTREGA_FIM_2 = ""; }
+                                    if (rd.Name.ToUpper() == "CODIGO") { if (!rd.IsEmptyElement) rd.Read(); end.CODIGO = int.Parse(rd.Value); }
+                                    else if (rd.Name.ToUpper() == "COD_ENDERECO") { if (!rd.IsEmptyElement) rd.Read(); end.COD_ENDERECO = int.Parse(rd.Value); }
+                                    else if (rd.Name.ToUpper() == "CNPJ_CPF") { if (!rd.IsEmptyElement) rd.Read(); end.CNPJ_CPF = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "APELIDO") { if (!rd.IsEmptyElement) rd.Read(); end.APELIDO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "ENDERECO") { if (!rd.IsEmptyElement) rd.Read(); end.ENDERECO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "NUMERO") { if (!rd.IsEmptyElement) rd.Read(); end.NUMERO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "COMPLEMENTO") { if (!rd.IsEmptyElement) rd.Read(); end.COMPLEMENTO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "BAIRRO") { if (!rd.IsEmptyElement) rd.Read(); end.BAIRRO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "CIDADE") { if (!rd.IsEmptyElement) rd.Read(); end.CIDADE = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "CEP") { if (!rd.IsEmptyElement) rd.Read(); end.CEP = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "UF") { if (!rd.IsEmptyElement) rd.Read(); end.UF = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "TIPO") { if (!rd.IsEmptyElement) rd.Read(); end.TIPO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "PADRAO") { if (!rd.IsEmptyElement) rd.Read(); end.PADRAO = rd.Value; }
+                                    else if (rd.Name.ToUpper() == "TEMPO_SERVICO") { if (!rd.IsEmptyElement) rd.Read(); end.TEMPO_SERVICO = int.Parse(rd.Value); }
+                                    else if (rd.Name.ToUpper() == "HORARIO_ENTREGA_INI_1") { if (!rd.IsEmptyElement) rd.Read(); if (rd.NodeType == XmlNodeType.Text) end.HORARIO_ENTREGA_INI_1 = rd.Value; else end.HORARIO_ENTREGA_INI_1 = ""; }
+                                    else if (rd.Name.ToUpper() == "HORARIO_ENTREGA_FIM_1") { if (!rd.IsEmptyElement) rd.Read(); if (rd.NodeType == XmlNodeType.Text) end.HORARIO_ENTREGA_FIM_1 = rd.Value; else end.HORARIO_ENTREGA_FIM_1 = ""; }
+                                    else if (rd.Name.ToUpper() == "HORARIO_ENTREGA_INI_2") { if (!rd.IsEmptyElement) rd.Read(); if (rd.NodeType == XmlNodeType.Text) end.HORARIO_ENTREGA_INI_2 = rd.Value; else end.HORARIO_ENTREGA_INI_2 = ""; }
+                                    else if (rd.Name.ToUpper() == "HORARIO_ENTREGA_FIM_2") { if (!rd.IsEmptyElement) rd.Read(); if (rd.NodeType == XmlNodeType.Text) end.HORARIO_ENTREGA_FIM_2 = rd.Value; else end.HORARIO_ENTREGA_FIM_2 = ""; }
                                 }
                                 else if ((rd.NodeType == XmlNodeType.EndElement) && (rd.Name == "Cliente_Interno_Enderecos"))
                                 {
