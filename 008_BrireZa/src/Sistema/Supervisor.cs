@@ -24,7 +24,7 @@ namespace BrireZa.Sistema
         /// </summary>
         public static DataSet GetTodosPDAsSupervisores(int COD_EMP, int ID_JOB)
         {
-            // Stays null unless the query completes; the catch below does not assign it.
+            // Stays null unless the query completes; the catch below gives it one empty table.
             DataSet PDAAtivoSuper = null;
 
             try
@@ -67,11 +67,13 @@ namespace BrireZa.Sistema
                 log.TEXTO_LOG = "Get: Erro ao realizar Pesquisa de PDAs Supervisores(GetTodosPDAsSupervisores). Msg. Orig.: " + ex.Message + ".";
                 log.TIPO = "E";
                 log.Inserir();
+                PDAAtivoSuper = new DataSet();
+                PDAAtivoSuper.Tables.Add();
             }
 
-            // Returns null when the query throws, because the catch logs the error and never
-            // assigns PDAAtivoSuper. With no matching device it returns the DataSet itself,
-            // holding one empty table, after logging the warning above.
+            // Returns one empty table when the query throws, after the catch logs the error, so
+            // each Put method just skips its loop. With no matching device it returns the DataSet
+            // itself, holding one empty table, after logging the warning above.
             return PDAAtivoSuper;
         }
         #endregion
