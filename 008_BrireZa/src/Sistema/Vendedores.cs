@@ -819,8 +819,8 @@ namespace BrireZa.Sistema
                     string DT_VALIDADE_INICIAL_BD = Validar.TrataCampoDataRFC(Converter.DateTimeToString(vend._DT_VALIDADE_INICIAL_BD, "ddMMyyyy"));
                     string DT_VALIDADE_FIM_BD = Validar.TrataCampoDataRFC(Converter.DateTimeToString(vend._DT_VALIDADE_FIM_BD, "ddMMyyyy"));
 
-                    // Only the four key columns plus both old dates identify the row.
-                    // COD_DIV_INTEGRACAO is written but is not part of the match.
+                    // The four key columns, the division and both old dates identify the row.
+                    // COD_DIV_INTEGRACAO is written and is also part of the match.
                     Comando objCmd = new Comando(Conn,
                     "UPDATE VD_COMISSAODIFRCA SET COD_EMP = @PCOD_EMP, COD_LSTPRC = @PCOD_LSTPRC," +
                     " COD_PROD_INTEGRACAO = @PCOD_PROD_INTEGRACAO, COD_CLASSES_INTEGRACAO = @PCOD_CLASSES_INTEGRACAO," +
@@ -831,7 +831,8 @@ namespace BrireZa.Sistema
                     " AND COD_PROD_INTEGRACAO = @PCOD_PROD_INTEGRACAO " +
                     " AND COD_CLASSES_INTEGRACAO = @PCOD_CLASSES_INTEGRACAO " +
                     " AND DT_VALIDADE_INICIAL = @PDT_VALIDADE_INICIAL " +
-                    " AND DT_VALIDADE_FIM = @PDT_VALIDADE_FIM");
+                    " AND DT_VALIDADE_FIM = @PDT_VALIDADE_FIM" +
+                    " AND COD_DIV_INTEGRACAO = @PCOD_DIV_INTEGRACAO");
                     objCmd.AddParametro("@PCOD_EMP", COD_EMP);
                     objCmd.AddParametro("@PCOD_LSTPRC", COD_LSTPRC, TamanhoString.vinte);
                     objCmd.AddParametro("@PCOD_PROD_INTEGRACAO", COD_PROD_INTEGRACAO, TamanhoString.trinta);
@@ -915,8 +916,8 @@ namespace BrireZa.Sistema
                     Conn.BeginTransacao();
                     Comando objCmd = new Comando(Conn, " UPDATE VD_COMISSAODIFRCA_FINITA " +
                                                        " SET ATIVO = 'S' " +
-                                                       " WHERE CONVERT(VARCHAR,DT_VALIDADE_INICIAL,121) <= CONVERT(VARCHAR,GETDATE(),121) " +
-                                                       " AND CONVERT(VARCHAR,DT_VALIDADE_FIM,121) >= CONVERT(VARCHAR,GETDATE(),121) ");
+                                                       " WHERE CONVERT(VARCHAR(10),DT_VALIDADE_INICIAL,121) <= CONVERT(VARCHAR(10),GETDATE(),121) " +
+                                                       " AND CONVERT(VARCHAR(10),DT_VALIDADE_FIM,121) >= CONVERT(VARCHAR(10),GETDATE(),121) ");
                     objCmd.ExecutaNonQuery();
                     Conn.CommitTransacao();
                 }
@@ -947,8 +948,8 @@ namespace BrireZa.Sistema
                     Conn.BeginTransacao();
                     Comando objCmd = new Comando(Conn, " UPDATE VD_COMISSAODIFRCA_FINITA " +
                                                        " SET ATIVO = 'N' " +
-                                                       " WHERE CONVERT(VARCHAR,DT_VALIDADE_INICIAL,121) < CONVERT(VARCHAR,GETDATE(),121) " +
-                                                       " AND CONVERT(VARCHAR,DT_VALIDADE_FIM,121) < CONVERT(VARCHAR,GETDATE(),121) ");
+                                                       " WHERE CONVERT(VARCHAR(10),DT_VALIDADE_INICIAL,121) < CONVERT(VARCHAR(10),GETDATE(),121) " +
+                                                       " AND CONVERT(VARCHAR(10),DT_VALIDADE_FIM,121) < CONVERT(VARCHAR(10),GETDATE(),121) ");
                     objCmd.ExecutaNonQuery();
                     Conn.CommitTransacao();
                 }
@@ -1562,7 +1563,7 @@ namespace BrireZa.Sistema
                     " AND DT_VALIDADE_FIM = @PDT_VALIDADE_FIM " +
                     " AND ISNULL(PERC_MIN_COMISSAO,0.0) = ISNULL(@PPERC_MIN_COMISSAO,0.0) " +
                     " AND ISNULL(PERC_MAX_COMISSAO,0.0) = ISNULL(@PPERC_MAX_COMISSAO,0.0) " +
-                    " AND ISNULL(COD_DIV_INTEGRACAO,'') = ISNULL(@PCOD_DIV_INTEGRACAO,0.0) " +
+                    " AND ISNULL(COD_DIV_INTEGRACAO,'') = ISNULL(@PCOD_DIV_INTEGRACAO,'') " +
                     " AND ISNULL(PERC_COMISSAO_PDR,0.0) = ISNULL(@PPERC_COMISSAO_PDR,0.0) " +
                     " AND CHAVE = @PCHAVE " +
                     " AND ATIVO = @PATIVO " +
@@ -1820,7 +1821,7 @@ namespace BrireZa.Sistema
         }
 
         /// <summary>
-        /// Issues a delete and insert on VD_COMISSAODIFRCA_FINITA with the values read from the
+        /// Issues a delete and insert on VD_COMISSAODIFRCA_INFINITA with the values read from the
         /// infinite table, inside one transaction that is rolled back on error.
         /// </summary>
         public static void TrataComissaoRecorrenteInfinita(int ID_JOB, int COD_EMP, string COD_LSTPRC, string COD_PROD_INTEGRACAO, string COD_CLASSES_INTEGRACAO,
@@ -1833,7 +1834,7 @@ namespace BrireZa.Sistema
                 {
                     Conn.BeginTransacao();
                     Comando objCmd = new Comando(Conn,
-                    " DELETE FROM VD_COMISSAODIFRCA_FINITA " +
+                    " DELETE FROM VD_COMISSAODIFRCA_INFINITA " +
                     " WHERE COD_EMP = @PCOD_EMP " +
                     " AND COD_LSTPRC= @PCOD_LSTPRC " +
                     " AND COD_PROD_INTEGRACAO = @PCOD_PROD_INTEGRACAO " +
@@ -1847,7 +1848,7 @@ namespace BrireZa.Sistema
                     " AND CHAVE = @PCHAVE " +
                     " AND ATIVO = 'S' ; " +
                     "" +
-                    " INSERT INTO VD_COMISSAODIFRCA_FINITA (COD_EMP,COD_LSTPRC,COD_PROD_INTEGRACAO,COD_CLASSES_INTEGRACAO, " +
+                    " INSERT INTO VD_COMISSAODIFRCA_INFINITA (COD_EMP,COD_LSTPRC,COD_PROD_INTEGRACAO,COD_CLASSES_INTEGRACAO, " +
                     " DT_VALIDADE_INICIAL,DT_VALIDADE_FIM,PERC_MIN_COMISSAO,PERC_MAX_COMISSAO,COD_DIV_INTEGRACAO,PERC_COMISSAO_PDR, " +
                     " CHAVE,ATIVO) " +
                     " VALUES (@PCOD_EMP,@PCOD_LSTPRC,@PCOD_PROD_INTEGRACAO,@PCOD_CLASSES_INTEGRACAO,@PDT_VALIDADE_INICIAL, " +
