@@ -389,9 +389,9 @@ namespace CAD_MSSQL
 		{
 			_ComandoSQL.Parameters.Add(pParamName, SqlDbType.VarChar, pParamSize);
 			_ComandoSQL.Parameters[pParamName].Direction = ParameterDirection.Input;
-			// When pSempreNull is false, an empty value skips the NULL branch and is sent
-			// upper-cased instead.
-			if (CSB.Validar.IsEmpty(pParamValue) && pSempreNull)
+			// When pSempreNull is false, an empty value other than null skips the NULL branch and
+			// is sent upper-cased instead.
+			if ((CSB.Validar.IsEmpty(pParamValue) && pSempreNull) || pParamValue == null)
 			{
 				_ComandoSQL.Parameters[pParamName].Value = DBNull.Value;
 			}
