@@ -2,6 +2,7 @@ using System;
 using CAD_MSSQL;
 using CSB;
 using System.Net.Http;
+using System.Diagnostics;
 using Newtonsoft.Json;
 
 namespace Integracao_IfoodMercado
@@ -19,14 +20,28 @@ namespace Integracao_IfoodMercado
         /// </summary>
         public async void SetEnviaProdutos()
         {
-            await getAPI();
+            try
+            {
+                await getAPI();
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError(ex.ToString());
+            }
         }
         /// <summary>
         /// Integração que Busca Pedidos
         /// </summary>
         public async void GetBuscaPedidos()
         {
-            await getAPI();
+            try
+            {
+                await getAPI();
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError(ex.ToString());
+            }
         }
     }
 }
