@@ -134,7 +134,10 @@ namespace Integrador_Galneno
                                 this.Token = Param.Token;
 
                                 // Tenta realizar a requisição novamente.
-                                return await this.getAPI();
+                                client.DefaultRequestHeaders.Remove("Authorization");
+                                client.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", "Bearer " + Token);
+                                HttpResponseMessage retry = await client.GetAsync(this.EndPoint);
+                                return retry.IsSuccessStatusCode;
                             }
                             else
                             {
@@ -268,7 +271,14 @@ namespace Integrador_Galneno
         public async void SetEnviaVendas()
         {
 
-            bool response = await Task.Run(() => this.getAPI());
+            try
+            {
+                bool response = await Task.Run(() => this.getAPI());
+            }
+            catch (Exception e)
+            {
+                System.Diagnostics.Trace.TraceError(e.Message);
+            }
         }
     }
 }
