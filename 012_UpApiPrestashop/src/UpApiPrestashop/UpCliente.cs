@@ -68,8 +68,8 @@ namespace UpApiPrestashop
         public string Empresa { get; set; }
         public string DtNascimento { get; set; }
         /// <summary>
-        /// Holds the group associations read by Load, but GetAsEntity rebuilds associations from
-        /// IdGrupoDefault and does not send this value.
+        /// Holds the group associations read by Load; GetAsEntity adds these groups to the ones it
+        /// builds from IdGrupoDefault.
         /// </summary>
         public AssociationsCustomer Associations { get; set; }
         public long? IdLinguagem 
@@ -152,8 +152,7 @@ namespace UpApiPrestashop
 
         #region "Métodos Sobrepostos"
         /// <summary>
-        /// Returns false on null input. Ativo is not read from the record, so it keeps its previous
-        /// value or the default true.
+        /// Returns false on null input. Ativo is read from the record's active flag.
         /// </summary>
         public override Boolean Load(customer Cliente)
         {
@@ -163,6 +162,7 @@ namespace UpApiPrestashop
                 Nome = Cliente.firstname;
                 Sobrenome = Cliente.lastname;
                 Deletado = UpApiHelpers.ConvertBool(Cliente.deleted);
+                Ativo = UpApiHelpers.ConvertBool(Cliente.active);
                 DtNascimento = Cliente.birthday;
                 Email = Cliente.email;
                 Empresa = Cliente.company;
@@ -178,7 +178,9 @@ namespace UpApiPrestashop
                 // the same value back.
                 _Senha = Cliente.passwd;
                 this.Associations = Cliente.associations;
+                Associations?.groups?.RemoveAll(g => g.id == Cliente.id_default_group);
                 _ChaveSegura = Cliente.secure_key;
+                _Ape = Cliente.ape;
                 _Id_risk = Cliente.id_risk;
                 _Id_shop_group = Cliente.id_shop_group;
                 _Ip_registration_newsletter = Cliente.ip_registration_newsletter;
@@ -304,6 +306,15 @@ namespace UpApiPrestashop
                 lcGrupo.groups.Add(loGrupo);
             }
             
+            if (Associations != null && Associations.groups != null)
+            {
+                foreach (Bukimedia.PrestaSharp.Entities.AuxEntities.group loAssoc in Associations.groups)
+                {
+                    if (!lcGrupo.groups.Any(g => g.id == loAssoc.id))
+                        lcGrupo.groups.Add(loAssoc);
+                }
+            }
+
             oCliente.associations = lcGrupo;
             
             return oCliente;
