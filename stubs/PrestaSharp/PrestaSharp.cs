@@ -233,6 +233,7 @@ namespace Bukimedia.PrestaSharp.Factories
         }
 
         public void AddCategoryImage(long CategoryId, byte[] Image) => PostImage("images/categories/" + CategoryId, Image);
+        public void AddManufacturerImage(long ManufacturerId, byte[] Image) => PostImage("images/manufacturers/" + ManufacturerId, Image);
 
         private XElement PostImage(string path, byte[] image)
         {

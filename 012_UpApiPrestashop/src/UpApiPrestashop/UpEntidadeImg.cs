@@ -211,11 +211,14 @@ namespace UpApiPrestashop
                 {
                     long IdNewImage = _Images.AddProductImage(_Id, EncodedImg);
                 }
-                // Only products and categories are uploaded, so a manufacturer picture is never
-                // written here.
+                // Products, categories and manufacturers are uploaded here.
                 if (typeof(T) == typeof(category))
                 {
                     _Images.AddCategoryImage(_Id, EncodedImg);
+                }
+                if (typeof(T) == typeof(manufacturer))
+                {
+                    _Images.AddManufacturerImage(_Id, EncodedImg);
                 }
             }
         }
