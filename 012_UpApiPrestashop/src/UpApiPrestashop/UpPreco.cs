@@ -119,8 +119,8 @@ namespace UpApiPrestashop
         }
 
         /// <summary>
-        /// reduction_type and reduction_tax are always sent as "amount" and 0, whatever
-        /// TipoDesconto and DescontoImposto hold, and id_cart is always 0.
+        /// reduction_type and reduction_tax are sent from TipoDesconto and DescontoImposto,
+        /// and id_cart is always 0.
         /// </summary>
         protected override Bukimedia.PrestaSharp.Entities.specific_price GetAsEntity()
         {
@@ -139,8 +139,8 @@ namespace UpApiPrestashop
                 price = PrecoVenda,
                 from_quantity = QtdInicial,
                 reduction = Desconto,
-                reduction_type = "amount",
-                reduction_tax = 0,
+                reduction_type = TipoDesconto,
+                reduction_tax = DescontoImposto,
                 from = DtIniVig,
                 to = DtFimVig
             };
