@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using Bukimedia.PrestaSharp.Entities;
 
@@ -33,6 +34,7 @@ namespace UpApiPrestashop
         private string _RedirectType;
         private int _Low_stock_alert;
         private long? _Low_stock_threshold;
+        private List<Bukimedia.PrestaSharp.Entities.AuxEntities.category> _Categorias = new List<Bukimedia.PrestaSharp.Entities.AuxEntities.category>();
 
         public DateTime DataCriacao { get { return _DataCriacao; } }
 
@@ -145,6 +147,8 @@ namespace UpApiPrestashop
                 _PackStockType = Produto.pack_stock_type;
                 _Low_stock_alert = Produto.low_stock_alert;
                 _Low_stock_threshold = Produto.low_stock_threshold;
+                _Categorias = new List<Bukimedia.PrestaSharp.Entities.AuxEntities.category>(Produto.associations.categories);
+                _Categorias.RemoveAll(c => c.id == IdCategoria);
 
 
                 // Reset before the check so a product with no stock entry keeps 0 and GetAsEntity
@@ -202,6 +206,7 @@ namespace UpApiPrestashop
             _PackStockType = 3;
             _Low_stock_alert = 0;
             _Low_stock_threshold = 0;
+            _Categorias = new List<Bukimedia.PrestaSharp.Entities.AuxEntities.category>();
 
             _IdEstoque = 0;
         }
@@ -246,10 +251,13 @@ namespace UpApiPrestashop
             Produto.low_stock_threshold = _Low_stock_threshold;
 
 
-            // Adds both IdCategoriaInicio and IdCategoria, so when the two are equal the same
-            // category is listed twice.
-            Produto.associations.categories.Add(new Bukimedia.PrestaSharp.Entities.AuxEntities.category(IdCategoriaInicio));
-            Produto.associations.categories.Add(new Bukimedia.PrestaSharp.Entities.AuxEntities.category(IdCategoria));
+            // Adds the loaded categories, IdCategoriaInicio and IdCategoria, each category once.
+            foreach (Bukimedia.PrestaSharp.Entities.AuxEntities.category Categoria in _Categorias)
+            {
+                AdicionarCategoria(Produto, Categoria.id);
+            }
+            AdicionarCategoria(Produto, IdCategoriaInicio);
+            AdicionarCategoria(Produto, IdCategoria);
             Produto.link_rewrite = UpApiHelpers.Translate(Nome, qtdLinguagem);
 
             Bukimedia.PrestaSharp.Entities.AuxEntities.stock_available StockAvailable = new Bukimedia.PrestaSharp.Entities.AuxEntities.stock_available();
@@ -261,6 +269,18 @@ namespace UpApiPrestashop
             Produto.associations.stock_availables.Add(StockAvailable);
 
             return Produto;
+        }
+
+        private static void AdicionarCategoria(Bukimedia.PrestaSharp.Entities.product Produto, long IdCat)
+        {
+            foreach (Bukimedia.PrestaSharp.Entities.AuxEntities.category Categoria in Produto.associations.categories)
+            {
+                if (Categoria.id == IdCat)
+                {
+                    return;
+                }
+            }
+            Produto.associations.categories.Add(new Bukimedia.PrestaSharp.Entities.AuxEntities.category(IdCat));
         }
 
     }
