@@ -100,8 +100,8 @@ namespace UpIntegracaoB2B
                 Command.AddParametro("@PPESO_BRUTO_FRETE", FretePed.Weight);
                 Command.AddParametro("@PFRETE_TAXAS_EXCL", FretePed.Shipping_cost_tax_excl);
                 Command.AddParametro("@PFRETE_TAXAS_INCL", FretePed.Shipping_cost_tax_incl);
-                // A null tracking number throws here, so the record is reported as failed.
-                Command.AddParametro("@PRASTREAMENTO", FretePed.Tracking_number.ToString(), 64);
+                // A null tracking number (order not dispatched yet) is sent as NULL, like an empty one.
+                Command.AddParametro("@PRASTREAMENTO", FretePed.Tracking_number, 64);
                 // The creation date is parsed from text under the current culture, so a format
                 // mismatch fails the import.
                 Command.AddParametro("@PDATA_CRIACAO", DateTime.Parse(FretePed.Date_add.ToString()));
