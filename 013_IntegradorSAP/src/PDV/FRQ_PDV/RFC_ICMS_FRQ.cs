@@ -82,7 +82,9 @@ namespace Integrador_SAP.PDV.FRQ_PDV
                                 // The action flag is worked out before the stored procedure runs,
                                 // and the same flag is passed to it. A value of "M" is also
                                 // checked in the error handler.
-                                String cFlagAcao = Impostos.GetFlagAcaoRegistroImposto(ID_JOB,pCOD_DIV, myFilial.UF, "NF_PROD_ICMS", Validar.TrataCampoStringRFC(linha[0].GetString()),
+                                String cFlagAcao = "";
+                                try{
+                                cFlagAcao = Impostos.GetFlagAcaoRegistroImposto(ID_JOB,pCOD_DIV, myFilial.UF, "NF_PROD_ICMS", Validar.TrataCampoStringRFC(linha[0].GetString()),
                                                                                                                   Validar.TrataCampoStringRFC(linha[1].GetString()),
                                                                                                                   Validar.TrataCampoStringRFC(linha[2].GetString()),
                                                                                                                   Validar.TrataCampoStringRFC(linha[3].GetString()),
@@ -95,7 +97,6 @@ namespace Integrador_SAP.PDV.FRQ_PDV
                                                                                                                   Validar.TrataCampoStringRFC(linha[13].GetString()) );
                                 // Each row has its own try, so one rejected tax rule is logged and
                                 // the remaining rows still load.
-                                try{
                                     //chama a procedure que processa o Retorno para FRQ_IMPOSTO
                                     CAD_MSSQL.Comando cmd = new CAD_MSSQL.Comando(MyConexao, "PRC_AFVC_PROCESSAREG_ICMS_PDVSAP");
                                     cmd.AddParametro("@PSEQ_IMPOSTO"    , Validar.TrataCampoStringRFC(linha[0].GetString()), 50);   
