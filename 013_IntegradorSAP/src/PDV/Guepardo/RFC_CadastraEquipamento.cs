@@ -300,7 +300,7 @@ namespace Integrador_SAP.PDV.Guepardo
                     // the update below can match the same row by that exact text. The SELECT
                     // column order also matters, because COD_CAIXA and DT_RETORNO are later read
                     // by position 2 and 3.
-                    Comando cmd = new Comando(ConexaoLocal, "SELECT COD_EMP, COD_DIV, COD_CAIXA, CONVERT(VARCHAR(25),DT_RETORNO,121) DT_RETORNO, RET_TYPE, RET_ID, RET_NUMBER, RET_MESSAGE, RET_LOG_NO, RET_LOG_MSG_NO, RET_MESSAGE_V1, RET_MESSAGE_V2, RET_MESSAGE_V3, RET_MESSAGE_V4, RET_PARAMETER, RET_ROW, RET_FIELD, RET_SYSTEM FROM VD_FH_RET_CADASTRA_EQUIP WHERE COD_EMP = @PCOD_EMP AND COD_DIV = @PCOD_DIV AND ISNULL(FLAG_PROCESSADO,'') = '' ");
+                    Comando cmd = new Comando(ConexaoLocal, "SELECT COD_EMP, COD_DIV, COD_CAIXA, CONVERT(VARCHAR(25),DT_RETORNO,121) DT_RETORNO, RET_TYPE, RET_ID, RET_NUMBER, RET_MESSAGE, RET_LOG_NO, RET_LOG_MSG_NO, RET_MESSAGE_V1, RET_MESSAGE_V2, RET_MESSAGE_V3, RET_MESSAGE_V4, RET_PARAMETER, RET_ROW, RET_FIELD, RET_SYSTEM FROM VD_FH_RET_CADASTRA_EQUIP WHERE COD_EMP = @PCOD_EMP AND COD_DIV = @PCOD_DIV AND ISNULL(FLAG_PROCESSADO,'') IN ('', 'N') ");
                     cmd.AddParametro("@PCOD_EMP", ObjFil.COD_EMP);
                     cmd.AddParametro("@PCOD_DIV", ObjFil.COD_DIV);
                     ds = (DataSet)cmd.ExecutaQuery(ReturnType.DataSet);
