@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Integrador_SAP.PDV.PosCS_TalvaTec
 {
@@ -88,12 +89,11 @@ namespace Integrador_SAP.PDV.PosCS_TalvaTec
 
             try
             {
-                // The split below uses ',' so it depends on the current culture printing a comma
-                // decimal separator. Under a culture that prints '.', the value stays in num[0]
-                // and the decimals come out empty.
-                if (Entrada.ToString().Trim().Length <= TamanhoInteiro + TamanhoDecimal + 1)
+                // The value is printed with the invariant culture, so the split below on '.'
+                // does not depend on the current culture's decimal separator.
+                if (Entrada.ToString(CultureInfo.InvariantCulture).Trim().Length <= TamanhoInteiro + TamanhoDecimal + 1)
                 {
-                    String[] num = Entrada.ToString().Trim().Split(',');
+                    String[] num = Entrada.ToString(CultureInfo.InvariantCulture).Trim().Split('.');
 
                     // A whole number has no separator, so an empty decimal part is added and then
                     // filled with zeros. For example 12 with 4 and 2 gives "0012.00".
