@@ -354,7 +354,7 @@ namespace Integrador_SAP.PDV.PosCS_TalvaTec
                                 }
                                 catch (Exception oErr)
                                 {
-                                    ListmestPed = new List<ZPOSCSERFC1>();
+                                    ListmestPed = new List<ZPOSCSERFC1>(ListmestPed);
 
                                     BrireZa.Servico.JobLog joblogRead = new BrireZa.Servico.JobLog();
                                     joblogRead.ID_JOB = ID_JOB;
