@@ -59,10 +59,10 @@ namespace Integrador_SAP.PDV
                             try
                             {
                                 // A result above zero means the product code already exists for
-                                // company 1, so the row is updated. Otherwise it is inserted. The
-                                // lookup uses the fixed company 1 while the statements use
+                                // pCOD_EMP, so the row is updated. Otherwise it is inserted. The
+                                // lookup and the statements both use
                                 // pCOD_EMP.
-                                if (BrireZa.Sistema.Produtos.GetProduto(ID_JOB, 1, Validar.TrataCampoIntRFC(line[(0)].GetString())) > 0)
+                                if (BrireZa.Sistema.Produtos.GetProduto(ID_JOB, pCOD_EMP, Validar.TrataCampoIntRFC(line[(0)].GetString())) > 0)
                                 {
                                     // Each row opens its own connection and statement, so a failed
                                     // row does not roll back rows already written.
