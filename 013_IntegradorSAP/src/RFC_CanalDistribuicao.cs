@@ -63,10 +63,8 @@ namespace Integrador_SAP
                                 {
                                     BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                                     _JobLog.ID_JOB = ID_JOB;
-                                    // The error text reads field 3, so a line with fewer than four
-                                    // fields throws inside this catch and escapes to the outer
-                                    // handler, ending the run.
-                                    _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao atualizar Canal de Distribuição " + strRetorno[3].ToString() + " : " + _Excpt.Message.ToString();
+                                    // The error text names the channel by its code in field 0.
+                                    _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao atualizar Canal de Distribuição " + strRetorno[0].ToString() + " : " + _Excpt.Message.ToString();
                                     _JobLog.TEMPO_DURACAO = "0";
                                     _JobLog.ID_PDA = "0";
                                     _JobLog.TIPO = "E";
@@ -84,9 +82,9 @@ namespace Integrador_SAP
                                 {
                                     BrireZa.Servico.JobLog _JobLog = new BrireZa.Servico.JobLog();
                                     _JobLog.ID_JOB = ID_JOB;
-                                    // The same four-field need applies to the insert error
-                                    // message.
-                                    _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Canal de Distribuição " + strRetorno[3].ToString() + " : " + _Excpt.Message.ToString();
+                                    // The insert error message also names the channel by its
+                                    // code.
+                                    _JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Canal de Distribuição " + strRetorno[0].ToString() + " : " + _Excpt.Message.ToString();
                                     _JobLog.TEMPO_DURACAO = "0";
                                     _JobLog.ID_PDA = "0";
                                     _JobLog.TIPO = "E";
