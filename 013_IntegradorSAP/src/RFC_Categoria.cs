@@ -63,10 +63,9 @@ namespace Integrador_SAP
                                 {
                                     BrireZa.Servico.JobLog JobLog = new BrireZa.Servico.JobLog();
                                     JobLog.ID_JOB = ID_JOB;
-                                    // The message reads aux[3], so a row with fewer than four
-                                    // fields throws here inside the catch, and that escapes to the
-                                    // outer handler and ends the whole run.
-                                    JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao atualizar Categoria(classes) " + aux[3].ToString() + " : " + ex.Message.ToString();
+                                    // The message reads aux[3] when the row has four fields,
+                                    // otherwise the SAP code in aux[0].
+                                    JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao atualizar Categoria(classes) " + (aux.Length > 3 ? aux[3] : aux[0]).ToString() + " : " + ex.Message.ToString();
                                     JobLog.TEMPO_DURACAO = "0";
                                     JobLog.ID_PDA = "0";
                                     JobLog.TIPO = "E";
@@ -86,7 +85,7 @@ namespace Integrador_SAP
                                 {
                                     BrireZa.Servico.JobLog JobLog = new BrireZa.Servico.JobLog();
                                     JobLog.ID_JOB = ID_JOB;
-                                    JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Categoria(classes) " + aux[3].ToString() + " : " + ex.Message.ToString();
+                                    JobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Categoria(classes) " + (aux.Length > 3 ? aux[3] : aux[0]).ToString() + " : " + ex.Message.ToString();
                                     JobLog.TEMPO_DURACAO = "0";
                                     JobLog.ID_PDA = "0";
                                     JobLog.TIPO = "E";
