@@ -37,38 +37,41 @@ namespace Integrador_SAP {
                 if(sapRFCTabelaRetorno.RowCount > 0) {
                     using(Conexao Conn = new Conexao()) {
                         try {
-                            // Deleting before the loop means that if the loop fails midway the job
-                            // is left with only part of the new set; the failure is logged, not
-                            // rethrown.
+                            // Deleting before the loop means the job's set is rebuilt from this
+                            // return table; rows that cannot be read or stored are skipped or
+                            // logged one by one, so the loop runs to the end.
                             Vendedores.DeleteClientesVendedor(ID_JOB);
 
                             foreach(IRfcStructure row in sapRFCTabelaRetorno) {
                                 var registro = row.GetValue(0).ToString();
                                 // Each row carries one pipe-separated string, e.g. "123|45" gives
-                                // customer "123" and salesperson "45"; a row without a pipe throws
-                                // on dados[1] and ends the whole loop through the outer catch.
+                                // customer "123" and salesperson "45"; a row without a pipe is
+                                // skipped.
                                 string[] dados = registro.Split('|');
+                                if(dados.Length < 2) {
+                                    continue;
+                                }
 
-                                //Verifica se o código (SAP) do Cliente x Vendedor já existe na Base de Integração(PDV)
-                                bRetorno = Vendedores.GetClientesVendedor(ID_JOB, 1, dados[0].ToString(), dados[1].ToString());
-                                // The existence check skips duplicates within the same return
-                                // table, since the job's rows were just deleted.
-                                if(!bRetorno) {
-                                    try {
+                                try {
+                                    //Verifica se o código (SAP) do Cliente x Vendedor já existe na Base de Integração(PDV)
+                                    bRetorno = Vendedores.GetClientesVendedor(ID_JOB, 1, dados[0].ToString(), dados[1].ToString());
+                                    // The existence check skips duplicates within the same return
+                                    // table, since the job's rows were just deleted.
+                                    if(!bRetorno) {
                                         //Inclui os dados na base de integração(PDV)
                                         Vendedores.InsertClientesVendedor(ID_JOB, 1, dados[0].ToString(), dados[1].ToString());
                                     }
-                                    catch(Exception ex) {
-                                        // A failed insert is logged and the loop goes on with the
-                                        // next row.
-                                        JobLog log = new JobLog();
-                                        log.ID_JOB = ID_JOB;
-                                        log.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Cliente x Vendedor : " + ex.Message.ToString();
-                                        log.TEMPO_DURACAO = "0";
-                                        log.ID_PDA = "0";
-                                        log.TIPO = "E";
-                                        log.Inserir();
-                                    }
+                                }
+                                catch(Exception ex) {
+                                    // A failed lookup or insert is logged and the loop goes on
+                                    // with the next row.
+                                    JobLog log = new JobLog();
+                                    log.ID_JOB = ID_JOB;
+                                    log.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Cliente x Vendedor : " + ex.Message.ToString();
+                                    log.TEMPO_DURACAO = "0";
+                                    log.ID_PDA = "0";
+                                    log.TIPO = "E";
+                                    log.Inserir();
                                 }
                             }
                         }
