@@ -50,13 +50,16 @@ namespace Integrador_SAP
                     {
                         // Each row is one pipe-delimited string in column 0, read here as [0]
                         // product, [1] division, [2] unit and [3] quantity. A row with fewer than
-                        // 4 fields throws IndexOutOfRange, which escapes this loop and stops the
-                        // remaining rows.
+                        // 2 fields is skipped; one with 2 or 3 fields throws IndexOutOfRange inside
+                        // the per-row try and is logged.
                         foreach (IRfcStructure RFCLINE in SAPRFC_TABLERETURNCONTROLESEQUENCE)
                         {
                             string RFCREGISTRO = RFCLINE.GetValue(0).ToString();
 
                             string[] RFCCAMPO = RFCREGISTRO.Split('|');
+
+                            if (RFCCAMPO.Length < 2)
+                                continue;
 
                             // The existence check takes the division before the product, which is
                             // the reverse of the order used in the field list.
