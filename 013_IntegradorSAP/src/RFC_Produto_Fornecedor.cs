@@ -77,7 +77,7 @@ namespace Integrador_SAP
                                 {
                                     BrireZa.Servico.JobLog MYJobLog = new JobLog();
                                     MYJobLog.ID_JOB = ID_JOB;
-                                    MYJobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir InsertProduto_Fornecedor Cód.Prod. " + CampoTab[0].ToString() + " - Cód.Forn. " + CampoTab[1].ToString() + " : " + ex.Message.ToString();
+                                    MYJobLog.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir InsertProduto_Fornecedor Cód.Prod. " + CampoTab[0].ToString() + " - Cód.Forn. " + (CampoTab.Length > 1 ? CampoTab[1].ToString() : "") + " : " + ex.Message.ToString();
                                     MYJobLog.TEMPO_DURACAO = "0";
                                     MYJobLog.ID_PDA = "0";
                                     MYJobLog.TIPO = "E";
