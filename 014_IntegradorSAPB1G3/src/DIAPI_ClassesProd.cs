@@ -40,7 +40,7 @@ namespace Integrador_SAPB1.G3
                                     // Looks up the local class whose CODCLASSE_B1 matches this SAP
                                     // group code; "0" means no match, so the group is inserted
                                     // instead.
-                                    CODIGO = ConsultaDB.RetornaCodUP("1", "CE_CLASSES", "COD_CLASSES", "CODCLASSE_B1", objrecord.Fields.Item(0).Value);
+                                    CODIGO = ConsultaDB.RetornaCodUP(COD_EMP.ToString(), "CE_CLASSES", "COD_CLASSES", "CODCLASSE_B1", objrecord.Fields.Item(0).Value);
                                     if (CODIGO != "0")
                                     {
                                         // Set before the call so the log message says which step
