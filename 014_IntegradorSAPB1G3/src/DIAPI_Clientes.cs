@@ -55,7 +55,7 @@ namespace Integrador_SAPB1.G3
                         "CLI.E_MAIL EMAIL, " +
                         "CAST(CLI.GROUPNUM AS VARCHAR) COD_PAGTO, " +
                         "CASE WHEN CLI.VALIDFOR = 'Y' AND FROZENFOR = 'N' THEN 'S' ELSE 'N' END ATIVO, " +
-                        "CLIE.ADDRTYPE + ' ' + CLIE.STREET ENDERECO, " +
+                        "ISNULL(CLIE.ADDRTYPE + ' ', '') + ISNULL(CLIE.STREET, '') ENDERECO, " +
                         "CLIE.BLOCK BAIRRO, " +
                         "REPLACE(CLIE.ZIPCODE,'-','') CEP, " +
                         "CLIE.COUNTY COD_CID, " +
@@ -301,7 +301,7 @@ namespace Integrador_SAPB1.G3
                          "CardCode CODCLI_B1, " +
                          "CAST(CntctCode AS VARCHAR) CODCONTATO_B1, " +
                          "Name NOME_B1_100, " +
-                         "SUBSTRING(Tel1,1,25) + ' ' + SUBSTRING(Cellolar,1,25) TELEFONE, " +
+                         "RTRIM(ISNULL(SUBSTRING(Tel1,1,25) + ' ', '') + ISNULL(SUBSTRING(Cellolar,1,25), '')) TELEFONE, " +
                          "SUBSTRING(E_MailL,1,100) EMAIL, " +
                          "SUBSTRING(Name, 1, 50) NOME_B1_50 " +
                          "FROM OCPR WHERE Active = 'Y' AND CardCode = '" + (CODCLI_B1 ?? "").Replace("'", "''") + "'"; //CONTATOS
@@ -491,7 +491,7 @@ namespace Integrador_SAPB1.G3
                         "EDRC.CardCode CODCLI_B1, " +
                         "EDRC.Address CODEND_B1, " +
                         "EDRC.AdresType TIPOEND_B1, " +
-                        "EDRC.AddrType + ' ' + EDRC.Street ENDERECO, " +
+                        "ISNULL(EDRC.AddrType + ' ', '') + ISNULL(EDRC.Street, '') ENDERECO, " +
                         "EDRC.StreetNo NUMERO, " +
                         "EDRC.Building COMPLEMENTO, " +
                         "EDRC.Block BAIRRO, " +
