@@ -38,6 +38,7 @@ namespace Integrador_SAPB1.G3
             }
             catch (Exception ex)
             {
+                System.Diagnostics.Trace.TraceError("CargaEstoques: " + ex.ToString());
                 
             }
         }
