@@ -92,15 +92,14 @@ namespace Integrador_SAPB1.G3
                                         while (dr2.Read())
                                         {
                                             Pedido.Lines.ItemCode = (string)Converter.DataReaderToVar(dr2, 2, DbType.String);
-                                            // Quantity and the line total (column 6, VR_TOTAL) are
+                                            // Quantity and the unit value (column 5, VR_UNIT) are
                                             // converted to text and then parsed as double, so the
                                             // parse follows the current culture's decimal
                                             // separator.
                                             Pedido.Lines.Quantity = double.Parse(Converter.DataReaderToVar(dr2, 3, DbType.Decimal).ToString());
-                                            // Price takes VR_TOTAL rather than VR_UNIT; with
-                                            // quantity 2 and unit value 5.00 the line price
-                                            // becomes 10.00.
-                                            Pedido.Lines.Price = double.Parse(Converter.DataReaderToVar(dr2, 6, DbType.Decimal).ToString());
+                                            // Price takes VR_UNIT; with quantity 2 and unit value
+                                            // 5.00 the line price is 5.00.
+                                            Pedido.Lines.Price = double.Parse(Converter.DataReaderToVar(dr2, 5, DbType.Decimal).ToString());
                                             // Add is called after every line, including the last,
                                             // so each item row becomes its own document line in
                                             // the ERP.
