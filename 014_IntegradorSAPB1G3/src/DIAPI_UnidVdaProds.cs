@@ -47,13 +47,13 @@ namespace Integrador_SAPB1.G3
                                         // This is set before the call so the log tells whether an
                                         // update or an insert failed.
                                         _modo = "ao Atualizar";
-                                        Produtos.UpdateUnidProdIntegra(ID_JOB, 1, _ret, _B1rs.Fields.Item(2).Value, _B1rs.Fields.Item(0).Value, "CODUNID_B1");
+                                        Produtos.UpdateUnidProdIntegra(ID_JOB, COD_EMP, _ret, _B1rs.Fields.Item(2).Value, _B1rs.Fields.Item(0).Value, "CODUNID_B1");
                                     }
 
                                     else //Nao Existe - Inserir
                                     {
                                         _modo = "ao Inserir";
-                                        Produtos.InsertUnidProdIntegra(ID_JOB, 1, _B1rs.Fields.Item(1).Value, _B1rs.Fields.Item(2).Value, _B1rs.Fields.Item(0).Value, "CODUNID_B1");
+                                        Produtos.InsertUnidProdIntegra(ID_JOB, COD_EMP, _B1rs.Fields.Item(1).Value, _B1rs.Fields.Item(2).Value, _B1rs.Fields.Item(0).Value, "CODUNID_B1");
                                     }
                                 }
 
