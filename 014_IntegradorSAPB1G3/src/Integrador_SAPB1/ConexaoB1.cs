@@ -165,6 +165,8 @@ namespace Integrador_SAPB1
             }
             catch (Exception ex)
             {
+                try
+                {
                 // Creating an event source needs administrative rights, and a newly registered
                 // source may not be usable in the same run, which is why the console tells the
                 // user to run the program again.
@@ -181,6 +183,8 @@ namespace Integrador_SAPB1
                 ev.WriteEntry("Método Assembly : Job.getNextJob");
                 ev.WriteEntry("Mensagem        : " + ex.Message.ToString());
                 ev.WriteEntry("Exception       : " + ex.Message.ToString());
+                }
+                catch (Exception) { }
                 // The original exception is wrapped by message only, so its type and stack trace
                 // do not reach the caller.
                 throw (new Exception("Erro: Conexão SAP B1 DI API - Msg.Orig.:" + ex.Message));
