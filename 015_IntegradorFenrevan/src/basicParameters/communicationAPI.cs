@@ -15,6 +15,8 @@ namespace Integrador_Fenrevan.basicParameters
     /// </summary>
     public class communicationAPI : IDisposable
     {
+        private bool retrying;
+
         // The log folder of C:\logs\log.txt is created when missing. Under Mono (MONO_IOMAP=all maps
         // the backslashes, not the drive) that is C:/logs below the working folder.
         static communicationAPI() { Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(@"C:\logs\log.txt"))); }
@@ -74,12 +76,10 @@ namespace Integrador_Fenrevan.basicParameters
                         arq.Flush();
                         arq.Close();
 
-                        // A refused token triggers one token request; only an OK result from it
-                        // leads to a retry, and any other status returns the body of the original
-                        // 401 response.
-                        var auth = authAPI(cAPI).Result;
-
-                        if (auth == System.Net.HttpStatusCode.OK)
+                        // A first refusal triggers one token request; only an OK result from it
+                        // leads to a single retry, and any other status, or a second refusal,
+                        // returns the body of the 401 response.
+                        if (!retrying && authAPI(cAPI).Result == System.Net.HttpStatusCode.OK)
                         {
                             arq = new StreamWriter(@"C:\logs\log.txt", true);
                             arq.WriteLine($"Autorizou");
@@ -89,7 +89,15 @@ namespace Integrador_Fenrevan.basicParameters
                             // The retry calls getAPI again from the top, so getURL re-reads the
                             // token that authAPI just saved instead of reusing the rejected one in
                             // cAPI.
-                            return await getAPI(endPoint, retAPI);
+                            retrying = true;
+                            try
+                            {
+                                return await getAPI(endPoint, retAPI);
+                            }
+                            finally
+                            {
+                                retrying = false;
+                            }
                         }
                         else
                         {
