@@ -94,7 +94,7 @@ namespace Integracao_IfoodMercado
                     "Mensagem:" + e.Message);
             }
         }
-        public async Task<bool> getAPI()
+        public async Task<bool> getAPI(bool repetindo = false)
         {
             try
             {
@@ -116,9 +116,9 @@ namespace Integracao_IfoodMercado
                     }
                     else if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
-                        // On 401 a new token is requested. The settings are reloaded and the call
-                        // retried only when that request returns OK.
-                        if (authAPI().Result == HttpStatusCode.OK)
+                        // On a first 401 a new token is requested. The settings are reloaded and
+                        // the call retried only when that request returns OK.
+                        if (!repetindo && authAPI().Result == HttpStatusCode.OK)
                         {
                             // A new instance reads the token that authAPI just saved back from the
                             // database. Only its Token is copied; URL and EndPoint are left as
@@ -126,9 +126,8 @@ namespace Integracao_IfoodMercado
                             Parameters _Param = new Parameters(processo);
                             this.Token = _Param.Token;
 
-                            // The retry takes the same path, so another 401 starts another
-                            // refresh.
-                            return getAPI().Result;
+                            // The retry is made once; a second 401 returns false.
+                            return getAPI(true).Result;
                         }
                         else return false;
                     }
