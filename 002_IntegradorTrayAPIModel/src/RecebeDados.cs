@@ -36,7 +36,7 @@ namespace Integrador_TrayAPI.Model
 
             using (ComunicaAPI comunAPI = new ComunicaAPI())
             {
-                comunAPI.ChamaAPI(_API_HOST, "GET");
+                comunAPI.ChamaAPI(_API_HOST, "GET").GetAwaiter().GetResult();
             }
 
             //Recebe os IDs de clientes através da procedure para verificar se ouve alteração no cadastro (envio para Tray)
