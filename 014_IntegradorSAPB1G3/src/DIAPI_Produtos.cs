@@ -57,14 +57,14 @@ namespace Integrador_SAPB1.G3
                                     // down.
                                     vID_PRODUTO = ConsultaDB.RetornaCodUP(COD_EMP.ToString(), "CE_PRODUTOS", "COD_PROD", "CODPROD_B1", oRecordSetProd.Fields.Item("COD_PROD").Value);
 
-                                    UnidMedida = ConsultaDB.RetornaCodUP("1", "CE_UNIDADES", "COD_UNID", "CODUNID_B1", oRecordSetProd.Fields.Item("UNID").Value);
+                                    UnidMedida = ConsultaDB.RetornaCodUP(COD_EMP.ToString(), "CE_UNIDADES", "COD_UNID", "CODUNID_B1", oRecordSetProd.Fields.Item("UNID").Value);
                                     // Both "0" and "-1" fall back to unit "UN".
                                     if (UnidMedida == "0" || UnidMedida == "-1")
                                     {
                                         UnidMedida = "UN";
                                     }
 
-                                    ClasseMat = ConsultaDB.RetornaCodUP("1", "CE_CLASSES", "COD_CLASSES", "CODCLASSE_B1", oRecordSetProd.Fields.Item("CLASSE").Value);
+                                    ClasseMat = ConsultaDB.RetornaCodUP(COD_EMP.ToString(), "CE_CLASSES", "COD_CLASSES", "CODCLASSE_B1", oRecordSetProd.Fields.Item("CLASSE").Value);
 
                                     // Only "0" falls back to class 1. Any other non-numeric result
                                     // makes int.Parse throw, and the item is then logged as an
