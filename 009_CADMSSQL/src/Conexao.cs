@@ -393,6 +393,8 @@ namespace CAD_MSSQL
                 // Creating an event source needs administrative rights; on the first failure the
                 // source is created and the constructor returns without rethrowing, leaving
                 // ConexaoAtiva null for the caller.
+                try
+                {
                 if (!EventLog.SourceExists("AFVConnectRenroDor"))
                 {
                 
@@ -416,6 +418,8 @@ namespace CAD_MSSQL
                     Evento.WriteEntry("Exception       : " + ex.Message.ToString());
 
                 }
+                }
+                catch (Exception) { }
            
                 // Only the message is kept; the original exception type and stack trace are lost
                 // to the caller.
