@@ -68,7 +68,7 @@ namespace Integrador_SAP.PDV.FRQ_PDV
                                 // Column 0 is the product code. Numeric treatment is used for
                                 // existence and COD_PROD, and string treatment for the integration
                                 // code.
-                                if (BrireZa.Sistema.Produtos.GetProduto(ID_JOB, 1, CSB.Validar.TrataCampoIntRFC(TAB_CADPRODUTOS_Struc[0].GetString())) > 0)
+                                if (BrireZa.Sistema.Produtos.GetProduto(ID_JOB, pCOD_EMP, CSB.Validar.TrataCampoIntRFC(TAB_CADPRODUTOS_Struc[0].GetString())) > 0)
                                 {
                                     // The export control row is written before the update. A "U"
                                     // mark therefore exists even if the UPDATE below fails.
