@@ -116,7 +116,7 @@ namespace BrabeRio.Modulos
                             //Inclui na Bkp_Ped
                             PedInterno.IncluiAuditoriaPed(db, int.Parse(dtPed.Rows[0]["COD_EMP"].ToString()), int.Parse(dtPed.Rows[0]["COD_PED"].ToString()),
                                 int.Parse(dtPed.Rows[0]["COD_PAGTO"].ToString()), int.Parse(dtPed.Rows[0]["COD_VEND"].ToString()),
-                                dtPed.Rows[0]["DT_ENTREGA"].ToString(), 0, double.Parse(dtPed.Rows[0]["VR_PEDIDO"].ToString()),
+                                dtPed.Rows[0]["DT_ENTREGA"].ToString(), 0, double.Parse(dtPed.Rows[0]["VR_PEDIDO"].ToString().Replace(".", ",")),
                                 int.Parse(dtPed.Rows[0]["TIPO_MOVTO"].ToString()), "FINALIZADO");
 
                             // Manifest items are added only for movement type "S"; type "E" was
