@@ -260,8 +260,8 @@ namespace BrabeRio.Modulos.NFe.Classes
             {
                 string detalhes = "";
 
-                // Any exception inside detalhe310 is swallowed. The item then contributes an empty
-                // string to TagDetalhes, and no error reaches the caller.
+                // Any exception inside detalhe310 is rethrown, so the item's failure reaches the
+                // caller.
                 try
                 {
                     NFe_Util_2G.Util Util = new Util();
@@ -271,7 +271,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 }
                 catch (Exception)
                 {
-                    detalhes = "";
+                    throw;
                 }
 
                 return detalhes;
@@ -425,8 +425,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 {
                     string produto = "";
 
-                    // A failure in produto400 is not reported. GeraTag returns "", and that empty
-                    // string is then passed as the product tag to detalhe310.
+                    // A failure in produto400 is rethrown.
                     try
                     {
                         NFe_Util_2G.Util Util = new Util();
@@ -503,7 +502,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                     }
                     catch (Exception)
                     {
-                        produto = "";
+                        throw;
                     }
 
                     return produto;
@@ -644,8 +643,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 {
                     string imposto = "";
 
-                    // A failure in impostoNT2015003 yields an empty tax tag silently, and the det
-                    // is built with it.
+                    // A failure in impostoNT2015003 is rethrown.
                     try
                     {
                         Util Util = new Util();
@@ -673,7 +671,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                     }
                     catch (Exception)
                     {
-                        imposto = "";
+                        throw;
                     }
 
                     return imposto;
@@ -856,7 +854,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 {
                     string detIcms = "";
 
-                    // A failure in either ICMS builder yields an empty ICMS tag, not an exception.
+                    // A failure in either ICMS builder is rethrown.
                     try
                     {
                         Util Util = new Util();
@@ -966,7 +964,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                     }
                     catch (Exception)
                     {
-                        detIcms = "";
+                        throw;
                     }
 
                     return detIcms;
@@ -1058,7 +1056,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 {
                     string pis = "";
 
-                    // A failure in Util.PIS yields an empty PIS tag without an exception.
+                    // A failure in Util.PIS is rethrown.
                     try
                     {
                         Util Util = new Util();
@@ -1068,7 +1066,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                     }
                     catch (Exception)
                     {
-                        pis = "";
+                        throw;
                     }
 
                     return pis;
@@ -1159,7 +1157,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 {
                     string cofins = "";
 
-                    // A failure in Util.COFINS yields an empty COFINS tag without an exception.
+                    // A failure in Util.COFINS is rethrown.
                     try
                     {
                         Util Util = new Util();
@@ -1167,7 +1165,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                     }
                     catch (Exception)
                     {
-                        cofins = "";
+                        throw;
                     }
 
                     return cofins;
@@ -1267,8 +1265,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 {
                     string detIcms = "";
 
-                    // A failure in ICMSUFDest400 yields an empty sharing group without an
-                    // exception.
+                    // A failure in ICMSUFDest400 is rethrown.
                     try
                     {
                         Util Util = new Util();
@@ -1297,7 +1294,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                     }
                     catch (Exception)
                     {
-                        detIcms = "";
+                        throw;
                     }
 
                     return detIcms;

@@ -105,7 +105,7 @@ namespace BrabeRio.Modulos.NFe.Classes
         }
 
         /// <summary>
-        /// Returns an empty string if the library call throws.
+        /// Rethrows if the library call throws.
         /// </summary>
         public String GeraTag()
         {
@@ -115,7 +115,7 @@ namespace BrabeRio.Modulos.NFe.Classes
                 Util util = new Util();
                 Tag = util.cobr(nFat, vOrig, vDesc, vLiq, dup);                
             }
-            catch (Exception) { Tag = ""; }
+            catch (Exception) { throw; }
             return Tag;
         }
 

@@ -95,13 +95,12 @@ namespace BrabeRio.Modulos.NFe.Classes
             try
             {
                 Util xml = new Util();
-                // Any failure yields an empty string rather than an exception, so callers must
-                // treat "" as "no payment section".
+                // Any failure is rethrown.
                 tag = xml.pagamento400(this.detPag, this.vTroco_Opc);
             }
             catch (Exception)
             {
-                tag = "";
+                throw;
             }
 
             return tag;
