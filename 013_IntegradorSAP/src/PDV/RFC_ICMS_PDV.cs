@@ -43,7 +43,10 @@ namespace Integrador_SAP.PDV
                                 // The action flag is worked out before the insert from the keys,
                                 // dates and CFOP of the row; a row flagged "M" gets its own
                                 // wording in the error log.
-                                string FLAG_ACAO = BrireZa.Sistema.Impostos.GetFlagAcaoRegistroImposto(ID_JOB, pCOD_DIV, prFil.UF, "NF_PROD_ICMS",
+                                string FLAG_ACAO = "";
+                                try
+                                {
+                                FLAG_ACAO = BrireZa.Sistema.Impostos.GetFlagAcaoRegistroImposto(ID_JOB, pCOD_DIV, prFil.UF, "NF_PROD_ICMS",
                                                                                 CSB.Validar.TrataCampoStringRFC(reg[0].GetString()),
                                                                                 CSB.Validar.TrataCampoStringRFC(reg[1].GetString()),
                                                                                 CSB.Validar.TrataCampoStringRFC(reg[2].GetString()),
@@ -56,8 +59,6 @@ namespace Integrador_SAP.PDV
 
                                 // A failing row is logged and skipped, so one bad record does not
                                 // stop the rest of the table.
-                                try
-                                {
                                     CAD_MSSQL.Comando comando = new CAD_MSSQL.Comando(db, "PRC_AFVC_PROCESSAREG_ICMS_PDVSAP");
 
                                     comando.AddParametro("@PSEQ_IMPOSTO", CSB.Validar.TrataCampoStringRFC(reg[0].GetString()), 50);

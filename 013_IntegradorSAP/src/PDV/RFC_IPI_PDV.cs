@@ -54,11 +54,17 @@ namespace Integrador_SAP.PDV
                             string ValidHostDB = System.DateTime.Now.ToString("yyyyMMdd");
                             foreach (IRfcStructure line in table)
                             {
-                                // The action flag is worked out before the transaction from the
-                                // same key fields passed to the procedure, with UF taken from the
+                                // The action flag is worked out inside the row's transaction from
+                                // the same key fields passed to the procedure, with UF taken from the
                                 // branch; "M" marks a record bound for the archive and selects the
                                 // error text.
-                                string vTpAcao = Impostos.GetFlagAcaoRegistroImposto(ID_JOB, pCOD_DIV, _CliFil.UF, @"NF_PROD_IPI"
+                                string vTpAcao = "";
+                                try
+                                {
+                                    // Each row gets its own transaction so one failure rolls back
+                                    // only that row and the loop moves on.
+                                    cDBProc.BeginTransacao();
+                                    vTpAcao = Impostos.GetFlagAcaoRegistroImposto(ID_JOB, pCOD_DIV, _CliFil.UF, @"NF_PROD_IPI"
                                                                                                                 , Validar.TrataCampoStringRFC(line.GetString(0))
                                                                                                                 , Validar.TrataCampoStringRFC(line.GetString(1))
                                                                                                                 , Validar.TrataCampoStringRFC(line.GetString(2))
@@ -68,11 +74,6 @@ namespace Integrador_SAP.PDV
                                                                                                                 , Validar.TrataCampoDataRFC(line.GetString(6))
                                                                                                                 , Validar.TrataCampoDataRFC(line.GetString(7))
                                                                                                                 , "");
-                                try
-                                {
-                                    // Each row gets its own transaction so one failure rolls back
-                                    // only that row and the loop moves on.
-                                    cDBProc.BeginTransacao();
 
                                     Comando excPrcMng = new Comando(cDBProc, "PRC_AFVC_PROCESSAREG_IPI_PDVSAP");//Nome Igual ao da Procedure
                                     // Fields 0 to 9 are read in order, then 17, 15 and 16; columns

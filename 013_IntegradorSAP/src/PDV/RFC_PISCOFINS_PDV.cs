@@ -41,12 +41,14 @@ namespace Integrador_SAP.PDV
                             #region INSERT
                             // Set but not read in this method.
                             var dtHoje = DateTime.Now.ToString("yyyyMMdd");
-                            string FLAG_ACAO;
+                            string FLAG_ACAO = "";
                             foreach (IRfcStructure row in retorno1)
                             {
                                 // The action flag is worked out per row before the procedure call.
                                 // Positions 17 and 18 serve as keys 2 and 3 and also as the PIS
                                 // and COFINS CST values below.
+                                try
+                                {
                                 FLAG_ACAO = Impostos.GetFlagAcaoRegistroImposto(
                                                         ID_JOB,
                                                         pCOD_DIV,
@@ -61,10 +63,6 @@ namespace Integrador_SAP.PDV
                                                         Validar.TrataCampoDataRFC(row[6].GetString()),
                                                         Validar.TrataCampoDataRFC(row[7].GetString()), "");
 
-                                // If the flag lookup above throws, it is outside this try, so the
-                                // outer catch ends the job for all remaining rows.
-                                try
-                                {
                                     //Executa a PROC para atualizar o Imposto na Pasta Retorno
                                     CAD_MSSQL.Comando cmd = new CAD_MSSQL.Comando(CON, "PRC_AFVC_PROCESSAREG_PISCOFINS_PDVSAP");
                                     // Keys are cut to 50 characters, UFs and CSTs to 2, and dates

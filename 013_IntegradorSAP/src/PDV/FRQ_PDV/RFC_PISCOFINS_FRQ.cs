@@ -64,7 +64,10 @@ namespace Integrador_SAP.PDV.FRQ_PDV
                                 // The action flag is worked out before the insert so it can go to
                                 // the procedure and also shape the error text; columns 17 and 18
                                 // serve as the second and third keys.
-                                string ACAO_PROCESS_REG = BrireZa.Sistema.Impostos.GetFlagAcaoRegistroImposto(ID_JOB, pCOD_DIV, DadosFilial.UF, "NF_PROD_PISCOFINS",
+                                string ACAO_PROCESS_REG = "";
+                                try
+                                {
+                                ACAO_PROCESS_REG = BrireZa.Sistema.Impostos.GetFlagAcaoRegistroImposto(ID_JOB, pCOD_DIV, DadosFilial.UF, "NF_PROD_PISCOFINS",
                                           CSB.Validar.TrataCampoStringRFC(oLinha[0].GetString()),
                                                                       CSB.Validar.TrataCampoStringRFC(oLinha[1].GetString()),
                                                                       CSB.Validar.TrataCampoStringRFC(oLinha[17].GetString()),
@@ -75,8 +78,6 @@ namespace Integrador_SAP.PDV.FRQ_PDV
                                                                       CSB.Validar.TrataCampoDataRFC(oLinha[7].GetString()), "");
                                 // Each row has its own try so one failing record is logged and the
                                 // loop moves on to the next row.
-                                try
-                                {
                                     Comando ObjComando = new Comando(ObjTrans, "PRC_AFVC_PROCESSAREG_PISCOFINS_PDVSAP");
                                     ObjComando.AddParametro("@PSEQ_IMPOSTO", CSB.Validar.TrataCampoStringRFC(oLinha[0].GetString()), 50);
                                     ObjComando.AddParametro("@PCHAVE_1", CSB.Validar.TrataCampoStringRFC(oLinha[1].GetString()), 50);
