@@ -121,9 +121,9 @@ namespace BrireZa.Sistema
                                 #region "Primeira Identacao
                                 if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("COD_MOTNVENDA_PDA"))
                                 {
-                                    // Moves to the element's text node. An empty element yields no
-                                    // text node here, and the next node's value is read instead.
-                                    xnrArq.Read();
+                                    // Moves to the element's text node. An empty element has no
+                                    // text node, so the reader stays on it and its value is "".
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     // int.Parse throws on empty or non-numeric text, which sends
                                     // the record to the error count.
                                     _COD_MOTNVENDA_PDA = int.Parse(xnrArq.Value);
@@ -132,55 +132,55 @@ namespace BrireZa.Sistema
                                 #endregion
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("COD_MOTIVO"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _COD_MOTIVO = int.Parse(xnrArq.Value);
                                     nodeError = "COD_MOTIVO";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("COD_CLI"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _COD_CLI = int.Parse(xnrArq.Value);
                                     nodeError = "COD_CLI";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("DATA_NVENDA"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _DATA_NVENDA = xnrArq.Value;
                                     nodeError = "DATA_NVENDA";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("S_HORACAD"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _S_HORACAD = xnrArq.Value;
                                     nodeError = "S_HORACAD";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("GERADO_SINC"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _GERADO_SINC = xnrArq.Value;
                                     nodeError = "GERADO_SINC";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("OBS"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _OBS = xnrArq.Value;
                                     nodeError = "OBS";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("S_DATA_NVENDA"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _S_DATA_NVENDA = xnrArq.Value;
                                     nodeError = "S_DATA_NVENDA";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("DATA_SINC"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _DATA_SINC = xnrArq.Value;
                                     nodeError = "DATA_SINC";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("S_HORASINC"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _S_HORASINC = xnrArq.Value;
                                     // Normalises the sync hour to "HH:MM". Values with the colon
                                     // already at position 2, such as "09:30", are kept as they
@@ -213,37 +213,37 @@ namespace BrireZa.Sistema
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("DESCRICAO"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _DESCRICAO = xnrArq.Value;
                                     nodeError = "DESCRICAO";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("NOME_FANTASIA_CLIENTE"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _NOME_FANTASIA_CLIENTE = xnrArq.Value;
                                     nodeError = "NOME_FANTASIA_CLIENTE";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("RAZAO_SOCIAL_CLIENTE"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _RAZAO_SOCIAL_CLIENTE = xnrArq.Value;
                                     nodeError = "RAZAO_SOCIAL_CLIENTE";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("LATITUDE"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _LATITUDE = xnrArq.Value;
                                     nodeError = "LATITUDE";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("LONGITUDE"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _LONGITUDE = xnrArq.Value;
                                     nodeError = "LONGITUDE";
                                 }
                                 else if (xnrArq.NodeType == XmlNodeType.Element && xnrArq.Name.Equals("GPS_ENDERECO"))
                                 {
-                                    xnrArq.Read();
+                                    if (!xnrArq.IsEmptyElement) xnrArq.Read();
                                     _GPS_ENDERECO = xnrArq.Value;
                                     nodeError = "GPS_ENDERECO";
                                 }

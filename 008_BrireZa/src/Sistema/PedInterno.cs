@@ -293,7 +293,7 @@ namespace BrireZa.Sistema
                             {
                                 if (reader.NodeType == XmlNodeType.Element && reader.Name.ToUpper() == "VENDEDOR")
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_VEND = int.Parse(reader.Value);
 
                                     _ID_PDA = ID_PDA;
@@ -306,7 +306,7 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.ToUpper() == "TIPO")
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     if (reader.Value.ToString() == "WebVendedor")
                                     {
                                         _TIPO_PED_SAP = "W";
@@ -339,7 +339,7 @@ namespace BrireZa.Sistema
                                 {
                                     if (_TIPO_PED_SAP == "P")
                                     {
-                                        reader.Read();
+                                        if (!reader.IsEmptyElement) reader.Read();
                                         _VERSAO_PDADROID = reader.Value;
                                         _VERSAO_PDADROID_SAP =_VERSAO_PDADROID;
                                     }
@@ -360,39 +360,39 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.ToUpper() == "MODELO")
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PDA_MODELO_HDW = reader.Value;
 
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.ToUpper() == "NOME_ORIG")
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PDA_NOME_ORIG = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.ToUpper() == "FABRICANTE")
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PDA_FABRICANTE = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.ToUpper() == "VERSAO_ANDROID")
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PDA_VERSAO_SO = reader.Value;
 
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.ToUpper() == "VERSAO_SDK")
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PDA_VERSAO_SDK = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.ToUpper() == "CPU")
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PDA_CPU = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.ToUpper() == "RAM")
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PDA_RAM = reader.Value;
                                 }
                                 if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PedInterno"))
@@ -436,7 +436,7 @@ namespace BrireZa.Sistema
 
                                 if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_PED"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_PED = int.Parse(reader.Value);
                                     // Adding a device order number that already appears in the
                                     // file makes Hashtable.Add throw, which rolls back the current
@@ -447,13 +447,13 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_CLI"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_CLI = int.Parse(reader.Value);
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("DATA_VENDA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     // Only the first 10 characters, the date, are kept. A value
                                     // shorter than 10 characters throws.
                                     _DATA_VENDA = reader.Value.Substring(0, 10);
@@ -461,13 +461,13 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("DATA_ENTREGA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _DATA_ENTREGA = reader.Value.Substring(0, 10);
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("OBS"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
 
                                     _OBS = reader.Value;
 
@@ -479,7 +479,7 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_PAGTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
 
                                     if (ehDraveLio)
                                         _COD_PAGTO = int.Parse(CondPagto.GetCondPagto(ID_JOB , COD_EMP, reader.Value));
@@ -501,12 +501,12 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("STATUS"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _STATUS = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_TOTBRUTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     // The decimal point is turned into a comma, so the parse
                                     // depends on a culture that uses a comma as its decimal
                                     // separator.
@@ -514,42 +514,42 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_TOTLIQ"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_TOTLIQ = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_TOTDESC"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_TOTDESC = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("GERADO_SYNC"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _GERADO_SYNC = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("HORA_CAD"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _HORA_CAD = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("DATA_SINC"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _DATA_SINC = reader.Value.Substring(0, 10);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("HORA_SINC"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _HORA_SINC = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("CODIGOINTEGRACAOUP"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _CODIGOINTEGRACAOUP = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_FIL"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     if (ehDraveLio)
                                         _COD_FIL = Filiais.RetornaCodFilialUp(ID_JOB, COD_EMP, reader.Value);
                                     else
@@ -557,7 +557,7 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("DATA_FECHTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
 
                                     // An empty closing date becomes null instead of an empty
                                     // string.
@@ -573,12 +573,12 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("HORA_FECHTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _HORA_FECHTO = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_TIPO_OP"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
 
                                     if (PDAsConfig.IntegracaoSAP(_COD_EMP))
                                     {
@@ -596,168 +596,168 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_TIPOMOVTO_SAP"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_TIPO_OP_SAP_ASC = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_TOTVERBA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_TOTVERBA = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_FORMA_PAGTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_FORMA_PAGTO = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_ENDERECO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_END_ENTREGA = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("FRETE"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _TIPO_FRETE = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_CANAL"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_CANAL_DISTRIB = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("NUM_ORDEM_PED"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _NUM_PED_CLIENTE = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COTACAO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COTACAO = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_LSTPRC"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_LSTPRC_SAP = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EPP_ME"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _EPP_ME = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EPP_ME_INTEGRACAO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _EPP_ME_INTEGRACAO = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EC_OBS_LOJA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _EC_OBS_LOJA = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EC_OBS_FRETE"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _EC_OBS_FRETE = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EC_CODRASTREAMENTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _EC_CODRASTREAMENTO = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EC_CUPOMDESC_ID"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _EC_CUPOMDESC_ID = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EC_VLRTOT_CUPOMDESC"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _EC_VLR_CUPOMDESC = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EC_VLRTOT_FRETE"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _EC_VLR_TOT_FRETE = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EC_VLRTOT_IMPACRESCFPG"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _EC_VLR_IMPACRESC = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 // produtos utilizados para entrega imediata
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PRONTA_ENTREGA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PRONTA_ENTREGA = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("ID_CARREGAMENTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _ID_CARREG_PE = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PAGO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PAGO_PE = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("GPS_LATITUDE"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _GPS_LATITUDE = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("GPS_LONGITUDE"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _GPS_LONGITUDE = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("GPS_ENDERECO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _GPS_ENDERECO = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("B2B_COD_DIV"))
                                 {                                
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _B2B_COD_DIV = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("B2B_ID_LOJA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _B2B_ID_LOJA = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("B2B_ID_PEDIDO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _B2B_ID_PEDIDO = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("B2B_REFERENCIA_PD"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _B2B_REFERENCIA_PD = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("B2B_ID_ENDERECO_ENT"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _B2B_ID_ENDERECO_ENT =  int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("B2B_ID_ENDERECO_COB"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _B2B_ID_ENDERECO_COB = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("WOO_COD_DIV"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _WOO_COD_DIV = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("WOO_ID_PEDIDO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _WOO_ID_PEDIDO = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("WOO_ORDER_KEY"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _WOO_ORDER_KEY = reader.Value;
                                 }
                             }
@@ -795,54 +795,54 @@ namespace BrireZa.Sistema
 
                                 if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_PED"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_PED_IT = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_PROD"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_PROD = int.Parse(reader.Value);
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("UNID"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _UNID = reader.Value;
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("QTD"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _QTD = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_UNID"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_UNID = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_TOTAL"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_TOTAL = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_DESCONTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_DESCONTO = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_LSTPRC"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_LSTPRC = reader.Value;
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_VENDA_ORIG"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     // For this authentication id, the original price is the unit
                                     // price already read, so VLR_UNID must come before
                                     // VLR_VENDA_ORIG in the file.
@@ -854,30 +854,30 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("SENHA_NEGOC_ESPECIFICA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _SENHA_NEGOC_ESPECIFICA = int.Parse(reader.Value);
 
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("DESCONTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _DESCONTO = decimal.Parse(reader.Value.Replace(".", ","));                                    
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("BONIFICACAO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _BONIFICACAO = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_VERBA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_VERBA = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_COMISSAO"))
                                 {
                                     
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     // The same value feeds both the commission sent with the item
                                     // and the one sent to SAP.
                                     _PERC_COMISSAO = decimal.Parse(reader.Value.Replace(".", ","));
@@ -885,12 +885,12 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_DESCONTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_DESCONTO = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_CONDPAGTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     if (ehDraveLio)
                                         _COD_CONDPAGTO = CondPagto.GetCondPagto(ID_JOB, COD_EMP, reader.Value);
                                     else
@@ -899,136 +899,136 @@ namespace BrireZa.Sistema
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("SEQ_PED"))
                                 {                                    
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _SEQ_PEDIDO = reader.Value;                                    
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_ICMS"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_ICMS = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_BC_ICMS"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_BC_ICMS = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_PIS"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_PIS = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_COFINS"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_COFINS = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_IPI"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_IPI = decimal.Parse(reader.Value.Replace(".", ","));                                    
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_BASE_IPI"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_BASE_IPI = decimal.Parse(reader.Value.Replace(".", ","));                                    
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_MVA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_MVA = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_RED_BASE_ST"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_RED_BASE_ST = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PERC_RED_BASE_ICMS"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PERC_RED_BASE_ICMS = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_DE_PAUTA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_DE_PAUTA = decimal.Parse(reader.Value.Replace(".", ","));
 
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_SUBST_TRIBUTARIA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_SUBST_TRIBUTARIA = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_PROD_IMPOSTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_PROD_IMPOSTO = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("STATUS"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _STATUS_IT = reader.Value;                                    
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("TIPO_OPER"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _TIPO_OPER = reader.Value;                                    
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("QTD_BONIFICACAO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _QTD_BONIFICACAO = decimal.Parse(reader.Value.Replace(".", ","));
                                     
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("OBS_ITEM"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _OBS_ITEM = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("DOCITM_LST"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _DOCITM_LST = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("DOCITM_PED"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _DOCITM_PED = reader.Value;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_REGESP_ST_PED"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_REGESP_ST_PED = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_UNID_COM_IMPOSTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_UNID_COM_IMPOSTO = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_TOTAL_ITEM_COM_IMPOSTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_TOTAL_ITEM_COM_IMPOSTO = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("EC_VLR_FRETE_PROP"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_FRETE_PROD = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_SERV"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_SERV = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VLR_SERV"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VLR_SERV = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                             }
@@ -1059,37 +1059,37 @@ namespace BrireZa.Sistema
 
                                 if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("TITULO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _TITULO_PE = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("PARCELA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _PARCELA_PE = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_FIL"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_FIL_PE = int.Parse(reader.Value);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VALOR_PAGO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VALOR_PAGO_PE = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("VALOR_PRC"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _VALOR_PRC_PE = decimal.Parse(reader.Value.Replace(".", ","));
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("DATA_PAGTO"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _DATA_PAGTO_PE = reader.Value.Substring(0, 10);
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && reader.Name.Equals("COD_FORMA"))
                                 {
-                                    reader.Read();
+                                    if (!reader.IsEmptyElement) reader.Read();
                                     _COD_FORMA_PE = int.Parse(reader.Value);
                                 }
                             }
