@@ -157,10 +157,10 @@ namespace BrireZa.Sistema.Genexis
                                                             else
                                                                 data = xTrim.DIA.ToString();
 
-                                                            // Parsing day/month/year follows the current
+                                                            // Parsing day/month/year follows the pt-BR
                                                             // culture, and an invalid date throws and skips this
                                                             // client's line. The result is not used afterwards.
-                                                            DateTime xTrim2 = Convert.ToDateTime(data + "/" + DateTime.Now.ToString("MM") + "/" + DateTime.Now.ToString("yyyy"));
+                                                            DateTime xTrim2 = Convert.ToDateTime(data + "/" + DateTime.Now.ToString("MM") + "/" + DateTime.Now.ToString("yyyy"), new System.Globalization.CultureInfo("pt-BR"));
 
                                                             if (xRow["SEMANA"].ToString() == Convert.ToString(xTrim.DIA_SEMANA_MES))
                                                                 xTrim.VISITA = "S";
