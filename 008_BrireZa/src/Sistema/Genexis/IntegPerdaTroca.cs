@@ -80,11 +80,11 @@ namespace BrireZa.Sistema.Genexis
 
                                 // An empty QTD throws here and skips the row. Negative values take
                                 // a "-" column and the minus inside the padded digits becomes "0",
-                                // so -15 gives "-" plus "00000015".
+                                // so -15 gives "-" plus "0000015", 8 columns as for positives.
                                 if (((IDataRecord)xRend)["QTD"].ToString().Substring(0, 1) == "-")
                                 {
                                     DetalheP.Append("-".PadLeft(1, ' '));
-                                    DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(8, '0').Replace("-", "0").Substring(0, 8));
+                                    DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(7, '0').Replace("-", "0").Substring(0, 7));
                                 }
                                 else
                                     DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));

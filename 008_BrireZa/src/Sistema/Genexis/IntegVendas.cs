@@ -83,12 +83,12 @@ namespace BrireZa.Sistema.Genexis
                             {
                                 // An empty QTD makes Substring throw, so that row is skipped with
                                 // a message. For "-12", the sign is written first and the digits
-                                // become "00000012". Values longer than 8 characters keep only
-                                // their first 8.
+                                // become "0000012", 8 columns in all. Longer values keep only
+                                // their first 8 columns.
                                 if (_drVenda["QTD"].ToString().Substring(0, 1) == "-")
                                 {
                                     _convLinha.Append("-".PadLeft(1, ' '));
-                                    _convLinha.Append(_drVenda["QTD"].ToString().PadLeft(8, '0').Replace("-", "0").Substring(0, 8));
+                                    _convLinha.Append(_drVenda["QTD"].ToString().PadLeft(7, '0').Replace("-", "0").Substring(0, 7));
                                 }
                                 else
                                     _convLinha.Append(_drVenda["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));
@@ -98,7 +98,7 @@ namespace BrireZa.Sistema.Genexis
                                 if (_drVenda["QTD"].ToString().Substring(0, 1) == "-")
                                 {
                                     _convLinha.Append("-".PadLeft(1, ' '));
-                                    _convLinha.Append(_drVenda["QTD"].ToString().PadLeft(8, '0').Replace("-", "0").Substring(0, 8));
+                                    _convLinha.Append(_drVenda["QTD"].ToString().PadLeft(7, '0').Replace("-", "0").Substring(0, 7));
                                 }
                                 else
                                     _convLinha.Append(_drVenda["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));
