@@ -1,6 +1,7 @@
 #pragma warning disable xUnit1031 // Fenrevan is called as Integracao calls it, blocking on .Result
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Integrador_Fenrevan.basicParameters;
 using Integrador_IfoodShop;
 using Integrador_TrayAPI.Model;
@@ -162,6 +163,36 @@ namespace AFV.Tests
             Assert.Equal(new[] { "GET /api/job Bearer old", "POST /auth/token " + Login(new { ID_Cliente = Id, integrador = origem.ToString() }), "GET /api/job Bearer new" },
                 s.HttpLogWait(3).Select(Req));
             Assert.Equal($"PRC_INTEGRADORES_GRAVA_PARAMETRO_CNN 1 new {origem} AFV_API_TOKEN", Line(s.SqlCalls("PRC_INTEGRADORES_GRAVA_PARAMETRO_CNN").Single()));
+        }
+
+        // The new token is refused too: one login and one retry, then the call gives up instead of logging in again.
+        [Theory]
+        [InlineData("ZaldaLor")]
+        [InlineData("Fenrevan")]
+        [InlineData("EP_ENVIA_PRODUTO")]
+        [InlineData("EP_ENVIA_VENDAS")]
+        public void Token401_NovoTokenRecusado_UmaRetentativa(string quem)
+        {
+            const string Recusa = @"[{'method':'GET','status':401,'body':'expirado'}, {'method':'POST','times':1,'status':200,'body':'{""token"":""new""}'}]";
+            if (quem == "ZaldaLor")
+            {
+                Rules(ZaldaLorApi, Recusa);
+                Assert.False(new ZaldaLorComunicacao("INSERE_EMPRESA").chamaMobile().retorno);
+            }
+            else if (quem == "Fenrevan")
+            {
+                Rules("[" + Fenrevan("old", "'times':1,") + "," + Fenrevan("new") + "," + Pdas + "]", Recusa);
+                using (var com = new communicationAPI())
+                    Assert.False(com.getAPI("STOCK", new RetornoAPI()).Result.ok);
+            }
+            else
+            {
+                Rules(Cnn, Recusa);
+                Chama(quem);
+                s.HttpLogWait(3);
+                Thread.Sleep(1000);
+            }
+            Assert.Equal(new[] { "GET", "POST", "GET" }, s.HttpLog().Select(r => (string)r["method"]));
         }
     }
 }

@@ -99,13 +99,14 @@ namespace AFV.Tests
             Assert.Contains("REFUSED THE LICENCE FOR USER MANAGER ON COMPANY SBO_LOJA", Logs("E"));
         }
 
+        const string Pedido = "<Pedidos><AFV><VENDEDOR>12</VENDEDOR><TIPO>Android</TIPO></AFV><PedInterno><COD_PED>501</COD_PED><COD_CLI>33</COD_CLI>" +
+                "<DATA_VENDA>2025-03-01</DATA_VENDA><COD_PAGTO>2</COD_PAGTO><VLR_TOTBRUTO>10.50</VLR_TOTBRUTO></PedInterno>" +
+                "<PedInternoItem><COD_PED>501</COD_PED><COD_PROD>1001</COD_PROD><QTD>2</QTD><VLR_UNID>5.25</VLR_UNID></PedInternoItem></Pedidos>";
+
         [Fact]
         public void Captura_InsertsTheHandheldOrdersAndMarksTheFilesCaptured()
         {
-            string pedido = "<Pedidos><AFV><VENDEDOR>12</VENDEDOR><TIPO>Android</TIPO></AFV><PedInterno><COD_PED>501</COD_PED><COD_CLI>33</COD_CLI>" +
-                "<DATA_VENDA>2025-03-01</DATA_VENDA><COD_PAGTO>2</COD_PAGTO><VLR_TOTBRUTO>10.50</VLR_TOTBRUTO></PedInterno>" +
-                "<PedInternoItem><COD_PED>501</COD_PED><COD_PROD>1001</COD_PROD><QTD>2</QTD><VLR_UNID>5.25</VLR_UNID></PedInternoItem></Pedidos>";
-            S.HttpRules(new JArray(Soap("GetXMLCaptura", "<mensagem><base64Binary>" + Convert.ToBase64String(CSB.Zip.CompactarString(pedido)) +
+            S.HttpRules(new JArray(Soap("GetXMLCaptura", "<mensagem><base64Binary>" + Convert.ToBase64String(CSB.Zip.CompactarString(Pedido)) +
                 "</base64Binary></mensagem><nomesarquivos><string>XMLPED_001_20250301080000_1.XML</string></nomesarquivos>"), Soap("RenameFilesFreeFromPDA", "")).ToString());
             Run(new object[] { 4, "3", 13, "4" }, new[] {
                 Proc("PRC_AFVC_GETPROCESSOCARGA", Rs("*11", Row(11, 7, "PEDIDOS", 8, "1"))),
@@ -115,6 +116,20 @@ namespace AFV.Tests
             Assert.Equal("9001/1001x2", string.Join(" ", S.SqlCalls("PRC_AFVC_INSERE_PV_PED_ITEM").Select(c => StandIns.Param(c, "@PCOD_PED") + "/" + StandIns.Param(c, "@PCOD_PROD") + "x" + StandIns.Param(c, "@PQTD"))));
             Assert.Contains("<pasta>PASTA1</pasta><novonome>XMLPED_001_20250301080000_1.CAP</novonome>", (string)S.HttpLog()[1]["body"]);
             Assert.Equal("", Logs("E"));
+        }
+
+        // After a broken first file, the next file of the same handheld is still inserted and captured.
+        [Fact]
+        public void Captura_ABrokenOrderFileDoesNotFailTheNextOne()
+        {
+            S.HttpRules(new JArray(Soap("GetXMLCaptura", "<mensagem><base64Binary>" + Convert.ToBase64String(CSB.Zip.CompactarString("<Pedidos><AFV>")) + "</base64Binary><base64Binary>" +
+                Convert.ToBase64String(CSB.Zip.CompactarString(Pedido)) + "</base64Binary></mensagem><nomesarquivos><string>XMLPED_001_20250301080000_1.XML</string>" +
+                "<string>XMLPED_001_20250301080000_2.XML</string></nomesarquivos>"), Soap("RenameFilesFreeFromPDA", "")).ToString());
+            Run(new object[] { 4, "3", 13, "4" }, new[] {
+                Proc("PRC_AFVC_GETPROCESSOCARGA", Rs("*11", Row(11, 7, "PEDIDOS", 8, "1"))),
+                new JObject { ["proc"] = "PRC_AFVC_INSERE_PV_PEDIDO", ["output"] = new JObject { ["@PCOD_PED"] = 9001 } } }.Concat(Handheld()).ToArray());
+            Assert.Equal("501", (string)StandIns.Param(S.SqlCalls("PRC_AFVC_INSERE_PV_PEDIDO").Single(), "@PCOD_PEDIDO_PDA"));
+            Assert.Contains(S.HttpLog(), r => ((string)r["body"]).Contains("<novonome>XMLPED_001_20250301080000_2.CAP</novonome>"));
         }
 
         [Fact]

@@ -92,10 +92,11 @@ namespace AFV.Tests
             var pc = new BrireZa.Servico.ProcessoCarga();
             using (var cn = new CAD_MSSQL.Conexao())
             {
+                // An empty field written last (<EMAIL/>, <GPS_ENDERECO/>) keeps its record.
                 Assert.Equal(1, new PreClientes(job, pc).Inserir(cn, "P01", 3, "PRECLI.XML", Xml("<Clientes><Cliente_Interno><CODIGO>5</CODIGO><CNPJ_CPF>123</CNPJ_CPF><DT_HORA_CAD>2024-01-02 10:30:00</DT_HORA_CAD>" +
-                    "<CPG>1</CPG></Cliente_Interno><Cliente_Interno_Enderecos><CODIGO>5</CODIGO><COD_ENDERECO>2</COD_ENDERECO><CNPJ_CPF>123</CNPJ_CPF></Cliente_Interno_Enderecos></Clientes>"), "u"));
+                    "<CPG>1</CPG><EMAIL/></Cliente_Interno><Cliente_Interno_Enderecos><CODIGO>5</CODIGO><COD_ENDERECO>2</COD_ENDERECO><CNPJ_CPF>123</CNPJ_CPF></Cliente_Interno_Enderecos></Clientes>"), "u"));
                 Assert.Equal(1, new MotivoNVenda(job, pc).Inserir(cn, "P01", 3, "MOTNV.XML", Xml("<DataSet><MotNVendaInterno><COD_MOTIVO>4</COD_MOTIVO><COD_CLI>9</COD_CLI>" +
-                    "<DATA_SINC>2024-01-02T00:00:00</DATA_SINC><S_HORASINC>1030</S_HORASINC></MotNVendaInterno></DataSet>"), "u"));
+                    "<DATA_SINC>2024-01-02T00:00:00</DATA_SINC><S_HORASINC>1030</S_HORASINC><GPS_ENDERECO/></MotNVendaInterno></DataSet>"), "u"));
                 Assert.Equal(1, new CaixaVendedor(job, pc).Inserir(cn, "P01", 3, "CXVDR.XML", Xml("<DataSetCaixaVendedor><CaixaVendedor><TITULO>55</TITULO><PARCELA>1</PARCELA>" +
                     "<COD_FIL>2</COD_FIL><VALOR_PAGO>10.5</VALOR_PAGO></CaixaVendedor></DataSetCaixaVendedor>"), "u"));
             }

@@ -86,6 +86,8 @@ namespace AFV.Tests
                 Row("PRC_ECTRAY_GETPRECOLSTPRCPDR", 6, (1, "555"), (4, "10,90"), (5, "0,00")),
                 Tab("PRC_ECTRAY_GETPRODS_ESTOQDISPONIB", "ID_PRODUTO QTD_ESTOQUE DISPONIVEL", new[] { "555", "12,5", "S" }));
             Assert.Equal(expected, Requests(s, "id_produto", "nome", "id_categoria", "preco", "estoque", "disponivel"));
+            // A zero promotional price is sent empty, which clears it, not as 0.00.
+            Assert.DoesNotContain(":0.00", Requests(s, "preco_promocao"));
             Assert.Equal(cmd == "fWSCadastraProdutoSimples" ? "123/555" : "", Params(s, "UPDATE CE_PRODUTOS SET INTEGRADO_ECOMM", "@PCOD_PROD", "@PCOD_PROD_INTEGRACAO"));
         }
 

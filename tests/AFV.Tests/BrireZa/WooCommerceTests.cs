@@ -43,7 +43,7 @@ namespace AFV.Tests
         static string Answer(string method, string path, string body, int status = 200) =>
             new JObject { ["method"] = method, ["path"] = "^/wp-json/wc/v3/" + path + "$", ["status"] = status, ["contentType"] = "application/json", ["body"] = body }.ToString();
 
-        // Waits until n commands named name reached the SQL stand-in (the REST calls end after the job returns).
+        // Waits until n commands named name reached the SQL stand-in.
         static JObject[] SqlWait(StandIns s, string name, int n)
         {
             for (int i = 0; i < 100 && s.SqlCalls(name).Count < n; i++) Thread.Sleep(100);
@@ -137,6 +137,8 @@ namespace AFV.Tests
                 Pos("PRC_AFVC_GETINTEGRACAO", 13, (0, 1), (10, "6"), (11, "ApiWooPedidos")));
 
             new Pedidos(1, 2).ProcessaPedidos();
+            // The import has ended before the customers and orders it brought are handed on.
+            Assert.Equal(2, s.SqlCalls("PRC_ECWOO_IMPORT_PED_ITEM").Count);
             new UpCliente(7, 1, 2).ExecProcClientesPend();
             new UpPedido(7, 1, 2).ProcessaPedidosPendentes();
 
