@@ -43,7 +43,7 @@ namespace BrabeRio.Modulos.PDV
 
                         if (dtRow["DataTypeName"].ToString() == "decimal")
                         {
-                            LinhaTXT.Append(((IDataRecord)pDataReader)[dtRow["ColumnName"].ToString()].ToString().PadRight(int.Parse(dtRow["NumericPrecision"].ToString()) + 1 + 1, ' '));
+                            LinhaTXT.Append(pDataReader[dtRow["ColumnName"].ToString()].ToString().PadRight(int.Parse(dtRow["NumericPrecision"].ToString()) + 1 + 1, ' '));
                         }
                         #endregion Decimal Data Type
 
@@ -52,8 +52,8 @@ namespace BrabeRio.Modulos.PDV
                         else if (dtRow["DataTypeName"].ToString() == "int")
                         {
                             // A null int is written as "0" so the field keeps its width.
-                            if (!string.IsNullOrEmpty(((IDataRecord)pDataReader)[dtRow["ColumnName"].ToString()].ToString()))
-                                LinhaTXT.Append(((IDataRecord)pDataReader)[dtRow["ColumnName"].ToString()].ToString().PadRight(int.Parse(dtRow["NumericPrecision"].ToString()) + 1, ' '));
+                            if (!string.IsNullOrEmpty(pDataReader[dtRow["ColumnName"].ToString()].ToString()))
+                                LinhaTXT.Append(pDataReader[dtRow["ColumnName"].ToString()].ToString().PadRight(int.Parse(dtRow["NumericPrecision"].ToString()) + 1, ' '));
                             else
                                 LinhaTXT.Append((0).ToString().PadRight(int.Parse(dtRow["NumericPrecision"].ToString()) + 1, ' '));
                         }
@@ -63,7 +63,7 @@ namespace BrabeRio.Modulos.PDV
                         else
                         {
                             //Verifica o tamanho do campo na Base de Dados - campo var char                                            
-                            LinhaTXT.Append(((IDataRecord)pDataReader)[dtRow["ColumnName"].ToString()].ToString().PadRight(int.Parse(dtRow["ColumnSize"].ToString()) + 1, ' '));
+                            LinhaTXT.Append(pDataReader[dtRow["ColumnName"].ToString()].ToString().PadRight(int.Parse(dtRow["ColumnSize"].ToString()) + 1, ' '));
                         }
                     }
                 }
@@ -71,7 +71,7 @@ namespace BrabeRio.Modulos.PDV
                 {
                     // The message expects COD_USUARIO and NOME columns; if the reader lacks them,
                     // this throws out of the catch.
-                    pMsg += "Erro ao gerar registro para Usuário do Caixa " + ((IDataRecord)pDataReader)["COD_USUARIO"].ToString()+ " - " + ((IDataRecord)pDataReader)["NOME"].ToString().Trim() + ". Msg. Orig.: " + ex.Message;
+                    pMsg += "Erro ao gerar registro para Usuário do Caixa " + pDataReader["COD_USUARIO"].ToString()+ " - " + pDataReader["NOME"].ToString().Trim() + ". Msg. Orig.: " + ex.Message;
                 }
             }           
 

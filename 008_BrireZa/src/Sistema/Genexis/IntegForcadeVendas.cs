@@ -46,7 +46,7 @@ namespace BrireZa.Sistema.Genexis
                             HeaderP.Append(("HFV" + Parametros.VERSAO_LAYOUT_FORCA_VENDAS.ToString()).PadRight(8, ' '));
                             // Only PadRight is used here, with no Substring, so a tax ID longer
                             // than 14 characters widens the header instead of being cut.
-                            HeaderP.Append(((IDataRecord)ArqTexto._dtFabri)["CNPJ"].ToString().PadRight(14, ' '));
+                            HeaderP.Append(ArqTexto._dtFabri["CNPJ"].ToString().PadRight(14, ' '));
 
                             // EscrevePll is still empty here, so the header is always the first
                             // line. The empty-check keeps the file free of a leading line break.
@@ -77,23 +77,23 @@ namespace BrireZa.Sistema.Genexis
                                 DetalheP.Append("D".PadRight(1, ' '));
                                 // CNPJ_DIST and CNPJ_CLI are only padded, not cut, so values over
                                 // 14 and 18 characters push the later columns right.
-                                DetalheP.Append(((IDataRecord)xRend)["CNPJ_DIST"].ToString().PadRight(14, ' '));
+                                DetalheP.Append(xRend["CNPJ_DIST"].ToString().PadRight(14, ' '));
 
-                                DetalheP.Append(((IDataRecord)xRend)["CNPJ_CLI"].ToString().PadRight(18, ' '));
+                                DetalheP.Append(xRend["CNPJ_CLI"].ToString().PadRight(18, ' '));
 
                                 // PadRight followed by Substring fixes the column at exactly 13
                                 // characters: short values are space-filled and long ones are cut.
-                                DetalheP.Append(((IDataRecord)xRend)["COD_GER"].ToString().PadRight(13, ' ').Substring(0, 13));
+                                DetalheP.Append(xRend["COD_GER"].ToString().PadRight(13, ' ').Substring(0, 13));
 
-                                DetalheP.Append(((IDataRecord)xRend)["NOME_GER"].ToString().PadRight(50, ' ').Substring(0, 50));
+                                DetalheP.Append(xRend["NOME_GER"].ToString().PadRight(50, ' ').Substring(0, 50));
 
-                                DetalheP.Append(((IDataRecord)xRend)["COD_SUP"].ToString().PadRight(13, ' ').Substring(0, 13));
+                                DetalheP.Append(xRend["COD_SUP"].ToString().PadRight(13, ' ').Substring(0, 13));
 
-                                DetalheP.Append(((IDataRecord)xRend)["NOME_SUP"].ToString().PadRight(50, ' ').Substring(0, 50));
+                                DetalheP.Append(xRend["NOME_SUP"].ToString().PadRight(50, ' ').Substring(0, 50));
 
-                                DetalheP.Append(((IDataRecord)xRend)["COD_VEND"].ToString().PadRight(20, ' ').Substring(0, 20));
+                                DetalheP.Append(xRend["COD_VEND"].ToString().PadRight(20, ' ').Substring(0, 20));
 
-                                DetalheP.Append(((IDataRecord)xRend)["NOME_VEND"].ToString().PadRight(50, ' ').Substring(0, 50));
+                                DetalheP.Append(xRend["NOME_VEND"].ToString().PadRight(50, ' ').Substring(0, 50));
 
                                 if (EscrevePll.ToString().Length == 0)
                                     EscrevePll.Append(DetalheP);

@@ -54,12 +54,12 @@ namespace BrireZa.Sistema.Genexis
                             try
                             {
                                 HeaderP.Append("HOBJVEND".PadRight(8, ' '));
-                                HeaderP.Append(((IDataRecord)ArqTexto._dtFabri)["CNPJ"].ToString().PadRight(14, ' '));
-                                HeaderP.Append(((IDataRecord)xRend)["CNPJ_DIST"].ToString().PadRight(14, ' '));
+                                HeaderP.Append(ArqTexto._dtFabri["CNPJ"].ToString().PadRight(14, ' '));
+                                HeaderP.Append(xRend["CNPJ_DIST"].ToString().PadRight(14, ' '));
                                 // Year is fixed at 4 columns and month at 2. A one-digit month
                                 // such as 3 comes out as "3 " with a trailing space, not "03".
-                                HeaderP.Append(((IDataRecord)xRend)["ANO"].ToString().PadRight(4, ' ').Substring(0, 4));
-                                HeaderP.Append(((IDataRecord)xRend)["MES"].ToString().PadRight(2, ' ').Substring(0, 2));
+                                HeaderP.Append(xRend["ANO"].ToString().PadRight(4, ' ').Substring(0, 4));
+                                HeaderP.Append(xRend["MES"].ToString().PadRight(2, ' ').Substring(0, 2));
 
                                 if (EscrevePll.ToString().Length == 0)
                                     EscrevePll.Append(HeaderP);
@@ -82,17 +82,17 @@ namespace BrireZa.Sistema.Genexis
                             try
                             {
                                 DetalheP.Append("D".PadRight(1, ' '));
-                                DetalheP.Append(((IDataRecord)xRend)["VENDEDOR"].ToString().PadRight(20, ' ').Substring(0, 20));
-                                DetalheP.Append(((IDataRecord)xRend)["CLASSE"].ToString().PadRight(14, ' ').Substring(0, 14));
+                                DetalheP.Append(xRend["VENDEDOR"].ToString().PadRight(20, ' ').Substring(0, 20));
+                                DetalheP.Append(xRend["CLASSE"].ToString().PadRight(14, ' ').Substring(0, 14));
                                 // Formats with the current culture, removes group separators,
                                 // changes commas to dots and left-pads with zeros to 10. In a
                                 // culture with "." as group and "," as decimal, 1234.5 gives
                                 // "1.234,50", which becomes "1234.50", then "0001234.50".
-                                DetalheP.Append(Convert.ToDecimal(((IDataRecord)xRend)["META_QTD"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(10, '0').Substring(0, 10));
+                                DetalheP.Append(Convert.ToDecimal(xRend["META_QTD"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(10, '0').Substring(0, 10));
                                 // Same formatting as META_QTD but 9 wide. Substring(0, 9) keeps
                                 // the leftmost characters, so a longer value loses its decimal
                                 // part rather than its high digits.
-                                DetalheP.Append(Convert.ToDecimal(((IDataRecord)xRend)["META_VLR"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(9, '0').Substring(0, 9));
+                                DetalheP.Append(Convert.ToDecimal(xRend["META_VLR"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(9, '0').Substring(0, 9));
 
                                 if (EscrevePll.ToString().Length == 0)
                                     EscrevePll.Append(DetalheP);

@@ -32,7 +32,7 @@ namespace BrireZa.Sistema.Genexis
                     // written.
                     xCmdp.AddParametro("@PDT_INI ", Parametros.DATA_INI_SERV.ToString(), 10);
                     xCmdp.AddParametro("@PDT_FIM", Parametros.DATA_FIM_SERV.ToString(), 10);
-                    xCmdp.AddParametro("@PCOD_FAB", ((IDataRecord)ArqTexto._dtFabri)["COD_FABRIC"].ToString(), 3);
+                    xCmdp.AddParametro("@PCOD_FAB", ArqTexto._dtFabri["COD_FABRIC"].ToString(), 3);
                     // Movement-type codes are wrapped in parentheses, as the procedure takes them
                     // as a list text of up to 30 characters.
                     xCmdp.AddParametro("@PTIPO_MOVTO", "(" + Parametros.COD_TIPO_MOVTO_BONIF.ToString() + ")", 30);
@@ -50,7 +50,7 @@ namespace BrireZa.Sistema.Genexis
                             // This tag is 7 columns wide, unlike the 8 used by the other exports,
                             // so the tax IDs here start one column earlier.
                             HeaderP.Append("HPEDIDO".PadRight(7, ' '));
-                            HeaderP.Append(((IDataRecord)ArqTexto._dtFabri)["CNPJ"].ToString().PadRight(14, ' '));
+                            HeaderP.Append(ArqTexto._dtFabri["CNPJ"].ToString().PadRight(14, ' '));
                             HeaderP.Append((Parametros.CNPJ_DIST).ToString().PadRight(14, ' '));
 
                             if (EscrevePll.ToString().Length == 0)
@@ -76,35 +76,35 @@ namespace BrireZa.Sistema.Genexis
                             try
                             {
                                 DetalheP.Append("D".PadRight(1, ' '));
-                                DetalheP.Append(((IDataRecord)xRend)["CNPJ_CLI"].ToString().PadRight(14, ' '));
+                                DetalheP.Append(xRend["CNPJ_CLI"].ToString().PadRight(14, ' '));
                                 // Requires DT_VENDA to parse as a date under the current culture;
                                 // otherwise the whole line is skipped with a message.
-                                DetalheP.Append(Convert.ToDateTime(((IDataRecord)xRend)["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
-                                DetalheP.Append(((IDataRecord)xRend)["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
-                                DetalheP.Append(((IDataRecord)xRend)["COD_VEND"].ToString().PadRight(20, ' ').Substring(0, 20));
-                                DetalheP.Append(((IDataRecord)xRend)["COD_PROD"].ToString().PadRight(14, ' ').Substring(0, 14));
+                                DetalheP.Append(Convert.ToDateTime(xRend["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
+                                DetalheP.Append(xRend["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
+                                DetalheP.Append(xRend["COD_VEND"].ToString().PadRight(20, ' ').Substring(0, 20));
+                                DetalheP.Append(xRend["COD_PROD"].ToString().PadRight(14, ' ').Substring(0, 14));
 
                                 // An empty QTD makes Substring throw, so that row is skipped.
                                 // Negative quantities carry the sign in the first column of the
                                 // 8-column field, followed by 7 digits.
-                                if (((IDataRecord)xRend)["QTD"].ToString().Substring(0, 1) == "-")
+                                if (xRend["QTD"].ToString().Substring(0, 1) == "-")
                                 {
                                     DetalheP.Append("-".PadLeft(1, ' '));
                                     // Pads before replacing the sign: -15 gives "0000-15", then
                                     // "0000015", after the "-" column, so negative lines keep the
                                     // same length as positive ones.
-                                    DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(7, '0').Replace("-", "0").Substring(0, 7));
+                                    DetalheP.Append(xRend["QTD"].ToString().PadLeft(7, '0').Replace("-", "0").Substring(0, 7));
                                 }
                                 else
-                                    DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));
+                                    DetalheP.Append(xRend["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));
 
                                 // Group separators are removed before commas become dots. Under a
                                 // comma-decimal culture, 1234.5 gives "1.234,50", then "1234.50",
                                 // then "01234.50".
-                                DetalheP.Append(Convert.ToDecimal(((IDataRecord)xRend)["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
+                                DetalheP.Append(Convert.ToDecimal(xRend["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
                                 // Payment term is left-padded with zeros to 3 digits: 7 becomes
                                 // "007". Longer values keep their first three characters.
-                                DetalheP.Append(((IDataRecord)xRend)["PRAZO"].ToString().PadLeft(3, '0').Substring(0, 3));
+                                DetalheP.Append(xRend["PRAZO"].ToString().PadLeft(3, '0').Substring(0, 3));
 
                                 if (EscrevePll.ToString().Length == 0)
                                     EscrevePll.Append(DetalheP);

@@ -30,7 +30,7 @@ namespace BrireZa.Sistema.Genexis
                     xCmdp.AddParametro("@PCOD_DIV", pCOD_DIV);
                     xCmdp.AddParametro("@PDT_INI", Parametros.DATA_INI_SERV.ToString(), 10);
                     xCmdp.AddParametro("@PDT_FIM", Parametros.DATA_FIM_SERV.ToString(), 10);
-                    xCmdp.AddParametro("@PCOD_FAB", ((IDataRecord)ArqTexto._dtFabri)["COD_FABRIC"].ToString(), 3);
+                    xCmdp.AddParametro("@PCOD_FAB", ArqTexto._dtFabri["COD_FABRIC"].ToString(), 3);
                     // Only the exchange movement types are sent, wrapped in parentheses as a list
                     // text of up to 30 characters.
                     xCmdp.AddParametro("@PTIPO_MOVTO", "(" + Parametros.COD_TIPO_MOVTO_TROCA.ToString() + ")", 30);
@@ -43,7 +43,7 @@ namespace BrireZa.Sistema.Genexis
                         try
                         {
                             HeaderP.Append("HPERDDES".PadRight(8, ' '));
-                            HeaderP.Append(((IDataRecord)ArqTexto._dtFabri)["CNPJ"].ToString().PadRight(14, ' '));
+                            HeaderP.Append(ArqTexto._dtFabri["CNPJ"].ToString().PadRight(14, ' '));
                             HeaderP.Append((Parametros.CNPJ_DIST).ToString().PadRight(14, ' '));
 
                             if (EscrevePll.ToString().Length == 0)
@@ -71,27 +71,27 @@ namespace BrireZa.Sistema.Genexis
                                 DetalheP.Append("D".PadRight(1, ' '));
                                 // Date comes before the client here, unlike the orders layout. An
                                 // unparsable DT_VENDA skips the line.
-                                DetalheP.Append(Convert.ToDateTime(((IDataRecord)xRend)["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
+                                DetalheP.Append(Convert.ToDateTime(xRend["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
                                 // Every line is written with the constant type "2".
                                 DetalheP.Append("2".PadRight(1, ' '));
-                                DetalheP.Append(((IDataRecord)xRend)["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
-                                DetalheP.Append(((IDataRecord)xRend)["CNPJ_CLI"].ToString().PadRight(14, ' ').Substring(0, 14));
-                                DetalheP.Append(((IDataRecord)xRend)["COD_PROD"].ToString().PadRight(14, ' ').Substring(0, 14));
+                                DetalheP.Append(xRend["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
+                                DetalheP.Append(xRend["CNPJ_CLI"].ToString().PadRight(14, ' ').Substring(0, 14));
+                                DetalheP.Append(xRend["COD_PROD"].ToString().PadRight(14, ' ').Substring(0, 14));
 
                                 // An empty QTD throws here and skips the row. Negative values take
                                 // a "-" column and the minus inside the padded digits becomes "0",
                                 // so -15 gives "-" plus "0000015", 8 columns as for positives.
-                                if (((IDataRecord)xRend)["QTD"].ToString().Substring(0, 1) == "-")
+                                if (xRend["QTD"].ToString().Substring(0, 1) == "-")
                                 {
                                     DetalheP.Append("-".PadLeft(1, ' '));
-                                    DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(7, '0').Replace("-", "0").Substring(0, 7));
+                                    DetalheP.Append(xRend["QTD"].ToString().PadLeft(7, '0').Replace("-", "0").Substring(0, 7));
                                 }
                                 else
-                                    DetalheP.Append(((IDataRecord)xRend)["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));
+                                    DetalheP.Append(xRend["QTD"].ToString().PadLeft(8, '0').Substring(0, 8));
                                 // As in orders, dots are removed before commas become dots. Under
                                 // a comma-decimal culture, 1234.5 gives "1.234,50", then
                                 // "1234,50", then "1234.50", then "01234.50".
-                                DetalheP.Append(Convert.ToDecimal(((IDataRecord)xRend)["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
+                                DetalheP.Append(Convert.ToDecimal(xRend["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
 
                                 if (EscrevePll.ToString().Length == 0)
                                     EscrevePll.Append(DetalheP);

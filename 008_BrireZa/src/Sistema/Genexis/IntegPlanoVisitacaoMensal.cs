@@ -44,7 +44,7 @@ namespace BrireZa.Sistema.Genexis
                         try
                         {
                             HeaderP.Append("HPLANVIS".PadRight(8, ' '));
-                            HeaderP.Append(((IDataRecord)ArqTexto._dtFabri)["CNPJ"].ToString().PadRight(14, ' '));
+                            HeaderP.Append(ArqTexto._dtFabri["CNPJ"].ToString().PadRight(14, ' '));
                             HeaderP.Append((Parametros.CNPJ_DIST).ToString().PadRight(14, ' '));
                             // The plan month is the current month at run time.
                             HeaderP.Append((DateTime.Now).ToString("yyyyMM").PadRight(6, ' '));
@@ -77,7 +77,7 @@ namespace BrireZa.Sistema.Genexis
                         {
                             Comando xCmdp2 = new Comando(xConn2,
                                 "SP_ERP_CONS_PLANO_DE_VISITACAO_GENEXIS_DANONE");
-                            xCmdp2.AddParametro("@PCOD_CLI", ((IDataRecord)xRend)["COD_CLI"].ToString(), 8);
+                            xCmdp2.AddParametro("@PCOD_CLI", xRend["COD_CLI"].ToString(), 8);
 
                             DataSet xRend2 = (DataSet)xCmdp2.ExecutaStoredProc(CSB.ReturnType.Data);
 
@@ -89,8 +89,8 @@ namespace BrireZa.Sistema.Genexis
                                 try
                                 {
                                     DetalheP.Append("D".PadRight(1, ' '));
-                                    DetalheP.Append(((IDataRecord)xRend)["CNPJ_CLI"].ToString().PadRight(14, ' '));
-                                    DetalheP.Append(((IDataRecord)xRend)["ROTA"].ToString().PadRight(20, ' ').Substring(0, 20));
+                                    DetalheP.Append(xRend["CNPJ_CLI"].ToString().PadRight(14, ' '));
+                                    DetalheP.Append(xRend["ROTA"].ToString().PadRight(20, ' ').Substring(0, 20));
 
                                     // A client with no visit rows gets 31 "N" flags. A client with
                                     // rows gets as many flags as PreencheDias holds, so line

@@ -43,7 +43,7 @@ namespace BrireZa.Sistema.Genexis
                         try
                         {
                             HeaderP.Append("HPRPGCLI".PadRight(8, ' '));
-                            HeaderP.Append(((IDataRecord)ArqTexto._dtFabri)["CNPJ"].ToString().PadRight(14, ' '));
+                            HeaderP.Append(ArqTexto._dtFabri["CNPJ"].ToString().PadRight(14, ' '));
                             HeaderP.Append((Parametros.CNPJ_DIST).ToString().PadRight(14, ' '));
 
                             if (EscrevePll.ToString().Length == 0)
@@ -71,10 +71,10 @@ namespace BrireZa.Sistema.Genexis
                                 DetalheP.Append("D".PadRight(1, ' '));
                                 // CNPJ_CLI is only padded, not cut, so a value over 14 characters
                                 // shifts the term column.
-                                DetalheP.Append(((IDataRecord)xRend)["CNPJ_CLI"].ToString().PadRight(14, ' '));
+                                DetalheP.Append(xRend["CNPJ_CLI"].ToString().PadRight(14, ' '));
                                 // The term is left-padded with zeros to 3: 30 becomes "030".
                                 // Longer values keep only their first three characters.
-                                DetalheP.Append(((IDataRecord)xRend)["PRAZO"].ToString().PadLeft(3, '0').Substring(0, 3));
+                                DetalheP.Append(xRend["PRAZO"].ToString().PadLeft(3, '0').Substring(0, 3));
 
                                 if (EscrevePll.ToString().Length == 0)
                                     EscrevePll.Append(DetalheP);

@@ -35,7 +35,7 @@ namespace BrireZa.Sistema.Genexis
                     xCmdp.AddParametro("@pCOD_DIV", pCOD_DIV);
                     xCmdp.AddParametro("@PDT_INI", Parametros.DATA_INI_SERV.ToString(), 10);
                     xCmdp.AddParametro("@PDT_FIM", Parametros.DATA_FIM_SERV.ToString(), 10);
-                    xCmdp.AddParametro("@PCOD_FAB", ((IDataRecord)ArqTexto._dtFabri)["COD_FABRIC"].ToString(), 3);
+                    xCmdp.AddParametro("@PCOD_FAB", ArqTexto._dtFabri["COD_FABRIC"].ToString(), 3);
                     // This parameter name carries a trailing space. Only the sale movement types
                     // are sent, wrapped in parentheses.
                     xCmdp.AddParametro("@PTIPO_MOVTO ", "(" + Parametros.COD_TIPO_MOVTO_VENDA.ToString() + ")", 30);
@@ -48,7 +48,7 @@ namespace BrireZa.Sistema.Genexis
                         try
                         {
                             HeaderP.Append("HPRPGVDA".PadRight(8, ' '));
-                            HeaderP.Append(((IDataRecord)ArqTexto._dtFabri)["CNPJ"].ToString().PadRight(14, ' '));
+                            HeaderP.Append(ArqTexto._dtFabri["CNPJ"].ToString().PadRight(14, ' '));
                             HeaderP.Append((Parametros.CNPJ_DIST).ToString().PadRight(14, ' '));
 
                             if (EscrevePll.ToString().Length == 0)
@@ -76,13 +76,13 @@ namespace BrireZa.Sistema.Genexis
                                 DetalheP.Append("D".PadRight(1, ' '));
                                 // Requires DT_VENDA to parse under the current culture; otherwise
                                 // the line is skipped with a message.
-                                DetalheP.Append(Convert.ToDateTime(((IDataRecord)xRend)["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
-                                DetalheP.Append(((IDataRecord)xRend)["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
+                                DetalheP.Append(Convert.ToDateTime(xRend["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
+                                DetalheP.Append(xRend["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
                                 // Here the client ID is also cut to 14 characters, so the term
                                 // column always starts at a fixed position.
-                                DetalheP.Append(((IDataRecord)xRend)["CNPJ_CLI"].ToString().PadRight(14, ' ').Substring(0, 14));
+                                DetalheP.Append(xRend["CNPJ_CLI"].ToString().PadRight(14, ' ').Substring(0, 14));
                                 // The term is zero-padded to 3 digits: 7 becomes "007".
-                                DetalheP.Append(((IDataRecord)xRend)["PRAZO"].ToString().PadLeft(3, '0').Substring(0, 3));
+                                DetalheP.Append(xRend["PRAZO"].ToString().PadLeft(3, '0').Substring(0, 3));
 
                                 if (EscrevePll.ToString().Length == 0)
                                     EscrevePll.Append(DetalheP);
