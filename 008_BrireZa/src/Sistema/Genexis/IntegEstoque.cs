@@ -111,7 +111,7 @@ namespace BrireZa.Sistema.Genexis
                                 // uses "." for thousands and "," for decimals. For example, 1234,5
                                 // gives 1.234,5000, which becomes 1234.5000 and is then
                                 // zero-padded to 20 characters.
-                                _DType.Append((System.Convert.ToDecimal(_DtReader["ESTOQUE"].ToString())).ToString("#,##0.0000").ToString().Replace(".", "").Replace(",", ".").PadLeft(20, '0').Substring(0, 20));
+                                _DType.Append((System.Convert.ToDecimal(_DtReader["ESTOQUE"].ToString())).ToString("#,##0.0000").Replace(".", "").Replace(",", ".").PadLeft(20, '0').Substring(0, 20));
                                 _DType.Append(" ".PadRight(20, ' '));
                                 _DType.Append(" ".PadRight(8, ' '));
                                 // Stock in KG is written with unit code 0002. Every other unit

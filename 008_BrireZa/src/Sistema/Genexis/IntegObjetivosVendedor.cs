@@ -88,11 +88,11 @@ namespace BrireZa.Sistema.Genexis
                                 // changes commas to dots and left-pads with zeros to 10. In a
                                 // culture with "." as group and "," as decimal, 1234.5 gives
                                 // "1.234,50", which becomes "1234.50", then "0001234.50".
-                                DetalheP.Append(Convert.ToDecimal(xRend["META_QTD"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(10, '0').Substring(0, 10));
+                                DetalheP.Append(Convert.ToDecimal(xRend["META_QTD"].ToString()).ToString("#,##0.00").Replace(".", "").Replace(",", ".").PadLeft(10, '0').Substring(0, 10));
                                 // Same formatting as META_QTD but 9 wide. Substring(0, 9) keeps
                                 // the leftmost characters, so a longer value loses its decimal
                                 // part rather than its high digits.
-                                DetalheP.Append(Convert.ToDecimal(xRend["META_VLR"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(9, '0').Substring(0, 9));
+                                DetalheP.Append(Convert.ToDecimal(xRend["META_VLR"].ToString()).ToString("#,##0.00").Replace(".", "").Replace(",", ".").PadLeft(9, '0').Substring(0, 9));
 
                                 if (EscrevePll.ToString().Length == 0)
                                     EscrevePll.Append(DetalheP);

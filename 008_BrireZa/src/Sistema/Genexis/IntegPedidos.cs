@@ -79,7 +79,7 @@ namespace BrireZa.Sistema.Genexis
                                 DetalheP.Append(xRend["CNPJ_CLI"].ToString().PadRight(14, ' '));
                                 // Requires DT_VENDA to parse as a date under the current culture;
                                 // otherwise the whole line is skipped with a message.
-                                DetalheP.Append(Convert.ToDateTime(xRend["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
+                                DetalheP.Append(Convert.ToDateTime(xRend["DT_VENDA"].ToString()).ToString("yyyyMMdd").PadRight(8, ' '));
                                 DetalheP.Append(xRend["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
                                 DetalheP.Append(xRend["COD_VEND"].ToString().PadRight(20, ' ').Substring(0, 20));
                                 DetalheP.Append(xRend["COD_PROD"].ToString().PadRight(14, ' ').Substring(0, 14));
@@ -101,7 +101,7 @@ namespace BrireZa.Sistema.Genexis
                                 // Group separators are removed before commas become dots. Under a
                                 // comma-decimal culture, 1234.5 gives "1.234,50", then "1234.50",
                                 // then "01234.50".
-                                DetalheP.Append(Convert.ToDecimal(xRend["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
+                                DetalheP.Append(Convert.ToDecimal(xRend["PRECO_VENDA"].ToString()).ToString("#,##0.00").Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
                                 // Payment term is left-padded with zeros to 3 digits: 7 becomes
                                 // "007". Longer values keep their first three characters.
                                 DetalheP.Append(xRend["PRAZO"].ToString().PadLeft(3, '0').Substring(0, 3));

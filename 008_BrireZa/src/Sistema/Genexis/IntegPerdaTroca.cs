@@ -71,7 +71,7 @@ namespace BrireZa.Sistema.Genexis
                                 DetalheP.Append("D".PadRight(1, ' '));
                                 // Date comes before the client here, unlike the orders layout. An
                                 // unparsable DT_VENDA skips the line.
-                                DetalheP.Append(Convert.ToDateTime(xRend["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
+                                DetalheP.Append(Convert.ToDateTime(xRend["DT_VENDA"].ToString()).ToString("yyyyMMdd").PadRight(8, ' '));
                                 // Every line is written with the constant type "2".
                                 DetalheP.Append("2".PadRight(1, ' '));
                                 DetalheP.Append(xRend["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
@@ -91,7 +91,7 @@ namespace BrireZa.Sistema.Genexis
                                 // As in orders, dots are removed before commas become dots. Under
                                 // a comma-decimal culture, 1234.5 gives "1.234,50", then
                                 // "1234,50", then "1234.50", then "01234.50".
-                                DetalheP.Append(Convert.ToDecimal(xRend["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
+                                DetalheP.Append(Convert.ToDecimal(xRend["PRECO_VENDA"].ToString()).ToString("#,##0.00").Replace(".", "").Replace(",", ".").PadLeft(8, '0').Substring(0, 8));
 
                                 if (EscrevePll.ToString().Length == 0)
                                     EscrevePll.Append(DetalheP);

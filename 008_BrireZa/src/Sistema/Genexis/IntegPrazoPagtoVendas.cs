@@ -76,7 +76,7 @@ namespace BrireZa.Sistema.Genexis
                                 DetalheP.Append("D".PadRight(1, ' '));
                                 // Requires DT_VENDA to parse under the current culture; otherwise
                                 // the line is skipped with a message.
-                                DetalheP.Append(Convert.ToDateTime(xRend["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
+                                DetalheP.Append(Convert.ToDateTime(xRend["DT_VENDA"].ToString()).ToString("yyyyMMdd").PadRight(8, ' '));
                                 DetalheP.Append(xRend["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
                                 // Here the client ID is also cut to 14 characters, so the term
                                 // column always starts at a fixed position.

@@ -75,7 +75,7 @@ namespace BrireZa.Sistema.Genexis
                             _convLinha.Append(_drVenda["CNPJ_CLI"].ToString().PadRight(18, ' '));
                             // The date goes through its string form, which is parsed with the
                             // current culture, and is written as 8 digits (yyyyMMdd).
-                            _convLinha.Append(Convert.ToDateTime(_drVenda["DT_VENDA"].ToString()).ToString("yyyyMMdd").ToString().PadRight(8, ' '));
+                            _convLinha.Append(Convert.ToDateTime(_drVenda["DT_VENDA"].ToString()).ToString("yyyyMMdd").PadRight(8, ' '));
                             _convLinha.Append(_drVenda["NUM_DOC"].ToString().PadRight(20, ' ').Substring(0, 20));
                             _convLinha.Append(_drVenda["COD_PROD"].ToString().PadRight(14, ' ').Substring(0, 14));
 
@@ -111,15 +111,15 @@ namespace BrireZa.Sistema.Genexis
                                 if (_Qtd < 0)//Número Negativo
                                 {
                                     _convLinha.Append("-".PadLeft(1, ' '));
-                                    _convLinha.Append(Convert.ToDecimal(_drVenda["QTD_NUMERIC"].ToString()).ToString("#,##0.0000").ToString().Replace(".", "").Replace("-", "").Replace(",", ".").PadLeft(19, '0').Substring(0, 19));
+                                    _convLinha.Append(Convert.ToDecimal(_drVenda["QTD_NUMERIC"].ToString()).ToString("#,##0.0000").Replace(".", "").Replace("-", "").Replace(",", ".").PadLeft(19, '0').Substring(0, 19));
                                 }
                                 else//Número Positivo
-                                    _convLinha.Append(Convert.ToDecimal(_drVenda["QTD_NUMERIC"].ToString()).ToString("#,##0.0000").ToString().Replace(".", "").Replace("-", "").Replace(",", ".").PadLeft(20, '0').Substring(0, 20));
+                                    _convLinha.Append(Convert.ToDecimal(_drVenda["QTD_NUMERIC"].ToString()).ToString("#,##0.0000").Replace(".", "").Replace("-", "").Replace(",", ".").PadLeft(20, '0').Substring(0, 20));
                             }
 
                             // This field is not cut. With comma decimals, 8.9 becomes "8,90", then
                             // "8.90", and is written as "00008.90".
-                            _convLinha.Append(Convert.ToDecimal(_drVenda["PRECO_VENDA"].ToString()).ToString("#,##0.00").ToString().Replace(".", "").Replace(",", ".").PadLeft(8, '0'));
+                            _convLinha.Append(Convert.ToDecimal(_drVenda["PRECO_VENDA"].ToString()).ToString("#,##0.00").Replace(".", "").Replace(",", ".").PadLeft(8, '0'));
                             _convLinha.Append(_drVenda["COD_VEND"].ToString().PadRight(20, ' ').Substring(0, 20));
                             _convLinha.Append(" ".PadRight(10, ' '));
                             _convLinha.Append(_drVenda["TIPO_DOC"].ToString().PadLeft(1, ' ').Substring(0, 1));
