@@ -3,7 +3,7 @@
 // uses: pre-login without TLS, SQL login (any user and password), SQL batches, RPC calls by procedure name and
 // sp_executesql with typed parameters, transaction-manager begin/commit/rollback/save and the pooled-connection
 // reset flag. Each command is answered from a JSON rules file (result sets, output parameters, row count or an
-// error; see PLAN.md) and appended to a JSON-lines log. It runs no SQL, keeps no data, and has no TLS, Windows
+// error; see README.md) and appended to a JSON-lines log. It runs no SQL, keeps no data, and has no TLS, Windows
 // authentication, MARS, cursors, bulk copy or table-valued parameters.
 using System;
 using System.Collections.Generic;
