@@ -29,18 +29,18 @@ namespace Integrador_TrayEComm.WS
             // Column 1 holds the product code. It is passed by ref, so the log messages below show
             // the value as the call leaves it.
             string CodProduto = item[1].ToString();
-            string CodProduto2;
+            string PrecoPromocao;
             
             if (item[5].ToString().Replace(",", ".") == "0.00")
-                CodProduto2 = "";
+                PrecoPromocao = "";
             else
-                CodProduto2 = item[5].ToString().Replace(",", ".");
+                PrecoPromocao = item[5].ToString().Replace(",", ".");
 
             try
             {
                 // Commas become dots so prices reach the service with a dot decimal separator
                 // whatever the culture, e.g. "12,50" becomes "12.50".
-                retorno = client.fWSAtualizaPrecoProduto(config.ID_PROVEDOR, config.LOGIN_PROVEDOR, config.SENHA_PROVEDOR, "N", ref CodProduto, item[4].ToString().Replace(",", "."), CodProduto2, "", "");
+                retorno = client.fWSAtualizaPrecoProduto(config.ID_PROVEDOR, config.LOGIN_PROVEDOR, config.SENHA_PROVEDOR, "N", ref CodProduto, item[4].ToString().Replace(",", "."), PrecoPromocao, "", "");
 
                 // Only "no" counts as a failure; other replies are taken as success.
                 if (retorno == "no")
