@@ -1,5 +1,5 @@
 namespace Integrador_TrayEComm.TrayECommWS {
-    // The synchronous operations the callers use, in the pattern of .5.cs.
+    // The synchronous operations the callers use, in the pattern of TrayWebServicewsdl.ListProfileOperations.cs.
     public partial class TrayWebServicewsdl : System.Web.Services.Protocols.SoapHttpClientProtocol {
 
         [System.Web.Services.Protocols.SoapRpcMethodAttribute("urn:fWSCadastraCategoriawsdl#fWSCadastraCategoria", RequestNamespace="urn:fWSCadastraCategoriawsdl", ResponseNamespace="urn:fWSCadastraCategoriawsdl")]
