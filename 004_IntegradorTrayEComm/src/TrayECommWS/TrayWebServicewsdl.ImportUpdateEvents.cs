@@ -9,92 +9,92 @@ namespace Integrador_TrayEComm.TrayECommWS {
             add {
                 // Delegate combination appends, so handlers run in the order they subscribed. A
                 // handler added twice runs twice per completion.
-                this.ai += value;
+                this._fWSImportaClientePorIdCompleted += value;
             }
             remove {
                 // Removing a handler that was never added leaves the list unchanged and throws
                 // nothing. If it was added twice, only the last copy is removed.
-                this.ai -= value;
+                this._fWSImportaClientePorIdCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaClientePorIdAvancadoCompletedEventHandler fWSImportaClientePorIdAvancadoCompleted {
             add {
-                this.aj += value;
+                this._fWSImportaClientePorIdAvancadoCompleted += value;
             }
             remove {
-                this.aj -= value;
+                this._fWSImportaClientePorIdAvancadoCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaClientePorEmailCompletedEventHandler fWSImportaClientePorEmailCompleted {
             add {
-                this.ak += value;
+                this._fWSImportaClientePorEmailCompleted += value;
             }
             remove {
-                this.ak -= value;
+                this._fWSImportaClientePorEmailCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaClientePorEmailAvancadoCompletedEventHandler fWSImportaClientePorEmailAvancadoCompleted {
             add {
-                this.al += value;
+                this._fWSImportaClientePorEmailAvancadoCompleted += value;
             }
             remove {
-                this.al -= value;
+                this._fWSImportaClientePorEmailAvancadoCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaClientePorCPFCompletedEventHandler fWSImportaClientePorCPFCompleted {
             add {
-                this.am += value;
+                this._fWSImportaClientePorCPFCompleted += value;
             }
             remove {
-                this.am -= value;
+                this._fWSImportaClientePorCPFCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaClientePorCPFAvancadoCompletedEventHandler fWSImportaClientePorCPFAvancadoCompleted {
             add {
-                this.an += value;
+                this._fWSImportaClientePorCPFAvancadoCompleted += value;
             }
             remove {
-                this.an -= value;
+                this._fWSImportaClientePorCPFAvancadoCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaClientePorCNPJCompletedEventHandler fWSImportaClientePorCNPJCompleted {
             add {
-                this.ao += value;
+                this._fWSImportaClientePorCNPJCompleted += value;
             }
             remove {
-                this.ao -= value;
+                this._fWSImportaClientePorCNPJCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaClientePorCNPJAvancadoCompletedEventHandler fWSImportaClientePorCNPJAvancadoCompleted {
             add {
-                this.ap += value;
+                this._fWSImportaClientePorCNPJAvancadoCompleted += value;
             }
             remove {
-                this.ap -= value;
+                this._fWSImportaClientePorCNPJAvancadoCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaClientePorPedidoAvancadoCompletedEventHandler fWSImportaClientePorPedidoAvancadoCompleted {
             add {
-                this.aq += value;
+                this._fWSImportaClientePorPedidoAvancadoCompleted += value;
             }
             remove {
-                this.aq -= value;
+                this._fWSImportaClientePorPedidoAvancadoCompleted -= value;
             }
         }
         
@@ -103,10 +103,10 @@ namespace Integrador_TrayEComm.TrayECommWS {
             // Orders use the same pattern as customers: one field per operation, so a handler on
             // one import never fires for another.
             add {
-                this.ar += value;
+                this._fWSImportaPedidosCompleted += value;
             }
             remove {
-                this.ar -= value;
+                this._fWSImportaPedidosCompleted -= value;
             }
         }
         
@@ -116,50 +116,50 @@ namespace Integrador_TrayEComm.TrayECommWS {
             // event's field, because sharing one would fire these handlers for the other
             // operation's completion.
             add {
-                this.at += value;
+                this._fWSImportaPedidoPorIdCompleted += value;
             }
             remove {
-                this.at -= value;
+                this._fWSImportaPedidoPorIdCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaItensPedidosCompletedEventHandler fWSImportaItensPedidosCompleted {
             add {
-                this.au += value;
+                this._fWSImportaItensPedidosCompleted += value;
             }
             remove {
-                this.au -= value;
+                this._fWSImportaItensPedidosCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaItensPedidoPorIdCompletedEventHandler fWSImportaItensPedidoPorIdCompleted {
             add {
-                this.av += value;
+                this._fWSImportaItensPedidoPorIdCompleted += value;
             }
             remove {
-                this.av -= value;
+                this._fWSImportaItensPedidoPorIdCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaParcelasPedidosCompletedEventHandler fWSImportaParcelasPedidosCompleted {
             add {
-                this.aw += value;
+                this._fWSImportaParcelasPedidosCompleted += value;
             }
             remove {
-                this.aw -= value;
+                this._fWSImportaParcelasPedidosCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSImportaParcelasPedidoPorIdCompletedEventHandler fWSImportaParcelasPedidoPorIdCompleted {
             add {
-                this.ax += value;
+                this._fWSImportaParcelasPedidoPorIdCompleted += value;
             }
             remove {
-                this.ax -= value;
+                this._fWSImportaParcelasPedidoPorIdCompleted -= value;
             }
         }
         
@@ -169,30 +169,30 @@ namespace Integrador_TrayEComm.TrayECommWS {
             // asynchronous call, because a handler added after the completion is raised is not
             // called for that completion.
             add {
-                this.ay += value;
+                this._fWSAtualizaPrecoProdutoCompleted += value;
             }
             remove {
-                this.ay -= value;
+                this._fWSAtualizaPrecoProdutoCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSAtualizaProdutoDisponivelCompletedEventHandler fWSAtualizaProdutoDisponivelCompleted {
             add {
-                this.az += value;
+                this._fWSAtualizaProdutoDisponivelCompleted += value;
             }
             remove {
-                this.az -= value;
+                this._fWSAtualizaProdutoDisponivelCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSAtualizaEstoqueProdutoCompletedEventHandler fWSAtualizaEstoqueProdutoCompleted {
             add {
-                this.ba += value;
+                this._fWSAtualizaEstoqueProdutoCompleted += value;
             }
             remove {
-                this.ba -= value;
+                this._fWSAtualizaEstoqueProdutoCompleted -= value;
             }
         }
         
@@ -201,30 +201,30 @@ namespace Integrador_TrayEComm.TrayECommWS {
             // Adding a null handler leaves the stored list unchanged, so a later raise still sees
             // only the handlers added before.
             add {
-                this.bb += value;
+                this._fWSAtualizaStatusPedidosCompleted += value;
             }
             remove {
-                this.bb -= value;
+                this._fWSAtualizaStatusPedidosCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSChavesLojasCompletedEventHandler fWSChavesLojasCompleted {
             add {
-                this.bc += value;
+                this._fWSChavesLojasCompleted += value;
             }
             remove {
-                this.bc -= value;
+                this._fWSChavesLojasCompleted -= value;
             }
         }
         
         /// <remarks/>
         public event fWSAtualizaListaToDoCompletedEventHandler fWSAtualizaListaToDoCompleted {
             add {
-                this.bd += value;
+                this._fWSAtualizaListaToDoCompleted += value;
             }
             remove {
-                this.bd -= value;
+                this._fWSAtualizaListaToDoCompleted -= value;
             }
         }
         
@@ -233,10 +233,10 @@ namespace Integrador_TrayEComm.TrayECommWS {
             // This is the last event in the list. A new asynchronous operation needs its own field
             // here, with add and remove both pointing at it.
             add {
-                this.be += value;
+                this._fWSConsultaStatusPedidoCompleted += value;
             }
             remove {
-                this.be -= value;
+                this._fWSConsultaStatusPedidoCompleted -= value;
             }
         }
     }

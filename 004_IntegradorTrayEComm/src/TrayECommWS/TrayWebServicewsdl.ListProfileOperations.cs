@@ -57,14 +57,14 @@ namespace Integrador_TrayEComm.TrayECommWS {
         /// failed or was cancelled.
         /// </summary>
         private void OnfWSCadastraListaDesejosOperationCompleted(object arg) {
-            if ((this.bj != null)) {
+            if ((this._fWSCadastraListaDesejosCompleted != null)) {
                 // InvokeAsync always hands its callback an InvokeCompletedEventArgs, so this cast
                 // holds for every completion it raises.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The raw results array, error and cancel flag are passed on unchanged. Reading
                 // the result when Error is set or Cancelled is true is left to the event args
                 // type.
-                this.bj(this, new fWSCadastraListaDesejosCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSCadastraListaDesejosCompleted(this, new fWSCadastraListaDesejosCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -104,9 +104,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         /// Called on completion of any fWSCadastraListaProdutos asynchronous call.
         /// </summary>
         private void OnfWSCadastraListaProdutosOperationCompleted(object arg) {
-            if ((this.bk != null)) {
+            if ((this._fWSCadastraListaProdutosCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bk(this, new fWSCadastraListaProdutosCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSCadastraListaProdutosCompleted(this, new fWSCadastraListaProdutosCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -139,9 +139,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSExcluiListaDesejosOperationCompleted(object arg) {
-            if ((this.bl != null)) {
+            if ((this._fWSExcluiListaDesejosCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bl(this, new fWSExcluiListaDesejosCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSExcluiListaDesejosCompleted(this, new fWSExcluiListaDesejosCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -174,9 +174,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSExcluirProdutoListaOperationCompleted(object arg) {
-            if ((this.bm != null)) {
+            if ((this._fWSExcluirProdutoListaCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bm(this, new fWSExcluirProdutoListaCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSExcluirProdutoListaCompleted(this, new fWSExcluirProdutoListaCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -207,9 +207,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSExportaPagamentosPedidoOperationCompleted(object arg) {
-            if ((this.bn != null)) {
+            if ((this._fWSExportaPagamentosPedidoCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bn(this, new fWSExportaPagamentosPedidoCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSExportaPagamentosPedidoCompleted(this, new fWSExportaPagamentosPedidoCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -243,9 +243,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSBuscavendaListasOperationCompleted(object arg) {
-            if ((this.bo != null)) {
+            if ((this._fWSBuscavendaListasCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bo(this, new fWSBuscavendaListasCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSBuscavendaListasCompleted(this, new fWSBuscavendaListasCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -277,9 +277,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSBuscaListasOperationCompleted(object arg) {
-            if ((this.bp != null)) {
+            if ((this._fWSBuscaListasCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bp(this, new fWSBuscaListasCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSBuscaListasCompleted(this, new fWSBuscaListasCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -323,9 +323,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSImportaListasDesejoOperationCompleted(object arg) {
-            if ((this.bq != null)) {
+            if ((this._fWSImportaListasDesejoCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bq(this, new fWSImportaListasDesejoCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSImportaListasDesejoCompleted(this, new fWSImportaListasDesejoCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -376,9 +376,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSDadosRecursosExtrasOperationCompleted(object arg) {
-            if ((this.br != null)) {
+            if ((this._fWSDadosRecursosExtrasCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.br(this, new fWSDadosRecursosExtrasCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSDadosRecursosExtrasCompleted(this, new fWSDadosRecursosExtrasCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -412,9 +412,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSRelacionaClientePerfilOperationCompleted(object arg) {
-            if ((this.bs != null)) {
+            if ((this._fWSRelacionaClientePerfilCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bs(this, new fWSRelacionaClientePerfilCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSRelacionaClientePerfilCompleted(this, new fWSRelacionaClientePerfilCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -448,9 +448,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSAtivaClientePerfilOperationCompleted(object arg) {
-            if ((this.bt != null)) {
+            if ((this._fWSAtivaClientePerfilCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bt(this, new fWSAtivaClientePerfilCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSAtivaClientePerfilCompleted(this, new fWSAtivaClientePerfilCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -484,9 +484,9 @@ namespace Integrador_TrayEComm.TrayECommWS {
         }
         
         private void OnfWSRemoveClientePerfilOperationCompleted(object arg) {
-            if ((this.bu != null)) {
+            if ((this._fWSRemoveClientePerfilCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bu(this, new fWSRemoveClientePerfilCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this._fWSRemoveClientePerfilCompleted(this, new fWSRemoveClientePerfilCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }

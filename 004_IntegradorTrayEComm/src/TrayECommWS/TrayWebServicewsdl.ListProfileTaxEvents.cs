@@ -35,117 +35,116 @@ namespace Integrador_TrayEComm.TrayECommWS {
         /// events the same field would make their handler lists overwrite each other.
         /// </summary>
         public event fWSConcultaStatusPedidoCompletedEventHandler fWSConcultaStatusPedidoCompleted {
-            add { UpdateHandler(ref bf, value, true); }
-            remove { UpdateHandler(ref bf, value, false); }
+            add { UpdateHandler(ref _fWSConcultaStatusPedidoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSConcultaStatusPedidoCompleted, value, false); }
         }
         
         public event fWSCadastraCompreJuntoCompletedEventHandler fWSCadastraCompreJuntoCompleted {
-            add { UpdateHandler(ref bg, value, true); }
-            remove { UpdateHandler(ref bg, value, false); }
+            add { UpdateHandler(ref _fWSCadastraCompreJuntoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSCadastraCompreJuntoCompleted, value, false); }
         }
         
         public event fWSCadastraCompreJuntoAvancadoCompletedEventHandler fWSCadastraCompreJuntoAvancadoCompleted {
-            add { UpdateHandler(ref bh, value, true); }
-            remove { UpdateHandler(ref bh, value, false); }
+            add { UpdateHandler(ref _fWSCadastraCompreJuntoAvancadoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSCadastraCompreJuntoAvancadoCompleted, value, false); }
         }
         
         public event fWSRelacionaProdutoCompletedEventHandler fWSRelacionaProdutoCompleted {
-            add { UpdateHandler(ref bi, value, true); }
-            remove { UpdateHandler(ref bi, value, false); }
+            add { UpdateHandler(ref _fWSRelacionaProdutoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSRelacionaProdutoCompleted, value, false); }
         }
         
         public event fWSCadastraListaDesejosCompletedEventHandler fWSCadastraListaDesejosCompleted {
-            add { UpdateHandler(ref bj, value, true); }
-            remove { UpdateHandler(ref bj, value, false); }
+            add { UpdateHandler(ref _fWSCadastraListaDesejosCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSCadastraListaDesejosCompleted, value, false); }
         }
         
         public event fWSCadastraListaProdutosCompletedEventHandler fWSCadastraListaProdutosCompleted {
-            add { UpdateHandler(ref bk, value, true); }
-            remove { UpdateHandler(ref bk, value, false); }
+            add { UpdateHandler(ref _fWSCadastraListaProdutosCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSCadastraListaProdutosCompleted, value, false); }
         }
         
         public event fWSExcluiListaDesejosCompletedEventHandler fWSExcluiListaDesejosCompleted {
-            add { UpdateHandler(ref bl, value, true); }
-            remove { UpdateHandler(ref bl, value, false); }
+            add { UpdateHandler(ref _fWSExcluiListaDesejosCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSExcluiListaDesejosCompleted, value, false); }
         }
         
         public event fWSExcluirProdutoListaCompletedEventHandler fWSExcluirProdutoListaCompleted {
-            add { UpdateHandler(ref bm, value, true); }
-            remove { UpdateHandler(ref bm, value, false); }
+            add { UpdateHandler(ref _fWSExcluirProdutoListaCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSExcluirProdutoListaCompleted, value, false); }
         }
         
         public event fWSExportaPagamentosPedidoCompletedEventHandler fWSExportaPagamentosPedidoCompleted {
-            add { UpdateHandler(ref bn, value, true); }
-            remove { UpdateHandler(ref bn, value, false); }
+            add { UpdateHandler(ref _fWSExportaPagamentosPedidoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSExportaPagamentosPedidoCompleted, value, false); }
         }
         
         public event fWSBuscavendaListasCompletedEventHandler fWSBuscavendaListasCompleted {
-            add { UpdateHandler(ref bo, value, true); }
-            remove { UpdateHandler(ref bo, value, false); }
+            add { UpdateHandler(ref _fWSBuscavendaListasCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSBuscavendaListasCompleted, value, false); }
         }
         
         public event fWSBuscaListasCompletedEventHandler fWSBuscaListasCompleted {
-            add { UpdateHandler(ref bp, value, true); }
-            remove { UpdateHandler(ref bp, value, false); }
+            add { UpdateHandler(ref _fWSBuscaListasCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSBuscaListasCompleted, value, false); }
         }
         
         public event fWSImportaListasDesejoCompletedEventHandler fWSImportaListasDesejoCompleted {
-            add { UpdateHandler(ref bq, value, true); }
-            remove { UpdateHandler(ref bq, value, false); }
+            add { UpdateHandler(ref _fWSImportaListasDesejoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSImportaListasDesejoCompleted, value, false); }
         }
         
         public event fWSDadosRecursosExtrasCompletedEventHandler fWSDadosRecursosExtrasCompleted {
-            add { UpdateHandler(ref br, value, true); }
-            remove { UpdateHandler(ref br, value, false); }
+            add { UpdateHandler(ref _fWSDadosRecursosExtrasCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSDadosRecursosExtrasCompleted, value, false); }
         }
         
         public event fWSRelacionaClientePerfilCompletedEventHandler fWSRelacionaClientePerfilCompleted {
-            add { UpdateHandler(ref bs, value, true); }
-            remove { UpdateHandler(ref bs, value, false); }
+            add { UpdateHandler(ref _fWSRelacionaClientePerfilCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSRelacionaClientePerfilCompleted, value, false); }
         }
         
         public event fWSAtivaClientePerfilCompletedEventHandler fWSAtivaClientePerfilCompleted {
-            add { UpdateHandler(ref bt, value, true); }
-            remove { UpdateHandler(ref bt, value, false); }
+            add { UpdateHandler(ref _fWSAtivaClientePerfilCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSAtivaClientePerfilCompleted, value, false); }
         }
         
         public event fWSRemoveClientePerfilCompletedEventHandler fWSRemoveClientePerfilCompleted {
-            add { UpdateHandler(ref bu, value, true); }
-            remove { UpdateHandler(ref bu, value, false); }
+            add { UpdateHandler(ref _fWSRemoveClientePerfilCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSRemoveClientePerfilCompleted, value, false); }
         }
         
         public event fWSCadastraListaPrecoCompletedEventHandler fWSCadastraListaPrecoCompleted {
-            add { UpdateHandler(ref bv, value, true); }
-            remove { UpdateHandler(ref bv, value, false); }
+            add { UpdateHandler(ref _fWSCadastraListaPrecoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSCadastraListaPrecoCompleted, value, false); }
         }
         
         public event fWSCadastraCamposGrupoImpostoCompletedEventHandler fWSCadastraCamposGrupoImpostoCompleted {
-            add { UpdateHandler(ref bw, value, true); }
-            remove { UpdateHandler(ref bw, value, false); }
+            add { UpdateHandler(ref _fWSCadastraCamposGrupoImpostoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSCadastraCamposGrupoImpostoCompleted, value, false); }
         }
         
         public event fWSCadastraGrupoImpostoCompletedEventHandler fWSCadastraGrupoImpostoCompleted {
-            add { UpdateHandler(ref bx, value, true); }
-            remove { UpdateHandler(ref bx, value, false); }
+            add { UpdateHandler(ref _fWSCadastraGrupoImpostoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSCadastraGrupoImpostoCompleted, value, false); }
         }
         
         /// <summary>
-        /// Backs onto bz, not the by that the alphabetical order of the other fields would suggest;
-        /// keep this field as it is.
+        /// Backs onto its own field, _fWSRelacionaImpostoCompleted.
         /// </summary>
         public event fWSRelacionaImpostoCompletedEventHandler fWSRelacionaImpostoCompleted {
-            add { UpdateHandler(ref bz, value, true); }
-            remove { UpdateHandler(ref bz, value, false); }
+            add { UpdateHandler(ref _fWSRelacionaImpostoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSRelacionaImpostoCompleted, value, false); }
         }
         
         public event fWSConvertePedidoComissaoCompletedEventHandler fWSConvertePedidoComissaoCompleted {
-            add { UpdateHandler(ref ca, value, true); }
-            remove { UpdateHandler(ref ca, value, false); }
+            add { UpdateHandler(ref _fWSConvertePedidoComissaoCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSConvertePedidoComissaoCompleted, value, false); }
         }
         
         public event fWSImportaGradePorCodReferenciaCompletedEventHandler fWSImportaGradePorCodReferenciaCompleted {
-            add { UpdateHandler(ref cb, value, true); }
-            remove { UpdateHandler(ref cb, value, false); }
+            add { UpdateHandler(ref _fWSImportaGradePorCodReferenciaCompleted, value, true); }
+            remove { UpdateHandler(ref _fWSImportaGradePorCodReferenciaCompleted, value, false); }
         }
     }
 }

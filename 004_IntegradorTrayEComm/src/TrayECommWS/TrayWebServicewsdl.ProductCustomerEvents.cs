@@ -12,145 +12,147 @@ namespace Integrador_TrayEComm.TrayECommWS {
             // delegate combine and remove, so the usual event rules hold. A handler added twice
             // runs twice. Removing it takes out only its last occurrence. Removing a handler that
             // was never added changes nothing.
-            add { m += value; }
-            // When the last handler is removed, m goes back to null. Code that raises this event
-            // has to check for null before invoking it.
-            remove { m -= value; }
+            add { _fWSCadastraDadosProdutoCompleted += value; }
+            // When the last handler is removed, _fWSCadastraDadosProdutoCompleted goes back to
+            // null. Code that raises this event has to check for null before invoking it.
+            remove { _fWSCadastraDadosProdutoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSCadastraGradeProdutoCompletedEventHandler fWSCadastraGradeProdutoCompleted {
             // Each event has its own field. If two events pointed at the same field, one call
             // finishing would run the other call's handlers as well.
-            add { n += value; }
-            remove { n -= value; }
+            add { _fWSCadastraGradeProdutoCompleted += value; }
+            remove { _fWSCadastraGradeProdutoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSCadastraVariaProdutosCompletedEventHandler fWSCadastraVariaProdutosCompleted {
-            add { o += value; }
-            remove { o -= value; }
+            add { _fWSCadastraVariaProdutosCompleted += value; }
+            remove { _fWSCadastraVariaProdutosCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSCadastraPromocaoCompletedEventHandler fWSCadastraPromocaoCompleted {
-            add { p += value; }
-            remove { p -= value; }
+            add { _fWSCadastraPromocaoCompleted += value; }
+            remove { _fWSCadastraPromocaoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSRelacionaPromoProdutoCompletedEventHandler fWSRelacionaPromoProdutoCompleted {
-            add { q += value; }
-            remove { q -= value; }
+            add { _fWSRelacionaPromoProdutoCompleted += value; }
+            remove { _fWSRelacionaPromoProdutoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSCadastraClienteCompletedEventHandler fWSCadastraClienteCompleted {
-            add { r += value; }
-            remove { r -= value; }
+            add { _fWSCadastraClienteCompleted += value; }
+            remove { _fWSCadastraClienteCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSConsultaEnderecosClienteCompletedEventHandler fWSConsultaEnderecosClienteCompleted {
-            add { s += value; }
-            remove { s -= value; }
+            add { _fWSConsultaEnderecosClienteCompleted += value; }
+            remove { _fWSConsultaEnderecosClienteCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSImportaVariaProdutosCompletedEventHandler fWSImportaVariaProdutosCompleted {
-            // t holds only the handlers for the variation-import completion. Variation saving uses
-            // o, so the two sets of subscribers stay separate.
-            add { t += value; }
-            remove { t -= value; }
+            // _fWSImportaVariaProdutosCompleted holds only the handlers for the variation-import
+            // completion. Variation saving uses _fWSCadastraVariaProdutosCompleted, so the two
+            // sets of subscribers stay separate.
+            add { _fWSImportaVariaProdutosCompleted += value; }
+            remove { _fWSImportaVariaProdutosCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSFormasPagamentosDisponiveisCompletedEventHandler fWSFormasPagamentosDisponiveisCompleted {
-            add { u += value; }
-            remove { u -= value; }
+            add { _fWSFormasPagamentosDisponiveisCompleted += value; }
+            remove { _fWSFormasPagamentosDisponiveisCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSExcluiEnderecoClienteCompletedEventHandler fWSExcluiEnderecoClienteCompleted {
-            add { v += value; }
-            remove { v -= value; }
+            add { _fWSExcluiEnderecoClienteCompleted += value; }
+            remove { _fWSExcluiEnderecoClienteCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSCadastraClienteAvancadoCompletedEventHandler fWSCadastraClienteAvancadoCompleted {
-            add { w += value; }
-            remove { w -= value; }
+            add { _fWSCadastraClienteAvancadoCompleted += value; }
+            remove { _fWSCadastraClienteAvancadoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSCadastraContatosClienteCompletedEventHandler fWSCadastraContatosClienteCompleted {
-            add { x += value; }
-            remove { x -= value; }
+            add { _fWSCadastraContatosClienteCompleted += value; }
+            remove { _fWSCadastraContatosClienteCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSCadastraEnderecoClienteCompletedEventHandler fWSCadastraEnderecoClienteCompleted {
-            add { y += value; }
-            remove { y -= value; }
+            add { _fWSCadastraEnderecoClienteCompleted += value; }
+            remove { _fWSCadastraEnderecoClienteCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSRelacionaDescontoAcrescimoProdutoCompletedEventHandler fWSRelacionaDescontoAcrescimoProdutoCompleted {
-            add { z += value; }
-            remove { z -= value; }
+            add { _fWSRelacionaDescontoAcrescimoProdutoCompleted += value; }
+            remove { _fWSRelacionaDescontoAcrescimoProdutoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSCadastraListaEnderecoCompletedEventHandler fWSCadastraListaEnderecoCompleted {
-            add { aa += value; }
-            remove { aa -= value; }
+            add { _fWSCadastraListaEnderecoCompleted += value; }
+            remove { _fWSCadastraListaEnderecoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSCadastraEnderecoClienteAvancadoCompletedEventHandler fWSCadastraEnderecoClienteAvancadoCompleted {
-            add { ab += value; }
-            remove { ab -= value; }
+            add { _fWSCadastraEnderecoClienteAvancadoCompleted += value; }
+            remove { _fWSCadastraEnderecoClienteAvancadoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSImportaClientesCompletedEventHandler fWSImportaClientesCompleted {
-            // The six client-import events from here to ah each have their own field. A handler
-            // must be attached to the exact variant it awaits; attaching it to the plain import
-            // will not catch the advanced or order-based ones.
-            add { ac += value; }
-            remove { ac -= value; }
+            // The six client-import events from here to
+            // fWSImportaClientesSemDadosPedidoAvancadoCompleted each have their own field. A
+            // handler must be attached to the exact variant it awaits; attaching it to the plain
+            // import will not catch the advanced or order-based ones.
+            add { _fWSImportaClientesCompleted += value; }
+            remove { _fWSImportaClientesCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSImportaClientesAvancadoCompletedEventHandler fWSImportaClientesAvancadoCompleted {
-            add { ad += value; }
-            remove { ad -= value; }
+            add { _fWSImportaClientesAvancadoCompleted += value; }
+            remove { _fWSImportaClientesAvancadoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSImportaClientesComPedidoCompletedEventHandler fWSImportaClientesComPedidoCompleted {
-            add { ae += value; }
-            remove { ae -= value; }
+            add { _fWSImportaClientesComPedidoCompleted += value; }
+            remove { _fWSImportaClientesComPedidoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSImportaClientesComPedidoAvancadoCompletedEventHandler fWSImportaClientesComPedidoAvancadoCompleted {
-            add { af += value; }
-            remove { af -= value; }
+            add { _fWSImportaClientesComPedidoAvancadoCompleted += value; }
+            remove { _fWSImportaClientesComPedidoAvancadoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSImportaClientesSemDadosPedidoCompletedEventHandler fWSImportaClientesSemDadosPedidoCompleted {
-            add { ag += value; }
-            remove { ag -= value; }
+            add { _fWSImportaClientesSemDadosPedidoCompleted += value; }
+            remove { _fWSImportaClientesSemDadosPedidoCompleted -= value; }
         }
         
         /// <remarks/>
         public event fWSImportaClientesSemDadosPedidoAvancadoCompletedEventHandler fWSImportaClientesSemDadosPedidoAvancadoCompleted {
-            add { ah += value; }
+            add { _fWSImportaClientesSemDadosPedidoAvancadoCompleted += value; }
             // Remove with the same delegate instance or an equal one, meaning the same target and
             // method. A new lambda with the same body will not match.
-            remove { ah -= value; }
+            remove { _fWSImportaClientesSemDadosPedidoAvancadoCompleted -= value; }
         }
     }
 }
