@@ -89,7 +89,7 @@ namespace Integrador_TrayAPI.Model
 				while (drBuscaQtde.Read())
 				{
 					Clientes cliente = new Clientes();
-					cliente.TayID = (int)Converter.DataReaderToVar(drBuscaQtde, "TrayId", DbType.Int32);
+					cliente.TrayID = (int)Converter.DataReaderToVar(drBuscaQtde, "TrayId", DbType.Int32);
 					cliente.CodEmp = Emp;
 					// Uses the branch from the constructor, not a value from the row.
 					cliente.CodDiv = _DIV;
@@ -111,7 +111,7 @@ namespace Integrador_TrayAPI.Model
 					Comando cmd = new Comando(conexao, "PRC_TRAYAPI_GET_CLIENTES_INC");
 					cmd.AddParametro("@PCOD_EMP", clientes.CodEmp);
 					cmd.AddParametro("@PCOD_DIV", clientes.CodDiv);
-					cmd.AddParametro("@PTRAY_ID", clientes.TayID);
+					cmd.AddParametro("@PTRAY_ID", clientes.TrayID);
 					cmd.ExecutaStoredProc();
 				}
 			}
@@ -136,7 +136,7 @@ namespace Integrador_TrayAPI.Model
 					pedidos.CodDiv = _DIV;
 					// Uses the same TrayId column name as customers; the order number from the
 					// store is passed as @COD_PEDWEB.
-					pedidos.TayID = (int)Converter.DataReaderToVar(drBuscaQtde, "TrayId", DbType.Int32);
+					pedidos.TrayID = (int)Converter.DataReaderToVar(drBuscaQtde, "TrayId", DbType.Int32);
 					pedidos.ListaPreco = _LIST_PRECO;
 					pedidos.TipoMovto = _TIPO_MOVTO;
 					_listPed.Add(pedidos);
@@ -158,7 +158,7 @@ namespace Integrador_TrayAPI.Model
 					cmd.AddParametro("@TIPO_MOVTO", pedidos.TipoMovto);
 					// The price list is sent with a size of 5.
 					cmd.AddParametro("@VD_LISTA_PRECO", pedidos.ListaPreco, 5);
-					cmd.AddParametro("@COD_PEDWEB", pedidos.TayID);
+					cmd.AddParametro("@COD_PEDWEB", pedidos.TrayID);
 					// Always passes zero as the ERP order code for every order.
 					cmd.AddParametro("@COD_PED", 0);
 					cmd.ExecutaStoredProc();
@@ -174,7 +174,7 @@ namespace Integrador_TrayAPI.Model.Configuracao
 	{
 		public int CodEmp { get; set; }
 		public int CodDiv { get; set; }
-		public int TayID { get; set; }
+		public int TrayID { get; set; }
 	}
 }
 
@@ -186,6 +186,6 @@ namespace Integrador_TrayAPI.Model.Configuracao
 		public int CodDiv { get; set; }
 		public int TipoMovto { get; set; }
 		public string ListaPreco { get; set; }
-		public int TayID { get; set; }
+		public int TrayID { get; set; }
 	}
 }

@@ -84,9 +84,9 @@ namespace Integrador_ZaldaLor
                         return retornoU;
                     }
 
-                    auth a = JsonConvert.DeserializeObject<auth>(retornoT.json);
+                    auth autenticacao = JsonConvert.DeserializeObject<auth>(retornoT.json);
 
-                    token = a.token;
+                    token = autenticacao.token;
                     // The token is saved so that later instances for the same method load it in
                     // the constructor.
                     GravaToken(token);

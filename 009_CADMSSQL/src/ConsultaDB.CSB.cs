@@ -242,7 +242,7 @@ namespace CAD_MSSQL
         /// <returns>Data e hora do servidor</returns>
         public static DateTime ConsGetDateSQLServer()
         {
-            DateTime dr;
+            DateTime dataServidor;
             try
             {
                 using (Conexao cnx = new Conexao())
@@ -253,18 +253,18 @@ namespace CAD_MSSQL
                     // The server value passes through ToString and DateTime.Parse, both using the
                     // current culture, so the round trip depends on that culture matching.
                     if (reader.Read())
-                        dr = DateTime.Parse(reader[0].ToString());
+                        dataServidor = DateTime.Parse(reader[0].ToString());
                     else
-                        dr = DateTime.Now;
+                        dataServidor = DateTime.Now;
                 }
             }
             catch (Exception)
             {
                 // On any failure the local machine clock is used, which may differ from the
                 // server's.
-                dr = DateTime.Now;
+                dataServidor = DateTime.Now;
             }
-            return dr;
+            return dataServidor;
         }
 
         /// <summary>

@@ -20,42 +20,42 @@ namespace Integrador_SAP
 
                 // Trim is applied only here; the untrimmed COMANDOEXECUCAO still goes into every
                 // log text.
-                IRfcFunction bapi_zmsopr = repo.CreateFunction(COMANDOEXECUCAO.Trim());
+                IRfcFunction rfcFunction = repo.CreateFunction(COMANDOEXECUCAO.Trim());
                                
-                bapi_zmsopr.Invoke(R3);
+                rfcFunction.Invoke(R3);
                 // PARAMETROADICIONAL names the output table to read and is not trimmed.
-                IRfcTable t2 = bapi_zmsopr.GetTable(PARAMETROADICIONAL);
+                IRfcTable tabela = rfcFunction.GetTable(PARAMETROADICIONAL);
 
 
-                if (t2.RowCount > 0)
+                if (tabela.RowCount > 0)
                 {
                     using (Conexao myconn = new Conexao())
                     {
 
-                        foreach (IRfcStructure row in t2)
+                        foreach (IRfcStructure row in tabela)
                         {
                             string saida_filial = row.GetValue(0).ToString();
-                            string[] aaaa = saida_filial.Split('|');
+                            string[] campos = saida_filial.Split('|');
 
 
                             // Each row is one pipe-delimited string in field 0, e.g. "C1|F1|X|Y"
                             // splits to four parts. Index 3 is read below, so a row with fewer
                             // than four parts throws IndexOutOfRange, which escapes the per-row
                             // catches and ends the whole loop in the outer catch.
-                            if (BrireZa.Sistema.Clientes.GetClientesFilial(ID_JOB, 1,aaaa[0].ToString(), aaaa[1].ToString(), aaaa[2].ToString()))
+                            if (BrireZa.Sistema.Clientes.GetClientesFilial(ID_JOB, 1,campos[0].ToString(), campos[1].ToString(), campos[2].ToString()))
                             {
                                 #region UPDATE Clientes Filial
                                 try
                                 {
                                     // A failed update is logged and the loop moves on to the next
                                     // row; one bad row does not stop the rest.
-                                    BrireZa.Sistema.Clientes.UpdateClientesFilial(ID_JOB, 1, aaaa[0].ToString(), aaaa[1].ToString(), aaaa[2].ToString(), aaaa[3].ToString());
+                                    BrireZa.Sistema.Clientes.UpdateClientesFilial(ID_JOB, 1, campos[0].ToString(), campos[1].ToString(), campos[2].ToString(), campos[3].ToString());
                                 }
                                 catch (Exception objErro)
                                 {
                                     JobLog objJOBL = new JobLog();
                                     objJOBL.ID_JOB = ID_JOB;
-                                    objJOBL.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao Atualizar Cliente x Filial. Cliente:" + aaaa[0].ToString() + " - Filial: " +  aaaa[1].ToString() + " : " + objErro.Message.ToString();
+                                    objJOBL.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao Atualizar Cliente x Filial. Cliente:" + campos[0].ToString() + " - Filial: " +  campos[1].ToString() + " : " + objErro.Message.ToString();
                                     objJOBL.TEMPO_DURACAO = "0";
                                     objJOBL.ID_PDA = "0";
                                     objJOBL.TIPO = "E";
@@ -68,13 +68,13 @@ namespace Integrador_SAP
                             {
                                 try
                                 {
-                                    BrireZa.Sistema.Clientes.InsertClientesFilial(ID_JOB, 1, aaaa[0].ToString(), aaaa[1].ToString(), aaaa[2].ToString(), aaaa[3].ToString());
+                                    BrireZa.Sistema.Clientes.InsertClientesFilial(ID_JOB, 1, campos[0].ToString(), campos[1].ToString(), campos[2].ToString(), campos[3].ToString());
                                 }
                                 catch (Exception objErro)
                                 {
                                     JobLog objJOBL = new JobLog();
                                     objJOBL.ID_JOB = ID_JOB;
-                                    objJOBL.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Cliente x Filial. Cliente:" + aaaa[0].ToString() + " - Filial: " + aaaa[1].ToString() + " : " + objErro.Message.ToString();
+                                    objJOBL.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Cliente x Filial. Cliente:" + campos[0].ToString() + " - Filial: " + campos[1].ToString() + " : " + objErro.Message.ToString();
                                     objJOBL.TEMPO_DURACAO = "0";
                                     objJOBL.ID_PDA = "0";
                                     objJOBL.TIPO = "E";

@@ -28,9 +28,9 @@ namespace Integrador_SAP
                 //Nova Rfc_Function 
                 RfcDestination rfcDestination = RfcDestinationManager.GetDestination(ID_JOB.ToString());
                 RfcRepository rfcRep = rfcDestination.Repository;
-                IRfcFunction Lk11 = rfcRep.CreateFunction(COMANDOEXECUCAO.Trim());
-                Lk11.Invoke(rfcDestination);
-                IRfcTable ItTable = Lk11.GetTable(PARAMETROADICIONAL); // IT_TABLE
+                IRfcFunction rfcFunction = rfcRep.CreateFunction(COMANDOEXECUCAO.Trim());
+                rfcFunction.Invoke(rfcDestination);
+                IRfcTable ItTable = rfcFunction.GetTable(PARAMETROADICIONAL); // IT_TABLE
 
                
                 // An empty result skips the delete below, so the contracts already stored for this

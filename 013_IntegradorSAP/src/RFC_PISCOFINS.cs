@@ -23,12 +23,12 @@ namespace Integrador_SAP
                 //****** Metodo realiza consumo da RFC.
                 RfcDestination rfcDest = RfcDestinationManager.GetDestination(ID_JOB.ToString());
                 RfcRepository rfcRepo = rfcDest.Repository;
-                IRfcFunction nfpack = rfcRepo.CreateFunction(COMANDOEXECUCAO.Trim());
-                nfpack.Invoke(rfcDest);
+                IRfcFunction rfcFunction = rfcRepo.CreateFunction(COMANDOEXECUCAO.Trim());
+                rfcFunction.Invoke(rfcDest);
 
 
                 //***** Cada linha retornada traz os campos separados por pipe
-                IRfcTable RFC_PISCOFINS = nfpack.GetTable(PARAMETROADICIONAL);
+                IRfcTable RFC_PISCOFINS = rfcFunction.GetTable(PARAMETROADICIONAL);
                 
                 // An empty table skips the flag step entirely and only logs an alert, so existing
                 // records keep their current control flag.

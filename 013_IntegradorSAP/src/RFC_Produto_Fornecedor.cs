@@ -19,10 +19,10 @@ namespace Integrador_SAP
                 RfcDestination rfcDes = RfcDestinationManager.GetDestination(ID_JOB.ToString());
                 RfcRepository rfcrep = rfcDes.Repository;
 
-                IRfcFunction YPOSORI11AE = rfcrep.CreateFunction(COMANDOEXECUCAO.Trim());
-                YPOSORI11AE.Invoke(rfcDes);
+                IRfcFunction rfcFunction = rfcrep.CreateFunction(COMANDOEXECUCAO.Trim());
+                rfcFunction.Invoke(rfcDes);
 
-                IRfcTable IT_FORNEC = YPOSORI11AE.GetTable(PARAMETROADICIONAL);
+                IRfcTable IT_FORNEC = rfcFunction.GetTable(PARAMETROADICIONAL);
 
                 // An empty table skips the delete, so the rows already stored stay in place. Only
                 // an alert (TIPO "A") is logged, not an error.

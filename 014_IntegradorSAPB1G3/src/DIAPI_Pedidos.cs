@@ -66,18 +66,18 @@ namespace Integrador_SAPB1.G3
                                     Pedido.Comments = (string)Converter.DataReaderToVar(dr, 10, DbType.String);
                                     Pedido.HandWritten = SAPbobsCOM.BoYesNoEnum.tNO;
 
-                                    using (Conexao Cmd2 = new Conexao())
+                                    using (Conexao conexaoItens = new Conexao())
                                     {
                                         // Cancelled items (CANCELADO = 'S') are left out; a
                                         // missing CANCELADO counts as active. The unit join is a
                                         // LEFT JOIN, so items without a unit are still sent.
-                                        Comando Cmd3 = new Comando(Cmd2, "SELECT PD.COD_PED, IT.COD_PROD, PROD.CODPROD_B1, IT.QTD, IT.ITEM, IT.VR_UNIT, IT.VR_TOTAL" +
+                                        Comando cmdItens = new Comando(conexaoItens, "SELECT PD.COD_PED, IT.COD_PROD, PROD.CODPROD_B1, IT.QTD, IT.ITEM, IT.VR_UNIT, IT.VR_TOTAL" +
                                                                          " FROM PV_PEDIDO PD WITH(NOLOCK) INNER JOIN PV_PED_ITEM IT WITH(NOLOCK) ON(PD.COD_EMP=IT.COD_EMP AND PD.COD_PED=IT.COD_PED)" +
                                                                          " INNER JOIN CE_PRODUTOS PROD WITH(NOLOCK) ON(IT.COD_EMP=PROD.COD_EMP AND IT.COD_PROD=PROD.COD_PROD)" +
                                                                          " LEFT JOIN CE_UNIDADES UNID WITH(NOLOCK) ON(IT.COD_EMP=UNID.COD_EMP AND IT.UNID=UNID.COD_UNID)" +
                                                                          " WHERE PD.COD_EMP = " + COD_EMP.ToString() + " AND PD.COD_PED = " + Converter.DataReaderToVar(dr, 0, DbType.Int32).ToString() + " AND ISNULL(IT.CANCELADO,'N') <> 'S'");
 
-                                        IDataReader dr2 = (IDataReader)Cmd3.ExecutaQuery(ReturnType.DataReader);
+                                        IDataReader dr2 = (IDataReader)cmdItens.ExecutaQuery(ReturnType.DataReader);
 
                                         // When this branch runs, the outer reader is closed as
                                         // well, so reading it again to build the message or the
@@ -123,8 +123,8 @@ namespace Integrador_SAPB1.G3
                                                 // accepted the order; a non-zero result rolls the
                                                 // flag back and the order is picked up again next
                                                 // run.
-                                                int i = Pedido.Add();
-                                                if (i != 0)
+                                                int retornoAdd = Pedido.Add();
+                                                if (retornoAdd != 0)
                                                 {
                                                     // Rollback runs before GetLastError; the error code
                                                     // and message are read afterwards into the shared

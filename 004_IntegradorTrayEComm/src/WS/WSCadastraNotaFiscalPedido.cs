@@ -57,7 +57,7 @@ namespace Integrador_TrayEComm.WS
         {
             TrayWebServicewsdl    webService;
             DadosNotaFiscal[]     dadosNF;
-            string                retornoFuncao, tempRetorno;
+            string                retornoFuncao, idNotaFiscalLoja;
 
             BrireZa.Servico.JobLog log;
             
@@ -92,13 +92,13 @@ namespace Integrador_TrayEComm.WS
                 dadosNF[4].campo = "chave_nota";
                 dadosNF[4].valor = linhaNF["CHAVE_NOTA"].ToString().Trim();
 
-                // tempRetorno is the out value from the service. It is only used as the store
+                // idNotaFiscalLoja is the out value from the service. It is only used as the store
                 // invoice ID when the result is "ok".
-                retornoFuncao = webService.fWSCadastraNotaFiscalPedido(config.ID_PROVEDOR, config.LOGIN_PROVEDOR, config.SENHA_PROVEDOR, linhaNF["ID_PEDIDO"].ToString(), dadosNF, out tempRetorno);
+                retornoFuncao = webService.fWSCadastraNotaFiscalPedido(config.ID_PROVEDOR, config.LOGIN_PROVEDOR, config.SENHA_PROVEDOR, linhaNF["ID_PEDIDO"].ToString(), dadosNF, out idNotaFiscalLoja);
 
                 if (retornoFuncao == "ok")
                 {
-                    ExecAtuIDNFEcomm(ID_JOB, COD_EMP, config, tempRetorno, linhaNF);
+                    ExecAtuIDNFEcomm(ID_JOB, COD_EMP, config, idNotaFiscalLoja, linhaNF);
                 }
                 else
                 {

@@ -498,8 +498,8 @@ namespace BrireZa.Servico
         private bool _CtrlDistribXMLVazio(Stream StrXML, String NomeSegmento)
         {
             bool hasErroXMLVazio = false;
-            int documentElementCount = 0;
-            int documentElementCount2 = 0;
+            int dataSetStartCount = 0;
+            int dataSetEndCount = 0;
 
             //Controles de XML vazio: nos segmentos de pedidos, nf e status o XML é verificado e, caso vazio, não será gravado em disco nem transmitido para o servidor.
             if (NomeSegmento == @"STATUSPEDIDO" || NomeSegmento == @"RASCUNHOPED" || NomeSegmento == @"NFPEDIDO")
@@ -518,17 +518,17 @@ namespace BrireZa.Servico
                             // raise no EndElement, so a table written as an empty element counts
                             // only as a start.
                             if (r.NodeType == XmlNodeType.Element && r.LocalName.Contains("DataSet") && r.LocalName != "DataSet")
-                                documentElementCount += 1;                      //Soma a quantidade de element dataSet NomeDataSet (diferente de DataSet)
+                                dataSetStartCount += 1;                         //Soma a quantidade de element dataSet NomeDataSet (diferente de DataSet)
                             else if (r.NodeType == XmlNodeType.EndElement && r.LocalName.Contains("DataSet") && r.LocalName != "DataSet")
-                                documentElementCount2 += 1;                     //Soma a quantidade de element finais dataSet NomeDataSet (diferente de DataSet)
+                                dataSetEndCount += 1;                           //Soma a quantidade de element finais dataSet NomeDataSet (diferente de DataSet)
                         }
                     }
                     // Empty means either no table element at all, or table elements that were all
                     // written self-closing (starts counted but no end tags). Example: 2 starts and
                     // 0 ends gives empty; 2 starts and 1 end gives data.
-                    if (documentElementCount > 0 && documentElementCount2 == 0)
+                    if (dataSetStartCount > 0 && dataSetEndCount == 0)
                         hasErroXMLVazio = true;
-                    else if (documentElementCount == 0)
+                    else if (dataSetStartCount == 0)
                         hasErroXMLVazio = true;
                     else
                         hasErroXMLVazio = false;

@@ -81,11 +81,11 @@ namespace UpIntegracaoB2B
                 cmd.AddParametro("@ID_LOJA", idLoja);
                 // The reader is not disposed here; it is only left to be closed when the
                 // connection is disposed.
-                IDataReader ds = (IDataReader)cmd.ExecutaQuery(ReturnType.DataReader);
+                IDataReader dr = (IDataReader)cmd.ExecutaQuery(ReturnType.DataReader);
 
-                while (ds.Read())
+                while (dr.Read())
                 {
-                    result = (int)Converter.DataReaderToVar(ds,
+                    result = (int)Converter.DataReaderToVar(dr,
                                               "QTD_LINGUAGEM",
                                               DbType.Int32);
                 }

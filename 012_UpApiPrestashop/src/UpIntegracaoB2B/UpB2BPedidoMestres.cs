@@ -40,8 +40,8 @@ namespace UpIntegracaoB2B
         protected override UpApiPrestashop.UpPedidoMestre GetEntidade(DataRow Row)
         {
             UpApiPrestashop.UpPedidoMestre PedidoMestre;
-            long IdProduto = UpB2BHelpers.GetValueAsLong(Row, "ID_PEDIDO");
-            PedidoMestre = (UpApiPrestashop.UpPedidoMestre)_ListaEntidade.Get(IdProduto);
+            long IdPedido = UpB2BHelpers.GetValueAsLong(Row, "ID_PEDIDO");
+            PedidoMestre = (UpApiPrestashop.UpPedidoMestre)_ListaEntidade.Get(IdPedido);
 
             // Only addresses, current state and the paid and freight totals are overwritten from
             // the row; every other field keeps the value the entity already had.

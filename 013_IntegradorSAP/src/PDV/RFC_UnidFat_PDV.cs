@@ -24,11 +24,11 @@ namespace Integrador_SAP.PDV
                 //****** Metodo realiza consumo da RFC.
                 RfcDestination rfcDest = RfcDestinationManager.GetDestination(ID_JOB.ToString());
                 RfcRepository rfcRepo = rfcDest.Repository;
-                IRfcFunction nfpack = rfcRepo.CreateFunction(COMANDOEXECUCAO.Trim());
-                nfpack.Invoke(rfcDest);
+                IRfcFunction rfcFunction = rfcRepo.CreateFunction(COMANDOEXECUCAO.Trim());
+                rfcFunction.Invoke(rfcDest);
 
 
-                IRfcTable RFC_PDV = nfpack.GetTable(PARAMETROADICIONAL);
+                IRfcTable RFC_PDV = rfcFunction.GetTable(PARAMETROADICIONAL);
 
                 // An empty table writes only an alert entry; no units are touched.
                 if (RFC_PDV.RowCount > 0)

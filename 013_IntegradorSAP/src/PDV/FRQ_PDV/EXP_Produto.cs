@@ -207,12 +207,12 @@ namespace Integrador_SAP.PDV.FRQ_PDV
                     cmd.AddParametro("@PDATA_ACAO", pDATA_ACAO, 10);
                     // The reader stays open on cx while each product opens its own connection, so
                     // the loop holds two connections at once.
-                    IDataReader ID = (IDataReader)cmd.ExecutaStoredProc(CSB.ReturnType.DataReader);
+                    IDataReader dr = (IDataReader)cmd.ExecutaStoredProc(CSB.ReturnType.DataReader);
 
-                    while (ID.Read())
+                    while (dr.Read())
                     {
                         // Column 0 of each row is taken as the product integration code.
-                        ProcessaProdutoExportavel(pID_JOB, pCOD_EMP, (string)Converter.DataReaderToVar(ID, 0, DbType.String), ObjFil);
+                        ProcessaProdutoExportavel(pID_JOB, pCOD_EMP, (string)Converter.DataReaderToVar(dr, 0, DbType.String), ObjFil);
                     }
                 }
             }

@@ -36,19 +36,19 @@ namespace Integrador_SAP.PDV.FRQ_PDV
                     RfcRepository repo = destination.Repository;
                     // The "_FRQ" suffix is removed, so the franchise job calls the same ERP
                     // function name as the non-franchise command.
-                    IRfcFunction Task2 = repo.CreateFunction(COMANDOEXECUCAO.Replace("_FRQ", "").Trim());
+                    IRfcFunction rfcFunction = repo.CreateFunction(COMANDOEXECUCAO.Replace("_FRQ", "").Trim());
 
                     BrireZa.Servico.PrcCargaParametros.PrcCargaParams infoParamsJob = new PrcCargaParams(ID_JOB, ID_DATASETEXT, COMANDOEXECUCAO);
 
                     // The job's stored parameters are applied to the function before Invoke.
                     // Adding them after the call would have no effect on the returned data.
-                    infoParamsJob.AdicionaParamsRFC(ID_JOB, Task2);
+                    infoParamsJob.AdicionaParamsRFC(ID_JOB, rfcFunction);
 
-                    Task2.Invoke(destination);
+                    rfcFunction.Invoke(destination);
 
                     // The name of the result table comes from PARAMETROADICIONAL, not from a fixed
                     // name.
-                    IRfcTable TAB_CADPRODUTOS_Out = Task2.GetTable(PARAMETROADICIONAL);
+                    IRfcTable TAB_CADPRODUTOS_Out = rfcFunction.GetTable(PARAMETROADICIONAL);
 
                     #endregion
 

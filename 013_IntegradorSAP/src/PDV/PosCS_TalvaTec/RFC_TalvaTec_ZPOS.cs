@@ -59,13 +59,13 @@ namespace Integrador_SAP.PDV.PosCS_TalvaTec
                     rfcZposTalvaTec.Invoke(bapiclient);
 
                     // PARAMETROADICIONAL names the output table that carries the status rows.
-                    IRfcTable qtdeRetSataIT = (IRfcTable)rfcZposTalvaTec.GetTable(PARAMETROADICIONAL);
+                    IRfcTable tabelaRetorno = (IRfcTable)rfcZposTalvaTec.GetTable(PARAMETROADICIONAL);
 
-                    if (qtdeRetSataIT.RowCount > 0)
+                    if (tabelaRetorno.RowCount > 0)
                     {
                         // All status rows are stored first, and only then is the pending-return
                         // processing run once for the whole batch.
-                        foreach (IRfcStructure strucrows in qtdeRetSataIT)
+                        foreach (IRfcStructure strucrows in tabelaRetorno)
                         {
                             InsereRegistroRetorno(ID_JOB, pCOD_EMP, pCOD_DIV,  strucrows);
                         }
