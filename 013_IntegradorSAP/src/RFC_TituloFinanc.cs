@@ -44,7 +44,7 @@ namespace Integrador_SAP
                             // Only the first column is read. Each line needs at least 12
                             // pipe-separated fields, indexes 0 to 11. A shorter line fails that
                             // row, which is logged and skipped.
-                            String _LINHA = ((IRfcDataContainer)lin).GetValue(0).ToString();
+                            String _LINHA = lin.GetValue(0).ToString();
                             String[] _LINHAPARDS = _LINHA.Split('|');
                             try
                             {

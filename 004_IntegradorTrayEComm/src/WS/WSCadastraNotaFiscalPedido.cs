@@ -25,7 +25,7 @@ namespace Integrador_TrayEComm.WS
                 {
                     CAD_MSSQL.Comando comando = new CAD_MSSQL.Comando(conexao, "PRC_ECTRAY_UPDATE_IDNOTAFISCAL");
 
-                    comando.AddParametro("@PCOD_EMP", (int)COD_EMP);
+                    comando.AddParametro("@PCOD_EMP", COD_EMP);
                     comando.AddParametro("@PCOD_DIV", int.Parse(linhaNF["COD_DIV"].ToString()));
                     comando.AddParametro("@PCOD_PED", int.Parse(linhaNF["COD_PED"].ToString()));
                     comando.AddParametro("@PID_PEDIDO", int.Parse(linhaNF["ID_PEDIDO"].ToString()));

@@ -263,7 +263,7 @@ namespace BrireZa.Sistema
 
             if (xmldoc["Pedidos"].GetElementsByTagName("PedInterno").Count > 0)
             {
-                XmlNodeReader reader = new XmlNodeReader((System.Xml.XmlNode)xmldoc["Pedidos"]);
+                XmlNodeReader reader = new XmlNodeReader(xmldoc["Pedidos"]);
 
                 while (reader.Read())
                 {
@@ -2136,7 +2136,7 @@ namespace BrireZa.Sistema
         {
             try
             {
-                XPathDocument docXPath = new XPathDocument(new XmlNodeReader((System.Xml.XmlNode)xmldoc["Pedidos"]));
+                XPathDocument docXPath = new XPathDocument(new XmlNodeReader(xmldoc["Pedidos"]));
                 XPathNavigator xpath;
                 xpath = docXPath.CreateNavigator();
 

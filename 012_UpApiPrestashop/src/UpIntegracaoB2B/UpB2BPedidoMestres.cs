@@ -41,7 +41,7 @@ namespace UpIntegracaoB2B
         {
             UpApiPrestashop.UpPedidoMestre PedidoMestre;
             long IdPedido = UpB2BHelpers.GetValueAsLong(Row, "ID_PEDIDO");
-            PedidoMestre = (UpApiPrestashop.UpPedidoMestre)_ListaEntidade.Get(IdPedido);
+            PedidoMestre = _ListaEntidade.Get(IdPedido);
 
             // Only addresses, current state and the paid and freight totals are overwritten from
             // the row; every other field keeps the value the entity already had.

@@ -41,7 +41,7 @@ namespace UpIntegracaoB2B
             if (InsertNewPreco)
                 Preco = _ListaEntidade.GetNew();
             else
-                Preco = (UpApiPrestashop.UpPreco)this._ListaEntidade.Get(IdPreco);
+                Preco = this._ListaEntidade.Get(IdPreco);
 
             Preco.IdLoja = UpB2BHelpers.GetValueAsInt(Row, "ID_LOJA");
             Preco.IdGrupo = UpB2BHelpers.GetValueAsInt(Row, "ID_GRUPO");

@@ -59,7 +59,7 @@ namespace Integrador_SAP.PDV.PosCS_TalvaTec
                     rfcZposTalvaTec.Invoke(bapiclient);
 
                     // PARAMETROADICIONAL names the output table that carries the status rows.
-                    IRfcTable tabelaRetorno = (IRfcTable)rfcZposTalvaTec.GetTable(PARAMETROADICIONAL);
+                    IRfcTable tabelaRetorno = rfcZposTalvaTec.GetTable(PARAMETROADICIONAL);
 
                     if (tabelaRetorno.RowCount > 0)
                     {
@@ -699,23 +699,23 @@ namespace Integrador_SAP.PDV.PosCS_TalvaTec
                 // Each QTDEn value is set to the number of rows appended to its TG_ENTRADA_0n
                 // table, so the counts and the tables always agree.
                 ObjRFC.SetValue("QTDE1", ListMestreZPOS01.Count);
-                IRfcTable rfcTab01 = (IRfcTable)ObjRFC.GetTable("TG_ENTRADA_01");
+                IRfcTable rfcTab01 = ObjRFC.GetTable("TG_ENTRADA_01");
                 PreencheParamRFCReg01(rfcTab01, ListMestreZPOS01);
  
                 ObjRFC.SetValue("QTDE2", ListMestreZPOS02.Count);
-                IRfcTable rfcTab02 = (IRfcTable)ObjRFC.GetTable("TG_ENTRADA_02");
+                IRfcTable rfcTab02 = ObjRFC.GetTable("TG_ENTRADA_02");
                 PreencheParamRFCReg02(rfcTab02, ListMestreZPOS02);
            
                 ObjRFC.SetValue("QTDE3", ListMestreZPOS03.Count);
-                IRfcTable rfcTab03 = (IRfcTable)ObjRFC.GetTable("TG_ENTRADA_03");
+                IRfcTable rfcTab03 = ObjRFC.GetTable("TG_ENTRADA_03");
                 PreencheParamRFCReg03(rfcTab03, ListMestreZPOS03);
 
                 ObjRFC.SetValue("QTDE4", ListMestreZPOS04.Count);
-                IRfcTable rfcTab04 = (IRfcTable)ObjRFC.GetTable("TG_ENTRADA_04");
+                IRfcTable rfcTab04 = ObjRFC.GetTable("TG_ENTRADA_04");
                 PreencheParamRFCReg04(rfcTab04, ListMestreZPOS04);
 
                 ObjRFC.SetValue("QTDE5", ListMestreZPOS05.Count);
-                IRfcTable rfcTab05 = (IRfcTable)ObjRFC.GetTable("TG_ENTRADA_05");
+                IRfcTable rfcTab05 = ObjRFC.GetTable("TG_ENTRADA_05");
                 PreencheParamRFCReg05(rfcTab05, ListMestreZPOS05);
 
 
