@@ -15,7 +15,6 @@ namespace Integrador_SAP
             IRfcFunction func;
             IRfcTable rfcFaturamentoUp;
             BrireZa.Sistema.Limite_Vda_Controle objLimiteVenda;
-            IRfcStructure Linha;
             
             try
             {
@@ -36,10 +35,8 @@ namespace Integrador_SAP
                 // so earlier queued rows are processed even when nothing new arrives.
                 if (rfcFaturamentoUp.RowCount > 0)
                 {
-                    foreach (IRfcStructure linhaTab in rfcFaturamentoUp)
+                    foreach (IRfcStructure Linha in rfcFaturamentoUp)
                     {
-                        Linha = linhaTab;
-
                         try
                         {
                             // Columns are read by position, so the order of fields in the remote

@@ -18,7 +18,6 @@ namespace Integrador_TrayEComm.WS
             string                            sku = "";
             DateTime                          alteradoBD, alteradoEcomm;
 
-            Exception                         exceptionInfo;
             BrireZa.Servico.JobLog            log;
 
             InformacaoSimples[]               extraInfo;
@@ -68,12 +67,10 @@ namespace Integrador_TrayEComm.WS
             }
             catch(Exception errorInfo)
             {
-                exceptionInfo = errorInfo;
-                                                        
                 log = new BrireZa.Servico.JobLog();
                 
                 log.ID_JOB = ID_JOB;
-                log.TEXTO_LOG = "Erro: Erro ao realizar os controles de preparação para integração do produto " + item[0].ToString() + ". Operação não realizada. Msg. Orig.: " + exceptionInfo.Message;
+                log.TEXTO_LOG = "Erro: Erro ao realizar os controles de preparação para integração do produto " + item[0].ToString() + ". Operação não realizada. Msg. Orig.: " + errorInfo.Message;
                 log.TEMPO_DURACAO = "0";
                 log.ID_PDA = "0";
                 log.TIPO = "E";
@@ -127,12 +124,10 @@ namespace Integrador_TrayEComm.WS
                 }
                 catch (Exception errorInfo)
                 {
-                    exceptionInfo = errorInfo;
-
                     log = new BrireZa.Servico.JobLog();
 
                     log.ID_JOB = ID_JOB;
-                    log.TEXTO_LOG = "Erro ao executar cadastro/atualização do produto " + item[0].ToString() + ". Msg. Orig.: " + exceptionInfo.Message;
+                    log.TEXTO_LOG = "Erro ao executar cadastro/atualização do produto " + item[0].ToString() + ". Msg. Orig.: " + errorInfo.Message;
                     log.TEMPO_DURACAO = "0";
                     log.ID_PDA = "0";
                     log.TIPO = "E";

@@ -90,13 +90,11 @@ namespace Integrador_WooCommerce.Integradores
             {
                 _Wc = new WCObject(_Rest);
 
-                var newCategory = new ProductCategory
+                var wCateg = new ProductCategory
                 {
                     name = Categ["DESCRICAO"].ToString(),
                     parent = int.Parse(Categ["ID_CATEGORIAPAI"].ToString()),
                 };
-
-                var wCateg = newCategory;
 
                 // The comparison is exact and case-sensitive.
                 if (Categ["NOVO"].ToString() == "S")

@@ -93,7 +93,7 @@ namespace Integrador_WooCommerce.Integradores
                 // decimal.Parse uses the current culture, so the database text must match the
                 // machine's decimal separator. For example, "10.50" fails to parse under a culture
                 // that uses a comma.
-                Product lProdEstoq = new Product
+                Product wProd = new Product
                 {
                     stock_quantity = int.Parse(Prod["WOO_STOCK_QUANTITY"].ToString()),
                     status = Prod["WOO_STATUS"].ToString().ToLower(),
@@ -101,8 +101,6 @@ namespace Integrador_WooCommerce.Integradores
                     sale_price = decimal.Parse(Prod["WOO_SALE_PRICE"].ToString()),
                     stock_status = Prod["WOO_STOCK_STATUS"].ToString().ToLower(),
                 };
-
-                var wProd = lProdEstoq;
 
                 wProd = await _Wc.Product.Update(int.Parse(Prod["ID_PRODUTO"].ToString()), wProd).ConfigureAwait(false);
 

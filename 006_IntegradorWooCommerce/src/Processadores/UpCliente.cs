@@ -123,9 +123,8 @@ namespace Integrador_WooCommerce.Processadores
         {
             try
             {
-                Conexao Bd = BD;
                 {
-                    Comando CMD = new Comando(Bd, "PRC_ECWOO_EXEC_EXPORT_CLI_DRAVELIO");
+                    Comando CMD = new Comando(BD, "PRC_ECWOO_EXEC_EXPORT_CLI_DRAVELIO");
                     CMD.AddParametro("@PCOD_EMP", int.Parse(CliPend["COD_EMP"].ToString()) );
                     CMD.AddParametro("@PCOD_DIV", int.Parse(CliPend["COD_DIV"].ToString()) );
                     CMD.AddParametro("@PID_PEDIDO", int.Parse(CliPend["ID_PEDIDO"].ToString()) );
@@ -152,9 +151,8 @@ namespace Integrador_WooCommerce.Processadores
         {
             try
             {
-                Conexao Bd = BD;
                 {
-                    Comando CMD = new Comando(Bd, "PRC_ECWOO_EXEC_EXPORT_CLI_ENDERECO_DRAVELIO");
+                    Comando CMD = new Comando(BD, "PRC_ECWOO_EXEC_EXPORT_CLI_ENDERECO_DRAVELIO");
                     CMD.AddParametro("@PCOD_EMP", int.Parse(CliPend["COD_EMP"].ToString()) );
                     CMD.AddParametro("@PCOD_DIV", int.Parse(CliPend["COD_DIV"].ToString()) );
                     CMD.AddParametro("@PID_PEDIDO", int.Parse(CliPend["ID_PEDIDO"].ToString()) );
@@ -179,9 +177,8 @@ namespace Integrador_WooCommerce.Processadores
         {
             try
             {
-                Conexao Bd = BD;
                 {
-                    Comando CMD = new Comando(Bd, "PRC_ECWOO_EXEC_EXPORT_CLI_CONTATO_DRAVELIO");
+                    Comando CMD = new Comando(BD, "PRC_ECWOO_EXEC_EXPORT_CLI_CONTATO_DRAVELIO");
                     CMD.AddParametro("@PCOD_EMP", int.Parse(CliPend["COD_EMP"].ToString()) );
                     CMD.AddParametro("@PCOD_DIV", int.Parse(CliPend["COD_DIV"].ToString()) );
                     CMD.AddParametro("@PID_PEDIDO", int.Parse(CliPend["ID_PEDIDO"].ToString()) );
@@ -209,9 +206,8 @@ namespace Integrador_WooCommerce.Processadores
                 // and contact steps have all succeeded.
                 try
                 {
-                    Conexao Bd = BD;
                     {
-                        Comando CMD = new Comando(Bd, "PRC_ECWOO_EXEC_FINA_EXPORT_CLI_DRAVELIO");
+                        Comando CMD = new Comando(BD, "PRC_ECWOO_EXEC_FINA_EXPORT_CLI_DRAVELIO");
                         CMD.AddParametro("@PCOD_EMP", int.Parse(CliPend["COD_EMP"].ToString()) );
                         CMD.AddParametro("@PCOD_DIV", int.Parse(CliPend["COD_DIV"].ToString()) );
                         CMD.AddParametro("@PID_PEDIDO", int.Parse(CliPend["ID_PEDIDO"].ToString()) );

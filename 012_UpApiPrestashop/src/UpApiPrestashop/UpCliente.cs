@@ -285,15 +285,13 @@ namespace UpApiPrestashop
             // Associations always start with groups 1, 2 and 3, so every saved customer belongs to
             // all three.
             AssociationsCustomer lcGrupo = new AssociationsCustomer();
-            Bukimedia.PrestaSharp.Entities.AuxEntities.group loGrupo;
 
             // Adds ids in sequence: on an empty list Count 0 gives id 1, then 2, then 3.
             while (lcGrupo.groups.Count < 3)
             {
                 Bukimedia.PrestaSharp.Entities.AuxEntities.group loNovoGrupo = new Bukimedia.PrestaSharp.Entities.AuxEntities.group(); 
                 loNovoGrupo.id = lcGrupo.groups.Count + 1;
-                loGrupo = loNovoGrupo;
-                lcGrupo.groups.Add(loGrupo);			
+                lcGrupo.groups.Add(loNovoGrupo);			
             }
 
             // The default group is added only when above 3, since 1 to 3 are already present; a
@@ -302,8 +300,7 @@ namespace UpApiPrestashop
             {
                 Bukimedia.PrestaSharp.Entities.AuxEntities.group loNovoGrupo = new Bukimedia.PrestaSharp.Entities.AuxEntities.group(); 
                 loNovoGrupo.id = (long)IdGrupoDefault;
-                loGrupo = loNovoGrupo;
-                lcGrupo.groups.Add(loGrupo);
+                lcGrupo.groups.Add(loNovoGrupo);
             }
             
             if (Associations != null && Associations.groups != null)
