@@ -267,7 +267,7 @@ namespace BrireZa.Servico
 
                     switch (_TIPO_DATASETEXTERNO)
                     {
-                        case 1:
+                        case (int)tipoDatasetExterno.SQL:
                             #region Processos SqlServer
                             // Every branch below passes the literal 1 as its first or second
                             // argument. Most branches receive COMANDOEXECUCAO as the procedure or
@@ -431,7 +431,7 @@ namespace BrireZa.Servico
                             }
                             break;
                             #endregion
-                        case 2:
+                        case (int)tipoDatasetExterno.SAP:
                             #region Processos SAP
                             // The RFC name chooses the reader. Most readers take
                             // PARAMETROADICIONAL as the SAP table name together with the shared
@@ -694,7 +694,7 @@ namespace BrireZa.Servico
                         
                         // SAP Business One DI API. Every call authenticates with
                         // objconfig.ID_AUTENTICACAO_CLI.
-                        case 4:
+                        case (int)tipoDatasetExterno.SAPB1:
                             switch (_COMANDOEXECUCAO)
                             {
                                 case "SAPB1_DI_API_CARGA_TOTAL":

@@ -1236,10 +1236,10 @@ namespace BrireZa.Sistema
                 {
                     switch (_processcarga.TIPO_DATASETEXTERNO)
                     {
-                        case 1:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.SQL:
                             this._InserirMestrePedidoUP(conexaodb, quebraporseqpedido, xmldoc, _nlistseqpedido);
                             break;
-                        case 2:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.SAP:
                             this._InserirMestrePedidoSAP(conexaodb);
                             break;
                     }
@@ -1249,9 +1249,9 @@ namespace BrireZa.Sistema
                 {
                     switch (_integracao.TIPO_DATASETEXTERNO)
                     {
-                        case 3:
-                        case 5:
-                        case 6:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.Ecommerce:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.B2B_UP:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.Woocomerce:
                             this._InserirMestrePedidoUP(conexaodb, quebraporseqpedido, xmldoc, _nlistseqpedido);
                             break;
                     }
@@ -1672,10 +1672,10 @@ namespace BrireZa.Sistema
                 {
                     switch (_processcarga.TIPO_DATASETEXTERNO)
                     {
-                        case 1:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.SQL:
                             _InserirMestrePedidoItemUP(conexaodb);
                             break;
-                        case 2:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.SAP:
                             _InserirMestrePedidoItemSAP(conexaodb, codped);
                             break;
                     }
@@ -1685,9 +1685,9 @@ namespace BrireZa.Sistema
                 {
                     switch (_integracao.TIPO_DATASETEXTERNO)
                     {
-                        case 3:
-                        case 5:
-                        case 6:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.Ecommerce:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.B2B_UP:
+                        case (int)BrireZa.Servico.tipoDatasetExterno.Woocomerce:
                             _InserirMestrePedidoItemUP(conexaodb);
                             break;
                     }
