@@ -93,10 +93,10 @@ namespace Integrador_Galneno
 
         }
         /// <summary>
-        /// Returns true on a success status. On 401 it logs in again and retries; on every other
-        /// status it returns false.
+        /// Returns true on a success status. On a first 401 it logs in again and retries once; on
+        /// every other status it returns false.
         /// </summary>
-        public async Task<bool> getAPI()
+        public async Task<bool> getAPI(bool repetindo = false)
         {
             try
             {
@@ -127,17 +127,14 @@ namespace Integrador_Galneno
                         {
                             // Blocks on the task instead of awaiting it; the token only changes
                             // when this returns OK, and any other status ends the call with false.
-                            if (this.authAPI().Result == HttpStatusCode.OK)
+                            if (!repetindo && this.authAPI().Result == HttpStatusCode.OK)
                             {
                                 // Recaptura o Token.
                                 Parameters Param = new Parameters("AFV_API_TOKEN");
                                 this.Token = Param.Token;
 
                                 // Tenta realizar a requisição novamente.
-                                client.DefaultRequestHeaders.Remove("Authorization");
-                                client.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", "Bearer " + Token);
-                                HttpResponseMessage retry = await client.GetAsync(this.EndPoint);
-                                return retry.IsSuccessStatusCode;
+                                return await this.getAPI(true);
                             }
                             else
                             {
