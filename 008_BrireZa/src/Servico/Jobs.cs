@@ -408,9 +408,9 @@ namespace BrireZa.Servico
 					{
 						idjob = (int) Converter.DataReaderToVar(dtr,0,DbType.Int32);
 						idagendamento = (int) Converter.DataReaderToVar(dtr,2,DbType.Int32);
-						// Compared as "HH:mm" text with the database server time, so the date is
-						// ignored and the job must be polled within that same minute.
-						if (Converter.DateTimeToString((DateTime) dtr["NEXTRUN_JOB"], "HH:mm") == ConsultaDB.ConsGetDateSQLServer().ToString("HH:mm"))
+						// Compared as date and "HH:mm" text with the database server time, so the job
+						// must be polled within that same minute of its day.
+						if (Converter.DateTimeToString((DateTime) dtr["NEXTRUN_JOB"], "yyyy-MM-dd HH:mm") == ConsultaDB.ConsGetDateSQLServer().ToString("yyyy-MM-dd HH:mm"))
 						{
 							try
 							{
@@ -484,7 +484,7 @@ namespace BrireZa.Servico
 					{
 						idjob = (int) Converter.DataReaderToVar(dtr,0,DbType.Int32);
 						idagendamento = (int) Converter.DataReaderToVar(dtr,2,DbType.Int32);
-						if (Converter.DateTimeToString((DateTime) dtr["NEXTRUN_JOB"], "HH:mm") == ConsultaDB.ConsGetDateSQLServer().ToString("HH:mm"))
+						if (Converter.DateTimeToString((DateTime) dtr["NEXTRUN_JOB"], "yyyy-MM-dd HH:mm") == ConsultaDB.ConsGetDateSQLServer().ToString("yyyy-MM-dd HH:mm"))
 						{
 							try
 							{

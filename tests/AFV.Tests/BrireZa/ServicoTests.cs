@@ -61,6 +61,15 @@ namespace AFV.Tests
             new Jobs(id).Processar(agendamento, new SAPConnect());
         }
 
+        [Fact]
+        public void GetNextJob_LeavesAJobDueOnAnotherDayAtTheSameMinute()
+        {
+            S.SqlRules(new JArray(Proc("PRC_AFVC_GETNEXTJOBS", Rs("ID_JOB,NOME,ID_AGENDAMENTO,NEXTRUN_JOB:datetime", new object[] { 7, "Job", 3, "2025-03-02T08:00:00" })),
+                Sql("SELECT GETDATE", Rs("DATA:datetime", new object[] { "2025-03-01T08:00:40" }))).ToString(Formatting.None));
+            Assert.Equal(0, Jobs.getNextJob(out int agendamento));
+            Assert.Empty(S.SqlCalls("PRC_AFVC_SETSTATUSJOB"));
+        }
+
         string Logs(string tipo) => string.Join("\n", S.SqlCalls("PRC_AFVC_SETAGENDAMENTO_JOB_LOG").Where(c => (string)StandIns.Param(c, "@PTIPO") == tipo)
             .Select(c => (string)StandIns.Param(c, "@PTEXTO_LOG")));
         string Calls(string name, string param) => string.Join(" ", S.SqlCalls(name).Select(c => StandIns.Param(c, param)));
