@@ -124,8 +124,9 @@ namespace BrireZa.Sistema
                     Comando ProcRelCateg = new Comando(conexaoDB, "PRC_ECTRAY_PROCESSA_RELACCATEG");
                     ProcRelCateg.AddParametro("@PCOD_EMP", COD_EMP);
                     ProcRelCateg.AddParametro("@PCOD_DIV", COD_DIV);
-                    ProcRelCateg.AddParametro("@PFLAG", flag, 1);
+                    ProcRelCateg.AddParametro("@PFLAG", flag, 1, ParameterDirection.Output, DbType.String);
                     dsRet = (DataSet)ProcRelCateg.ExecutaStoredProc(ReturnType.RecordSet);
+                    flag = ProcRelCateg.GetParametro("@PFLAG").ToString();
 
                     if (flag == "S")
                     {

@@ -72,6 +72,12 @@ namespace AFV.Tests
                 Tab("PRC_ECTRAY_PROCESSA_RELACCATEG", "CATEG_FILHO CATEG_PAI NIVEL_FILHO ID_NIVEL_FILHO", new[] { "502", "501", "2", "20" }));
             Assert.Equal("fWSCadastraCategoria:0:Bebidas:0 fWSCadastraCategoria:0:Sucos:0 fWSCadastraCategoria:502::501", Requests(s, "id_categoria", "nome", "id_categoria_pai"));
             Assert.Equal("1/10/501/ 2/20/502/ 2/20/502/501", Params(s, "UPDATE EC_CATEGORIA", "@PNIVEL", "@PID_NIVEL", "@PID_CATEGORIA", "@PID_CATEGORIAPAI"));
+
+            // The relation procedure's flag "S" (categories not yet in the store) stops the linking.
+            s = Run("fWSCadastraCategoria", new JObject[0], Tab("PRC_ECTRAY_PROCESSA_RELACCATEG", "CATEG_FILHO CATEG_PAI NIVEL_FILHO ID_NIVEL_FILHO", new[] { "502", "501", "2", "20" })
+                .Replace("\"results\"", "\"output\": { \"@PFLAG\": \"S\" }, \"results\""));
+            Assert.Empty(s.HttpLog());
+            Assert.Contains("EXISTEM CATEGORIAS AINDA NÃO INTEGRADAS", Params(s, "PRC_AFVC_SETAGENDAMENTO_JOB_LOG", "@PTEXTO_LOG"));
         }
 
         [Theory]
