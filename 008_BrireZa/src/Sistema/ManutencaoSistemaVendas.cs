@@ -55,7 +55,7 @@ namespace BrireZa.Sistema
                     // The sync timestamp is sent as text (20 characters), not as a date parameter;
                     // ExecEstornoNFPedidoSinc formats it the same way so both procedures see the
                     // same value for one distribution.
-                    cmProc.AddParametro("@PDT_HRSINC", dtDist.ToString("yyyy-MM-dd hh:mm:ss"), 20);
+                    cmProc.AddParametro("@PDT_HRSINC", dtDist.ToString("yyyy-MM-dd HH:mm:ss"), 20);
 
                     Segmento.AtribuiDataSet("NotaFiscal", (DataSet)cmProc.ExecutaStoredProc(ReturnType.DataSet), arqXML, ID_DATASETXML);
 
@@ -91,7 +91,7 @@ namespace BrireZa.Sistema
                     Comando cmProc = new Comando(cnBanco, "PRC_AFVC_EXTSINC_NF_PEDIDO");
                     cmProc.AddParametro("@PCOD_EMP", COD_EMP);
                     cmProc.AddParametro("@PID_PDA", ID_PDA, 5);
-                    cmProc.AddParametro("@PDTHR_SINC", dtDist.ToString("yyyy-MM-dd hh:mm:ss"), 20);
+                    cmProc.AddParametro("@PDTHR_SINC", dtDist.ToString("yyyy-MM-dd HH:mm:ss"), 20);
 
                     cmProc.ExecutaStoredProc();
                 }

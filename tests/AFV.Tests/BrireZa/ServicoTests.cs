@@ -160,6 +160,19 @@ namespace AFV.Tests
         }
 
         [Fact]
+        public void Distribuicao_InvoicesOfAnAfternoonStampAreReadAndRevertedOnThe24HourClock()
+        {
+            // The datacenter refuses the file, so the invoices of that sync time are reverted.
+            Run(new object[] { 4, "2", 7, "6", 8, "1" }, new[] {
+                Proc("PRC_AFVC_GETSEGMENTO", Rs("*8", new object[] { "6", "NFPEDIDO", "NF_20250301143000.XML", "A", "S", "N", "N", null })),
+                Proc("PRC_AFVC_GETSEGMENTODISTRIBUICAO", Rs("ID_DATASETXML,DATASETXML", new object[] { "11", "NOTAFISCAL" })),
+                Proc("PRC_AFVC_GETPDAS", Rs("*57", Row(57, 0, "1", 1, "001"))),
+                Proc("PRC_AFVC_GETNF_PEDIDO", Rs("COD_PED", new object[] { "9001" })),
+                Proc("PRC_AFVC_GETDATASETXML_CAMPOS", Rs("NOME,FIELD_NAME,TIPO", new object[] { "COD_PED", "COD_PED", "2" })) }.Concat(Handheld()).ToArray());
+            Assert.Equal("2025-03-01 14:30:00 2025-03-01 14:30:00", Calls("PRC_AFVC_GETNF_PEDIDO", "@PDT_HRSINC") + " " + Calls("PRC_AFVC_EXTSINC_NF_PEDIDO", "@PDTHR_SINC"));
+        }
+
+        [Fact]
         public void Alertas_StoresTheAlertAndHandsItToItsUsers()
         {
             Run(new object[] { 4, "4", 17, "5" },
