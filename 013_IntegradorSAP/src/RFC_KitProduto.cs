@@ -39,12 +39,12 @@ namespace Integrador_SAP
                 {
                     using (Conexao db = new Conexao())
                     {
-                        // One try wraps the delete and the whole loop: the first bad row stops the
-                        // load after the delete, leaving only the rows inserted before it.
-                        try
+                        // The old kits are deleted first; a bad row is logged and skipped, so the
+                        // rows after it still load.
+                        Produtos.DeletaKitProdutos(ID_JOB);
+                        foreach (IRfcStructure estrutura in tabela)
                         {
-                            Produtos.DeletaKitProdutos(ID_JOB);
-                            foreach (IRfcStructure estrutura in tabela)
+                            try
                             {
                                 string strLinha = estrutura.GetValue(0).ToString();
 
@@ -61,16 +61,16 @@ namespace Integrador_SAP
                                     Validar.TrataCampoDoubleRFC(valores[2].ToString())
                                     );
                             }
-                        }
-                        catch (Exception ex)
-                        {
-                            JobLog logErro = new JobLog { ID_JOB = ID_JOB };
-                            logErro.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO +
-                                                " ERRO ao incluir kit produto : " + ex.Message.ToString();
-                            logErro.TEMPO_DURACAO = "0";
-                            logErro.ID_PDA = "0";
-                            logErro.TIPO = "E";
-                            logErro.Inserir();
+                            catch (Exception ex)
+                            {
+                                JobLog logErro = new JobLog { ID_JOB = ID_JOB };
+                                logErro.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO +
+                                                    " ERRO ao incluir kit produto : " + ex.Message.ToString();
+                                logErro.TEMPO_DURACAO = "0";
+                                logErro.ID_PDA = "0";
+                                logErro.TIPO = "E";
+                                logErro.Inserir();
+                            }
                         }
                     }
                 }

@@ -34,20 +34,20 @@ namespace Integrador_SAP
                 //Executa a gravacao dos registros da tabela retornada pela Funcao RFC
                 if (SAPRFC_TABLERETURNCONTROLESEQUENCE.RowCount > 0)
                 {
-                    // The delete and every insert share one try block. An error on any row stops
-                    // the rest of the load, and the rows already inserted stay in place.
+                    // Each row has its own try block. An error on a row is logged and the rest of
+                    // the load goes on.
                     using (CAD_MSSQL.Conexao CONN_SQL = new CAD_MSSQL.Conexao())
                     {
-                        try
-                        {
-                            // Deletes all rows first. An empty ERP result skips this branch, so
-                            // the existing statuses are kept.
-                            BrireZa.Sistema.Produtos.DeleteProdutoStatus(ID_JOB);
+                        // Deletes all rows first. An empty ERP result skips this branch, so
+                        // the existing statuses are kept.
+                        BrireZa.Sistema.Produtos.DeleteProdutoStatus(ID_JOB);
 
-                            foreach (IRfcStructure RFCLINE in SAPRFC_TABLERETURNCONTROLESEQUENCE)
+                        foreach (IRfcStructure RFCLINE in SAPRFC_TABLERETURNCONTROLESEQUENCE)
+                        {
+                            try
                             {
                                 // Fields [0] to [3] are read without bounds checks, so a short row
-                                // ends the load through the catch.
+                                // is skipped through the catch.
                                 string RFCREGISTRO = RFCLINE.GetValue(0).ToString();
 
                                 // The new key comes from MaxCodTabela, which is evaluated once per
@@ -62,17 +62,16 @@ namespace Integrador_SAP
                                     CSB.Validar.TrataCampoIntRFC(RFCCAMPO[2].ToString()),
                                     RFCCAMPO[3].ToString());
                             }
-                        }
-                        catch (Exception e)
-                        {
-                            // A single log entry covers the whole failed load, not each row.
-                            BrireZa.Servico.JobLog LogSSV = new BrireZa.Servico.JobLog();
-                            LogSSV.ID_JOB = ID_JOB;
-                            LogSSV.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Status Produtos : " + e.Message.ToString();
-                            LogSSV.TEMPO_DURACAO = "0";
-                            LogSSV.ID_PDA = "0";
-                            LogSSV.TIPO = "E";
-                            LogSSV.Inserir();
+                            catch (Exception e)
+                            {
+                                BrireZa.Servico.JobLog LogSSV = new BrireZa.Servico.JobLog();
+                                LogSSV.ID_JOB = ID_JOB;
+                                LogSSV.TEXTO_LOG = "RFC : " + COMANDOEXECUCAO + " ERRO ao incluir Status Produtos : " + e.Message.ToString();
+                                LogSSV.TEMPO_DURACAO = "0";
+                                LogSSV.ID_PDA = "0";
+                                LogSSV.TIPO = "E";
+                                LogSSV.Inserir();
+                            }
                         }
                     }
                 }

@@ -62,6 +62,12 @@ namespace AFV.Tests
             var seq = s.SqlCalls("NF_PROD_SEQIMPOSTO");
             Assert.Equal("DELETE INSERT INSERT", string.Join(" ", seq.Select(c => ((string)c["text"]).Split(' ')[0])));
             Assert.Equal("S2 K4", StandIns.Param(seq[2], "@PSEQ_IMPOSTO") + " " + StandIns.Param(seq[2], "@PCHAVE_1"));
+
+            // A short row is skipped and the rows after it still load.
+            s = Run("1", "ZSD_RFC_KITPRODUTO", "TE_KIT", "", Fn("ZSD_RFC_KITPRODUTO", "TE_KIT:LINHA", new object[] { "10|20|2" }, new object[] { "11" }, new object[] { "12|22|3" }));
+            Assert.Equal("DELETE INSERT:10 INSERT:12", string.Join(" ", s.SqlCalls("CE_ARVOREPRODUTOS").Select(c => ((string)c["text"]).Split(' ')[0] + (StandIns.Param(c, "@PCOD_PROD_UP") is JToken p ? ":" + p : ""))));
+            s = Run("1", "ZSD_RFC_STATUSPRODUTO", "TE_STATUS", "", Fn("ZSD_RFC_STATUSPRODUTO", "TE_STATUS:LINHA", new object[] { "P1|A|1|X" }, new object[] { "P2" }, new object[] { "P3|B|2|Y" }));
+            Assert.Equal("DELETE INSERT INSERT", string.Join(" ", s.SqlCalls("CE_PRODUTOS_STATUS").Select(c => ((string)c["text"]).Split(' ')[0]).Where(w => w != "SELECT")));
         }
 
         [Theory]
