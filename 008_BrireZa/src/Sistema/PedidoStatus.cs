@@ -292,8 +292,7 @@ namespace BrireZa.Sistema
         }
 
         /// <summary>
-        /// A first report stores the cut quantity as given. Later reports store it divided by the
-        /// product's package quantity.
+        /// Every report stores the cut quantity divided by the product's package quantity.
         /// </summary>
         public static void TrataDadosStatusPedidoItem(int ID_JOB, int COD_EMP, string COD_PED_SAP, int COD_PROD, double QTD_CORTE)
         {
@@ -301,7 +300,9 @@ namespace BrireZa.Sistema
             {
                 if (!PedidoStatus.VerifExistsPedStatusItem(1, ID_JOB, COD_PED_SAP, COD_PROD))
                 {
-                    PedidoStatus.InsereStatusPedidoItem(ID_JOB, 1, COD_PED_SAP, COD_PROD, QTD_CORTE);
+                    PedidoStatus.InsereStatusPedidoItem(ID_JOB, 1, COD_PED_SAP, COD_PROD, QTD_CORTE /
+                                                         double.Parse(ConsultaDB.ConsValorCampoTabela("COD_EMP,COD_PROD",
+                                                            "1," + COD_PROD.ToString(), "CE_PRODUTOS", "QTD_EMBALAGEM", "1")));
                 }
                 else
                 {

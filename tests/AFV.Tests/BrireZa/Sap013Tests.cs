@@ -153,6 +153,12 @@ namespace AFV.Tests
             Assert.Equal("AFV1,AFV2", string.Join(",", s.SapCalls().Single()["tables"]["IT_PEDIDOS"].Select(r => r["NRAFV"])));
             Assert.Equal("AFV1 3", Par(s, "PRC_AFVC_INSERT_STATUSPED", "@PCOD_PED_SAP") + " " + Par(s, "PRC_AFVC_INSERT_STATUSPED", "@PSITUACAO"));
 
+            // A first report of a cut item stores it in packages, as the later ones do.
+            s = Run("1", "ZSD_RFC_STATUS_OV_UP", "", R("proc", "PRC_AFVC_GETPED_STATUS_FATURADOS", "NRAFV", new object[] { "AFV1" }) + "," + R("sql", "QTD_EMBALAGEM", "Q", new object[] { "12" }),
+                ("ZSD_RFC_STATUS_OV_UP", @"{ ""tables"": { ""ET_STATUS_PED"": { ""columns"": [""NRAFV"", ""VBELN"", ""REMESSA"", ""ZNRMAPA"", ""DOCNUM"", ""STATUS_ITENS""], ""rows"": [[""AFV1"", ""V1"", ""R1"", """", ""0"", ""X""]] }, ""IT_PEDIDOS"": { ""columns"": [], ""rows"": [] },
+                    ""ET_STATUS_ITENS"": { ""columns"": [""NRAFV"", ""MATNR"", ""CORTE""], ""rows"": [[""AFV1"", ""123"", ""24""]] } } }"));
+            Assert.Equal(2.0, (double)Par(s, "INSERT INTO AFVC_STATUS_PED_ITEM", "@PQTD_CORTE"));
+
             s = Run("1", "ZPOSCS_RFC_I002", "TG_SAIDA", string.Join(",", new[] { 38, 51, 18, 38, 30 }.Select((n, k) => P("PRC_AFVC_GET_PARA_PROCESSAMENTO_ZPOSCS0" + (k + 1), n, (0, "1"), (1, "3"), (2, "77"), (3, "2"), (4, "L001")))),
                 Fn("ZPOSCS_RFC_I002", "TG_SAIDA:C0 C1 C2 C3 C4 C5 C6 C7 C8 C9 C10 C11,TG_ENTRADA_01,TG_ENTRADA_02,TG_ENTRADA_03,TG_ENTRADA_04,TG_ENTRADA_05", new object[] { "L001", "1", "2", "1", "1", "20240115", "77", "S", "ZPOS", "001", "Ok", "A1" }));
             var zpos = s.SapCalls().Single();
