@@ -188,7 +188,7 @@ namespace BrireZa.Sistema
                         _comando.AddParametro("@PCOD_CLI", int.Parse(COD_CLI));
                         // The filter text goes in as a string sized 500, not as a list. Long order
                         // lists must fit in that size.
-                        _comando.AddParametro("@PCOD_PED", GetPedidosPorCliente(QTDPEDFAT, _row, ID_JOB, ID_PDA), 500, TamanhoString.ColTamanhoString);
+                        _comando.AddParametro("@PCOD_PED", GetPedidosPorCliente(COD_EMP, QTDPEDFAT, _row, ID_JOB, ID_PDA), 500, TamanhoString.ColTamanhoString);
                     }
                     else
                     {
@@ -197,7 +197,7 @@ namespace BrireZa.Sistema
                         // row instead of a parameter.
                         _comando.AddParametro("@PCOD_VEND", (string)Converter.DataValueToVar(_row[2], DbType.String), 20);
                         _comando.AddParametro("@PCOD_CLI", COD_CLI, 20);
-                        _comando.AddParametro("@PCOD_PED", GetPedidosPorCliente(QTDPEDFAT, _row, ID_JOB, ID_PDA), 500, TamanhoString.ColTamanhoString);
+                        _comando.AddParametro("@PCOD_PED", GetPedidosPorCliente(COD_EMP, QTDPEDFAT, _row, ID_JOB, ID_PDA), 500, TamanhoString.ColTamanhoString);
                     }
 
                     return _ds = (DataSet)_comando.ExecutaStoredProc(ReturnType.DataSet);
@@ -265,7 +265,7 @@ namespace BrireZa.Sistema
         /// Builds the order filter for GetPedido from one row of the per-client query. Returns ""
         /// when the row has no usable orders or when anything throws; the error is logged first.
         /// </summary>
-        private static string GetPedidosPorCliente(int QTDPEDFAT, DataRow _row, int ID_JOB, string ID_PDA)
+        private static string GetPedidosPorCliente(int COD_EMP, int QTDPEDFAT, DataRow _row, int ID_JOB, string ID_PDA)
         {
             try
             {
@@ -275,7 +275,7 @@ namespace BrireZa.Sistema
                 // mean no order and are skipped, so the list never gets a blank or zero entry.
                 if (_row[3].ToString() != "" && _row[3].ToString() != "0")
                 {
-                    if (!PDAsConfig.IntegracaoSAP(1))
+                    if (!PDAsConfig.IntegracaoSAP(COD_EMP))
                         _pedidos = _row[3].ToString();
                     else
                         _pedidos = "'" + _row[3].ToString().Replace("'", "''") + "'";
@@ -290,7 +290,7 @@ namespace BrireZa.Sistema
                     {
                         if (_row[i].ToString() != "" && _row[i].ToString() != "0")
                         {
-                            if (!PDAsConfig.IntegracaoSAP(1))
+                            if (!PDAsConfig.IntegracaoSAP(COD_EMP))
                                 _pedidos = _pedidos + "," + _row[i].ToString();
                             else
                                 _pedidos = _pedidos + ",'" + _row[i].ToString().Replace("'", "''") + "'";
@@ -302,7 +302,7 @@ namespace BrireZa.Sistema
                 // returns "" rather than "IN ()", which would not parse.
                 if (_pedidos.Trim().Length > 0)
                 {
-                    if (!PDAsConfig.IntegracaoSAP(1))
+                    if (!PDAsConfig.IntegracaoSAP(COD_EMP))
                         return " AND PED.COD_PED IN (" + _pedidos + ")";
 
                     // When IntegracaoSAP is on, the list filters on DOCFAT instead of COD_PED.

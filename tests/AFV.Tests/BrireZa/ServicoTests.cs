@@ -173,6 +173,20 @@ namespace AFV.Tests
         }
 
         [Fact]
+        public void Distribuicao_OrderHistoryOfACompanyWithSapFiltersByItsOwnSetting()
+        {
+            // Handheld 001 of company 2, which integrates with SAP while company 1 does not.
+            Run(new object[] { 4, "2", 7, "6", 8, "1" },
+                Proc("PRC_AFVC_GETSEGMENTO", Rs("*8", new object[] { "6", "PEDVENDA", "PEDVENDA.XML", "A", "N", "N", "N", null })),
+                Proc("PRC_AFVC_GETSEGMENTODISTRIBUICAO", Rs("ID_DATASETXML,DATASETXML", new object[] { "11", "PEDVENDA" })),
+                Proc("PRC_AFVC_GETTODOSPDAS", Rs("ID_PDA,ID_PDACONFIG,PASTA,END_DOWN,ID_PDAEXT,COD_EMP,NM_VENDEDOR,COD_VEND,*7", new object[] { "001", "1", "PASTA1", null, "P001", "2", "JOAO", "5", null, "JOAO", "N", null, "0", "N", "N" })),
+                Proc("PRC_AFVC_GETPDAS", Rs("*57", Row(57, 0, "2", 1, "001", 20, "2", 55, "0"))),
+                new JObject { ["proc"] = "PRC_AFVC_GETPDASCONFIG", ["params"] = new JObject { ["@PCOD_EMP"] = 2 }, ["results"] = new JArray(Rs("*50", Row(50, 27, "127.0.0.1"))) },
+                Proc("PRC_AFVC_CONSHISTPEDIDOS_PARAM2", Rs("COD_CLI,NOME,COD_VEND,PED1,PED2", new object[] { "33", "CLIENTE", "5", "9001", "9002" })));
+            Assert.Equal(" AND PED.DOCFAT IN ('9001','9002')", Calls("PRC_AFVC_CONSULTAHISTORICOPEDIDOS", "@PCOD_PED"));
+        }
+
+        [Fact]
         public void Alertas_StoresTheAlertAndHandsItToItsUsers()
         {
             Run(new object[] { 4, "4", 17, "5" },
