@@ -168,7 +168,9 @@ namespace AFV.Tests
         {
             Rules(Sql("FROM VD_PARAM_GENEXIS", Named("008_BrireZa/src/Sistema/Genexis/Parametros.cs", "VERSAO_LAYOUT_CLIENTES", "03", "DIR_ARQ_SERV", S.Dir + "/gx/", "DATA_INI_SERV", "5")),
                 Sql("FROM CE_FABRICANTE", Rs("COD_FABRIC,CNPJ", new object[] { 5, "111" })),
-                Proc("SP_ERP_CONS_CLIENTES_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegClientes.cs", "CNPJ_DIST", "222", "CNPJ_CLI", "333", "RAZAO_SOCIAL", "Mercado", "CEP", "01234567")),
+                Proc("SP_ERP_CONS_CLIENTES_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegClientes.cs", "CNPJ_DIST", "222", "CNPJ_CLI", "333", "RAZAO_SOCIAL", "Mercado", "CEP", "01234567", "COD_CLI", "44", "ROTA", "R1")),
+                Proc("SP_ERP_CONS_PLANO_DE_VISITACAO_GENEXIS_DANONE", Rs("TIPO_VISITA,VISITA,SEMANA_PAR_IMPAR,SEMANA", new object[] { "0", "SEGUNDA-FEIRA", "0", "1" })),
+                new JObject { ["proc"] = "SP_ERP_CONS_DIA_MES_ANO_DANONE", ["error"] = new JObject { ["message"] = "dia falhou" } },
                 Proc("SP_ERP_CONS_VENDAS_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegVendas.cs", "DT_VENDA", "05/03/2025", "QTD_NUMERIC", "-3,5", "QTD", "-3", "PRECO_VENDA", "1234,5", "PRAZO", "7")),
                 Proc("SP_ERP_CONS_OBJETIVOS_VENDEDOR_GENEXIS_DANONE", Named("008_BrireZa/src/Sistema/Genexis/IntegObjetivosVendedor.cs", "META_QTD", "12345,5", "META_VLR", "1234,56")));
             new BrireZa.Sistema.Genexis.ArqTexto.Escreve().Executar(7, 1, 2);
@@ -183,6 +185,9 @@ namespace AFV.Tests
             Assert.EndsWith("-000000301234.50007", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Pedidos"), "PEDIDO*.TXT").Single())[1]);
             Assert.EndsWith("0012345.50001234.56", File.ReadAllLines(Directory.GetFiles(Path.Combine(fab, "Objetivos Vendedor"), "OBJVEND*.TXT").Single())[1]);
             Assert.Equal(DateTime.Now.AddDays(-5).ToString("yyyy-MM-dd"), Ps(S.SqlCalls("SP_ERP_CONS_CLIENTES_GENEXIS_DANONE")[0], "@PDATA_INI")[0]);
+            // A day the database fails to describe stops the visit plan with its error, not a line without visits.
+            Assert.Equal("", File.ReadAllText(Directory.GetFiles(Path.Combine(fab, "Plano de Visitacao Mensal"), "PLANVIS*.TXT").Single()).Trim());
+            Assert.Contains(S.SqlCalls("PRC_AFVC_SETAGENDAMENTO_JOB_LOG"), c => ((string)StandIns.Param(c, "@PTEXTO_LOG")).Contains("DIA FALHOU"));
         }
 
         // Captura PEDIDO NEOGRID: NeoGridPedido.ExecCapturaIntegracaoNeoGrid(1, job, ID_PROCESSO_PUT, ID_AGENDAMENTO).

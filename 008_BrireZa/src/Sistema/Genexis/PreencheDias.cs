@@ -58,9 +58,9 @@ namespace BrireZa.Sistema.Genexis
             }
             catch (Exception ex)
             {
-                // The error is kept only in this local string. After a failure, _Dias holds just
-                // the days added before it.
+                // The error is passed on to the caller, so no plan is built from a partial month.
                 erroMetodo += "Erro ao processar dados do mês! Msg. Orig.:" + ex.Message;
+                throw new Exception(erroMetodo);
             }
         }
         #endregion Atributos
@@ -212,9 +212,9 @@ namespace BrireZa.Sistema.Genexis
                 }
                 catch (Exception ex)
                 {
-                    // On failure, the properties keep their default values: 0 for the numbers and
-                    // null for the strings.
+                    // The error is passed on, so a day is never left with default values.
                     erroMetodo += "Erro ao alimentar dados correspondente ao mês! Msg. Orig.:" + ex.Message;
+                    throw new Exception(erroMetodo);
                 }
             }
                 
