@@ -159,10 +159,12 @@ namespace AFV.Tests
                     ""ET_STATUS_ITENS"": { ""columns"": [""NRAFV"", ""MATNR"", ""CORTE""], ""rows"": [[""AFV1"", ""123"", ""24""]] } } }"));
             Assert.Equal(2.0, (double)Par(s, "INSERT INTO AFVC_STATUS_PED_ITEM", "@PQTD_CORTE"));
 
-            s = Run("1", "ZPOSCS_RFC_I002", "TG_SAIDA", string.Join(",", new[] { 38, 51, 18, 38, 30 }.Select((n, k) => P("PRC_AFVC_GET_PARA_PROCESSAMENTO_ZPOSCS0" + (k + 1), n, (0, "1"), (1, "3"), (2, "77"), (3, "2"), (4, "L001")))),
+            // The net value comes with four decimals and goes to its two-decimal field rounded.
+            s = Run("1", "ZPOSCS_RFC_I002", "TG_SAIDA", P("PRC_AFVC_GET_PARA_PROCESSAMENTO_ZPOSCS01", 38, (0, "1"), (1, "3"), (2, "77"), (3, "2"), (4, "L001"), (23, "12,3456")) + "," +
+                string.Join(",", new[] { 38, 51, 18, 38, 30 }.Select((n, k) => P("PRC_AFVC_GET_PARA_PROCESSAMENTO_ZPOSCS0" + (k + 1), n, (0, "1"), (1, "3"), (2, "77"), (3, "2"), (4, "L001")))),
                 Fn("ZPOSCS_RFC_I002", "TG_SAIDA:C0 C1 C2 C3 C4 C5 C6 C7 C8 C9 C10 C11,TG_ENTRADA_01,TG_ENTRADA_02,TG_ENTRADA_03,TG_ENTRADA_04,TG_ENTRADA_05", new object[] { "L001", "1", "2", "1", "1", "20240115", "77", "S", "ZPOS", "001", "Ok", "A1" }));
             var zpos = s.SapCalls().Single();
-            Assert.Equal("1 1 1 1 1 L001", string.Join(" ", Enumerable.Range(1, 5).Select(i => zpos["imports"]["QTDE" + i])) + " " + zpos["tables"]["TG_ENTRADA_01"][0]["WERKS01"]);
+            Assert.Equal("1 1 1 1 1 L001 12,35", string.Join(" ", Enumerable.Range(1, 5).Select(i => zpos["imports"]["QTDE" + i])) + " " + zpos["tables"]["TG_ENTRADA_01"][0]["WERKS01"] + " " + zpos["tables"]["TG_ENTRADA_01"][0]["VLR_LIQUIDO01"]);
             Assert.Equal("S OK", Par(s, "INSERT INTO VD_ZPOSCSERET", "@PRET_TYPE") + " " + Par(s, "INSERT INTO VD_ZPOSCSERET", "@PRET_MESSAGE"));
         }
 

@@ -89,6 +89,10 @@ namespace Integrador_SAP.PDV.PosCS_TalvaTec
 
             try
             {
+                // The value is rounded to TamanhoDecimal places first, so a value with more scale
+                // fits the field.
+                Entrada = Math.Round(Entrada, TamanhoDecimal, MidpointRounding.AwayFromZero);
+
                 // The value is printed with the invariant culture, so the split below on '.'
                 // does not depend on the current culture's decimal separator.
                 if (Entrada.ToString(CultureInfo.InvariantCulture).Trim().Length <= TamanhoInteiro + TamanhoDecimal + 1)
@@ -100,9 +104,7 @@ namespace Integrador_SAP.PDV.PosCS_TalvaTec
                     if (num.Length < 2)
                         num = new String[] { num[0], "" };
 
-                    // Only pads the decimals; extra decimal digits are kept. A decimal with more
-                    // scale than TamanhoDecimal passes through, as long as the total length check
-                    // above allowed it.
+                    // Only pads the decimals; the rounding above leaves no extra decimal digits.
                     while (num[1].Length < TamanhoDecimal)
                         num[1] = num[1] + "0";
                     
