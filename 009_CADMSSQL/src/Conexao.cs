@@ -391,8 +391,7 @@ namespace CAD_MSSQL
             {
                
                 // Creating an event source needs administrative rights; on the first failure the
-                // source is created and the constructor returns without rethrowing, leaving
-                // ConexaoAtiva null for the caller.
+                // source is created, and the error is still thrown below.
                 try
                 {
                 if (!EventLog.SourceExists("AFVConnectRenroDor"))
@@ -401,7 +400,6 @@ namespace CAD_MSSQL
                     EventLog.CreateEventSource("AFVConnectRenroDor", "Log de Eventos do AFVConnect");
                     Console.WriteLine("Criando Log de Eventos");
                     Console.WriteLine("Finalizando, execute a aplicação novamente.");
-                    return;
 
                 }
                 else

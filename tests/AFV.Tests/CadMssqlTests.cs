@@ -86,5 +86,16 @@ namespace AFV.Tests
             Assert.Equal(new[] { "begin", "commit", "begin", "rollback" },
                 log.Where(c => (string)c["kind"] == "tm").Select(c => (string)c["name"]));
         }
+
+        [Fact]
+        public void A_server_out_of_reach_reaches_the_caller_also_when_the_event_source_is_new()
+        {
+            string xml = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(new System.Uri(typeof(Conexao).Assembly.CodeBase).LocalPath), "conexaoGeral.xml");
+            string ok = System.IO.File.ReadAllText(xml);
+            if (System.Diagnostics.EventLog.SourceExists("AFVConnectRenroDor")) System.Diagnostics.EventLog.DeleteEventSource("AFVConnectRenroDor");
+            System.IO.File.WriteAllText(xml, System.Text.RegularExpressions.Regex.Replace(ok, "<DataSource>[^<]*", "<DataSource>127.0.0.1,1").Replace("<ConnectionTimeOut>15<", "<ConnectionTimeOut>1<"));
+            try { Assert.ThrowsAny<System.Exception>(() => new Conexao()); }
+            finally { System.IO.File.WriteAllText(xml, ok); }
+        }
     }
 }
