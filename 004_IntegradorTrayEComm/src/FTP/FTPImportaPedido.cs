@@ -11,8 +11,8 @@ namespace Integrador_TrayEComm.FTP
     {
         /// <summary>
         /// Lists the files in the FTP folder given by PARAMETROADICIONAL, downloads all of them
-        /// into FTP_DIRIMP_PEDCLI, and converts each one. Any exception is caught and kept in
-        /// exceptionInfo only; it is never logged or rethrown.
+        /// into FTP_DIRIMP_PEDCLI, and converts each one. Any exception is passed on to the
+        /// caller.
         /// </summary>
         public static void ImportaPD(int COD_EMP, int COD_DIV, int ID_JOB, BrireZa.Sistema.ECommConfig config, String PARAMETROADICIONAL)
         {
@@ -24,8 +24,6 @@ namespace Integrador_TrayEComm.FTP
             bool                        result;
             List<string>                listaArquivosFTP;
             bool                        downloadOK;
-            
-            Exception                   exceptionInfo;
 
 
             try
@@ -71,15 +69,15 @@ namespace Integrador_TrayEComm.FTP
                             }
                         }
                     }
-                    catch (Exception erro)
+                    catch (Exception)
                     {
-                        exceptionInfo = erro;
+                        throw;
                     }
                 }
             }
-            catch (Exception erro)
+            catch (Exception)
             {
-                exceptionInfo = erro;
+                throw;
             }
         }
 
