@@ -2769,7 +2769,7 @@ namespace BrireZa.Sistema
                 }
             }
         }
-        public static void GerarArqRetPedSAP(int ID_JOB, string COD_PED, string COD_CLI, string DATA, string FLAG_ACEITACAO, string COD_PROD, string OBS, string COD_PED_SAP)
+        public static void GerarArqRetPedSAP(int ID_JOB, int COD_EMP, string COD_VEND, string COD_PED, string COD_CLI, string DATA, string FLAG_ACEITACAO, string COD_PROD, string OBS, string COD_PED_SAP)
         {
             PDAsConfig _pdasprms = new PDAsConfig(1);
             
@@ -2781,6 +2781,8 @@ namespace BrireZa.Sistema
             using (CAD_MSSQL.Conexao objConn = new CAD_MSSQL.Conexao())
             {
                 CAD_MSSQL.Comando cmd = new CAD_MSSQL.Comando(objConn, "SELECT * FROM PDAS_PDA WHERE COD_EMP = @PCOD_EMP AND ID_PDA = (SELECT ID_PDA FROM VD_VENDEDOR WHERE COD_EMP = @PCOD_EMP AND COD_VEND = @PCOD_VEND)");
+                cmd.AddParametro("@PCOD_EMP", COD_EMP);
+                cmd.AddParametro("@PCOD_VEND", COD_VEND, 20);
                 IDataReader reader = (IDataReader)cmd.ExecutaQuery(CSB.ReturnType.IDataReader);
                 if (reader.Read())
                 {
