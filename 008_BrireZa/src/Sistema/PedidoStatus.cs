@@ -298,20 +298,19 @@ namespace BrireZa.Sistema
         {
             try
             {
+                // For example, a QTD_CORTE of 24 with a QTD_EMBALAGEM of 12 stores 2. The "1"
+                // argument appears to be the default lookup value. A stored package quantity
+                // of 0 divides to infinity or NaN instead of throwing.
+                QTD_CORTE = QTD_CORTE / double.Parse(ConsultaDB.ConsValorCampoTabela("COD_EMP,COD_PROD",
+                                            "1," + COD_PROD.ToString(), "CE_PRODUTOS", "QTD_EMBALAGEM", "1"));
+
                 if (!PedidoStatus.VerifExistsPedStatusItem(1, ID_JOB, COD_PED_SAP, COD_PROD))
                 {
-                    PedidoStatus.InsereStatusPedidoItem(ID_JOB, 1, COD_PED_SAP, COD_PROD, QTD_CORTE /
-                                                         double.Parse(ConsultaDB.ConsValorCampoTabela("COD_EMP,COD_PROD",
-                                                            "1," + COD_PROD.ToString(), "CE_PRODUTOS", "QTD_EMBALAGEM", "1")));
+                    PedidoStatus.InsereStatusPedidoItem(ID_JOB, 1, COD_PED_SAP, COD_PROD, QTD_CORTE);
                 }
                 else
                 {
-                    // For example, a QTD_CORTE of 24 with a QTD_EMBALAGEM of 12 stores 2. The "1"
-                    // argument appears to be the default lookup value. A stored package quantity
-                    // of 0 divides to infinity or NaN instead of throwing.
-                    PedidoStatus.UpdateStatusPedidoItem(ID_JOB, 1, COD_PED_SAP, COD_PROD, QTD_CORTE /
-                                                         double.Parse(ConsultaDB.ConsValorCampoTabela("COD_EMP,COD_PROD",
-                                                            "1," + COD_PROD.ToString(), "CE_PRODUTOS", "QTD_EMBALAGEM", "1")));
+                    PedidoStatus.UpdateStatusPedidoItem(ID_JOB, 1, COD_PED_SAP, COD_PROD, QTD_CORTE);
                 }
 
             }catch (Exception ex)
